@@ -1,0 +1,1370 @@
+using System;
+using System.Xml;
+using System.Resources;
+using System.Windows.Forms;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+//
+// Description:
+//	This file is used for DOE saved as TSET Document opperation, 
+//	maintain global document access, holding alarm message state is
+//	also the part of document's job.
+
+
+public class CMainDoc : IDisposable
+{
+	public OnModifyEventHandler OnModifyAlarm;     //modify data alarm
+
+	List<int>     mSelectedLyerIds; //selected layer ids.
+	
+	ResourceManager  mRcMgr;
+	
+	bool          mModifiedFlag;
+	bool          mBlockAlarm;
+
+	
+	IntPtr         mStudyDoc;
+	IntPtr         mStudy;
+	IntPtr         mSelListMgr;
+	XmlDocument    mFactors;
+	XmlDocument    mDoeDat;
+	
+
+	public CMainDoc(IntPtr aStudyDoc, IntPtr aStudy, IntPtr aSelMgr, XmlDocument aXmlFactors, XmlDocument aXmlDoeDat)
+	{
+
+		// set modified_flag true default, it means there are some data
+		// not saved yet.
+
+		mModifiedFlag = true;
+		mStudyDoc = aStudyDoc;
+		mStudy = aStudy;
+		mSelListMgr = aSelMgr;
+		mFactors = aXmlFactors;
+		mDoeDat = aXmlDoeDat;
+		
+		// Created lazily on the first GetRcStr call.
+		mRcMgr = null;
+	}
+	
+	void ReleaseResources()
+	{
+		
+	}
+
+	protected virtual void Dispose(bool a)
+	{
+		if (a)
+			this.ReleaseResources();
+	}
+
+	public void Dispose()
+	{
+		Dispose(true);
+		GC.SuppressFinalize(this);
+	}
+
+
+	//***********************************************************
+	//           Provide global access to tset document object
+	//***********************************************************
+
+	public IntPtr GetStudyDoc()
+	{
+		return mStudyDoc;
+	}
+	
+	public IntPtr GetStudy()
+	{
+		return mStudy;
+	}
+
+	public IntPtr GetSelMgr()
+	{
+		return mSelListMgr;
+	}
+
+	public XmlDocument GetXmlFactors()
+	{
+		return mFactors;
+	}
+
+	public XmlDocument GetXmlDoeDat()
+	{
+		return mDoeDat;
+	}
+
+	public bool GetModifiedFlag()
+	{
+		return mModifiedFlag;
+	}
+	
+
+	public void SetModifiedFlag(bool b)
+	{
+		mModifiedFlag = b;
+	}
+
+	//***********************************************************
+	//   Provide the functions to customize the DOE run settings.
+	//***********************************************************
+	public void CustomizeFactors()
+	{
+		XmlNodeList  nodes;
+		XmlNode      nd;
+		string  []   seqList;
+		string str;
+		
+		nd  = null;
+		nodes = null;
+		seqList = null;
+		
+
+		//-------------------------------------------------------------
+		// load solution sequence list
+		
+		str = "/doe_dat/" + "factors";
+
+		// Without a factors element in the DOE data there is nothing to renew, so the method
+		// returns before touching the factor document.
+		nd = mDoeDat.SelectSingleNode(str);
+
+		if (nd == null)
+			return;
+		
+		//-------------------------------------------------------------
+		str = "//" + "tcod";
+		
+		nodes = mFactors.SelectNodes(str);
+
+		if (nodes == null || nodes.Count <= 0)
+			goto NothingDone;
+		
+		//-------------------------------------------------------------
+				
+		seqList = null;
+		
+		string seqNames = CDoeUtils.doeGetSequenceNames(mStudy);
+		
+		if (seqNames == null)
+			goto NothingDone;
+
+		char[] DELIM = new char[1] { ',' };
+		// The sequence names arrive as one comma separated string. Split never returns null, and
+		// an empty string yields one empty entry.
+		seqList = seqNames.ToString().Split(DELIM);
+
+		if (seqList == null)
+			goto NothingDone;
+
+
+		//------------------------------------------------------------
+		CDoc.CtstRenewSequenceList(nodes, nd, seqList);
+		CDoc.RenameDuplicateFactors(nodes, nd);
+		
+
+	NothingDone:
+		return;
+	}
+		
+	public static int DefineNumberOfRuns(int aDesign, int aFactors, int aSubFactors)
+	{
+		int iRuns = 0;
+		
+		// Zero or negative factor counts give 0 runs for every design. Any design number outside 0
+		// to 3 also falls through to 0.
+		if(aFactors <= 0)
+			return 0;
+		
+		switch(aDesign)
+		{
+			case 0:
+				if(aFactors >= 1)
+					iRuns = 3;
+				break;
+			case 1:
+				int iTemp = 0;
+				for(iTemp = 1; iTemp <= aFactors; iTemp++)
+				{
+					// Smallest power of two greater than aFactors, capped at 2^aFactors: 3 factors
+					// give 4 runs, 4 factors give 8. With one factor the loop stops at 2, since 2
+					// > 1.
+					iRuns = (int)Math.Pow((double)(2), (double)(iTemp));
+					if(iRuns > aFactors)
+						break;
+				}
+
+				break;
+			case 2:
+				if(aFactors == 1)
+					iRuns = 3;
+				else
+				{
+					// Full two-level grid plus two axial points per factor plus one centre run: 3
+					// factors give 8 + 6 + 1 = 15. The double result is truncated to int, so very
+					// large factor counts overflow.
+					iRuns = (int)(Math.Pow((double)2, (double)aFactors)) + aFactors * 2 + 1;
+				}
+				
+				break;
+			case 3:
+				// More sub factors than factors is rejected with 0 runs rather than a count.
+				if(aSubFactors > aFactors)
+					return 0;
+
+				long iTotal = 0;
+				for(iTemp = 1; iTemp <= aFactors; iTemp++)
+				{
+					// Same power-of-two count as design 1, then the sub factor runs are added.
+					// Example: 5 factors and 2 sub factors give 8 + (4 + 4 + 1) = 17.
+					iRuns = (int)Math.Pow((double)(2), (double)(iTemp));
+					if(iRuns > aFactors)
+						break;
+				}
+				// One sub factor adds 3 runs, matching the design 2 count for a single factor.
+				if(aSubFactors == 1)
+					iTotal += (iRuns + 3);
+				else
+					iTotal += (iRuns + (int)Math.Pow((double)(2), (double)(aSubFactors)) + aSubFactors * 2 + 1);
+				
+				iRuns = (int)iTotal;
+
+				break;
+		}
+
+		return iRuns;
+	}
+
+	public string GetRcStr(string aId)
+	{
+		if(mRcMgr == null)
+		{
+			// The manager is built once and reused for every later lookup. A missing id gives null
+			// from GetString.
+			mRcMgr = new ResourceManager("doegui.doegui", this.GetType().Assembly);
+		}
+
+		return mRcMgr.GetString(aId);
+
+	}
+
+	//***********************************************************
+	//           Alarm while invalid data is entered.
+	//***********************************************************
+	public void ValueValidationMsgBox(string aCtrlName)
+	{
+		string str;
+
+		// The warning text is the resource prefix followed directly by the control name, with no
+		// separator added.
+		str = this.GetRcStr("Str_Invalid") + aCtrlName ;
+
+		
+		MessageBox.Show(str, this.GetRcStr("Str_Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+	}
+	
+	//***********************************************************
+	//           Control Alarm Message 
+	//***********************************************************
+	public void SetBlockAlarm(bool b)
+	{
+		mBlockAlarm = b;
+	}
+
+	public bool GetBlockAlarm()
+	{
+		return mBlockAlarm;
+	}
+
+	//***********************************************************
+	//           Layer Selection Method 
+	//***********************************************************
+	public void AddLyerId(int id)
+	{
+		// The list is created on the first add. Ids can be added more than once, and Remove takes
+		// out only one copy.
+		if (mSelectedLyerIds == null)
+			mSelectedLyerIds = new List<int>();
+			
+		mSelectedLyerIds.Add(id);
+	}
+
+	public void RemoveLyerId(int id)
+	{
+		if (mSelectedLyerIds != null)
+		{
+			mSelectedLyerIds.Remove(id);
+		}
+	}
+
+	public bool IsLyerSelected(int id)
+	{
+		if (mSelectedLyerIds != null)
+		{
+			return (mSelectedLyerIds.Contains(id));
+		}
+
+		// With no list yet, nothing counts as selected.
+		return false;
+
+	}
+
+	public void ClearSelectedLyerIds()
+	{
+		if (mSelectedLyerIds != null)
+		{
+			mSelectedLyerIds.Clear();
+		}
+	}
+
+	//***********************************************************
+	//           Edit criterion event
+	//***********************************************************
+
+	//---------------------------------------------------------------
+	// Get the unique criterion name, If the doc is invalid, the same name return.
+
+	public string GetUniqueCriterionName(string aName)
+	{
+		string attName,xPath;
+		int  iNum;
+		XmlNode node;
+		
+		if(mDoeDat == null || aName == null)
+			return aName;
+
+		iNum = 0;
+		attName = null;
+		node = null;
+
+		//try to search same name value and '_' +  integer value string.
+		do 
+		{
+			// The first try is the bare name, then name_1, name_2 and so on, until no "name"
+			// element anywhere in the document has that text.
+			if(iNum == 0)
+				attName = aName;
+			else
+				attName = aName + "_" + iNum.ToString();
+
+			// The name is quoted before it is placed in the XPath, so a quote in the name cannot
+			// break the expression.
+			xPath = "//" + "name" + "[.=" + XPathLiteral(attName) + "]";
+				
+			node = mDoeDat.SelectSingleNode(xPath);
+			
+			iNum++;
+
+		}while(node != null);
+		
+		return attName;
+	}
+
+	// Quote a value as an XPath string literal.
+	static string XPathLiteral(string s)
+	{
+		// Picks a quote the value does not contain. If both kinds of quote occur, the single
+		// quotes are split out through concat. Example: a'b"c becomes concat('a',"'",'b"c').
+		if (s.IndexOf('\'') < 0)
+			return "'" + s + "'";
+
+		if (s.IndexOf('"') < 0)
+			return "\"" + s + "\"";
+
+		return "concat('" + s.Replace("'", "',\"'\",'") + "')";
+	}
+	
+	//---------------------------------------------------------------
+	//Get the unique criterion id.If the id is used, some other id return.
+
+	public int GetUniqueCriterionId(int aId)
+	{
+		int iId;
+		XmlNode node;
+		string xPath;
+		
+		if(mDoeDat == null)
+			return aId;
+
+		iId = aId;
+		node = null;
+
+		do
+		{
+			// Ids are compared as text, and the id rises by one until no criterion uses it. The
+			// result is never below aId.
+			xPath = "//" + "criterion" + "[@" + "id" + "=" + "'"  + iId.ToString() + "'"  + "]";
+
+			node = mDoeDat.SelectSingleNode(xPath);
+			
+			if(node != null) 
+				iId++;
+		}
+		while(node != null);
+
+		return iId;
+	}
+
+	//---------------------------------------------------------------
+	//Get the unique criterion subid.If the id is used, some other id return.
+
+	public int GetUniqueCriterionSubId(int aSubId)
+	{
+		int iSubId;
+		XmlNode node;
+		string xPath;
+		
+		if(mDoeDat == null)
+			return aSubId;
+
+		iSubId = aSubId;
+		node = null;
+
+		do
+		{
+			// Same search as the id, but over the subid attribute only.
+			xPath = "//" + "criterion" + "[@" + "subid" + "=" + "'"  + iSubId.ToString() + "'"  + "]";
+
+			node = mDoeDat.SelectSingleNode(xPath);
+			
+			if(node != null) 
+				iSubId ++;
+		}
+		while(node != null);
+
+		return iSubId;
+	}
+}
+
+
+
+
+
+
+
+/*
+ * implementation of class CCriterionData
+ **************************************************************/
+
+public class CCriterionData
+{
+	//----------------------------------
+	protected string  mName;          // data name
+	protected int     mId;            // data id      
+	protected int     mSubId;         // data sub id
+	protected int     mRltId;         // id of relationship element 
+	protected int     mIndicatorType; // indicatorType
+	protected int     mIndicatorCmpt; // values index for relational operation
+	protected int     mSequence;      // sequence index
+	protected double  mWeight;              // weight of criterion
+	protected string  mWarpNodeList;        // output data nodes 
+	protected string  mAnchorPlaneName; //name of the anchor plane
+	protected int[]   mAnchorNodeList;      // anchor nodes for warpage
+	//----------------------------------
+	
+	public CCriterionData()
+	{
+		mName = "Untitled";
+		// The indicator type and component start at -1, apart from the 0-based values the XML
+		// readers return.
+		mId   = 0;
+		mSubId = 0;
+		mRltId = 0;
+		mIndicatorType = -1;
+		mIndicatorCmpt = -1;
+		
+		mSequence = 0;
+
+		mWeight   = 1.0;
+		
+		mWarpNodeList      = null;
+
+		mAnchorPlaneName = "Untitled";
+		mAnchorNodeList    = null;
+	}
+
+	public string GetIdStr()
+	{
+		return GetIdStr(mId, mSubId);
+	}
+
+	//Obtain the id string. ex idStr = (id + "_" + subid)
+
+	public static string GetIdStr(int id, int subid)
+	{
+		string idStr = null;
+
+		int n0 = id, n1 = subid;
+		idStr = n0.ToString() + "_" + n1.ToString();
+
+		return idStr;
+	}
+
+	// Obtain the value of the "id" attribute of a criterion node.
+
+	public static int GetCriterionId(XmlNode aCriterion)
+	{
+		string attValue = null;
+		int id = 0;
+		if (aCriterion != null)
+		{
+			if (aCriterion.Attributes["id"] != null)
+			{
+				attValue = aCriterion.Attributes["id"].Value;
+				if (attValue != null)
+				{
+					// Convert.ToInt32 throws on text that is not an integer.
+					id = Convert.ToInt32(attValue);
+				}
+			}
+		}
+		
+		return id;
+	}
+	// Obtain the value of the "id" attribute of a criterion node.
+
+	public static int GetCriterionSubId(XmlNode aCriterion)
+	{
+		string attValue = null;
+		int subid = 0;
+		if (aCriterion != null)
+		{
+			// This reads the "id" attribute, the same as GetCriterionId.
+			if (aCriterion.Attributes["id"] != null)
+			{
+				attValue = aCriterion.Attributes["id"].Value;
+				if (attValue != null)
+				{
+					subid = Convert.ToInt32(attValue);
+				}
+			}
+		}
+
+		return subid;
+	}
+
+	//Obtain the value of the nearest "when" attribute above a criterion node.
+	public static  int GetCriterionWhen(XmlNode aCriterion)
+	{
+		XmlNode      node;
+		string         attValue = null;
+		int    when  = 0;
+
+		if(aCriterion != null)
+		{
+			node = aCriterion.ParentNode;
+
+			// Walks up from the parent, so a "when" on the criterion itself is ignored. Without
+			// any such ancestor the result is 0.
+			while(node != null)
+			{
+				if(node.Attributes["when"] != null)
+					break;
+
+				node = node.ParentNode;
+			}
+
+			if(node != null)
+			{
+				attValue = node.Attributes["when"].Value;
+
+				if(attValue != null)
+				{
+					when = Convert.ToInt32(attValue);
+				}
+			}
+		}
+
+		return when;
+	}
+	
+	
+	// Obtain the values of the goal ("goal") attributes of a criterion node.
+	public static int GetCriterionGoal(XmlNode aCriterion)
+	{
+		string attValue = null;
+		
+		int goal = 0;
+
+		if (aCriterion != null)
+		{
+			if (aCriterion.Attributes["goal"] != null)
+			{
+				attValue = aCriterion.Attributes["goal"].Value;
+				if (attValue != null)
+				{
+					// Both missing values and unknown values map to 0, the same as "minimize".
+					if (String.Compare(attValue, "minimize") == 0)
+						goal = 0;
+					else if (String.Compare(attValue, "maximize") == 0)
+						goal = 1;
+				}
+			}
+		}
+
+		return goal;
+	}
+
+	// Obtain the value of the "type" attribute of a criterion node.
+	public static int GetCriterionWhat(XmlNode aCriterion)
+	{
+		string  attValue = null;
+
+		int      got = 0;
+	
+		if (aCriterion != null)
+		{
+			if (aCriterion.Attributes["type"] != null)
+			{
+				attValue = aCriterion.Attributes["type"].Value;
+				if (attValue != null)
+				{
+
+					// Codes 9 and 16 are never produced. Unknown or missing types map to 0, the
+					// same as "average".
+					if (String.Compare(attValue, "average") == 0)	   // average					
+						got = 0;					
+					else if (String.Compare(attValue, "minimum") == 0) // minimum
+						got = 1;
+					else if (String.Compare(attValue, "maximum") == 0)
+						got = 2;
+					else if (String.Compare(attValue, "range") == 0)
+						got = 3;
+					else if (String.Compare(attValue, "standard_deviation") == 0)
+						got = 4;
+					else if (String.Compare(attValue, "difference_btw_nodes") == 0)
+						got = 5;
+					else if (String.Compare(attValue, "distance_btw_nodes") == 0)
+						got = 6;
+					else if (String.Compare(attValue, "angle") == 0)
+						got = 7;
+					else if (String.Compare(attValue, "curvature") == 0)
+						got = 8;
+					else if (String.Compare(attValue, "average_abs") == 0)
+						got = 10;
+					else if (String.Compare(attValue, "minimum_abs") == 0)
+						got = 11;
+					else if (String.Compare(attValue, "maximum_abs") == 0)
+						got = 12;
+					else if (String.Compare(attValue, "range_abs") == 0)
+						got = 13;
+					else if (String.Compare(attValue, "standard_deviation_abs") == 0)
+						got = 14;
+					else if (String.Compare(attValue, "difference_btw_nodes_abs") == 0)
+						got = 15;
+					else if (String.Compare(attValue, "angle_abs") == 0)
+						got = 17;
+				}
+			}
+		}
+		
+		return got;
+	}
+
+	// Obtain the value of the "component" attribute of a criterion node.
+	public static int GetCriterionWhatCmptIndex(XmlNode aCriterion)
+	{
+		string   attValue = null;
+
+		int      got = 0;
+	
+		if (aCriterion != null)
+		{
+			if (aCriterion.Attributes["component"] != null)
+			{
+				attValue = aCriterion.Attributes["component"].Value;
+				if (attValue != null)
+				{
+					// These are independent ifs, not an else chain. Unknown values stay 0, the
+					// same as "norm".
+					if (String.Compare(attValue, "norm") == 0)
+						got = 0;
+					if (String.Compare(attValue, "X") == 0)
+						got = 1;
+					if (String.Compare(attValue, "Y") == 0)
+						got = 2;
+					if (String.Compare(attValue, "Z") == 0)
+						got = 3;
+
+				}
+			}
+		}
+
+		return got;
+	}
+
+	//**********************************
+	public void SetName(string aName)
+	{
+		mName = aName;
+	}
+	
+	public string GetName()
+	{
+		return mName;
+	}
+	//**********************************
+	public void SetId(int a)
+	{
+		mId = a;
+	}
+	
+	public int GetId()
+	{
+		return mId;
+	}
+	//**********************************
+	public void SetSubId(int a)
+	{
+		mSubId = a;
+	}
+	public int GetSubId()
+	{
+		return mSubId;
+	}
+	//**********************************
+	public void SetRltId(int a)
+	{
+		mRltId = a;
+	}
+	public int GetRltId()
+	{
+		return mRltId;
+	}
+	//**********************************
+	public void SetIndicatorType(int a)
+	{
+		mIndicatorType = a;
+	}
+	public int GetIndicatorType()
+	{
+		return mIndicatorType;
+	}
+	//**********************************
+	public void SetIndicatorCmpt(int a)
+	{
+		mIndicatorCmpt = a;
+	}
+	public int GetIndicatorCmpt()
+	{
+		return mIndicatorCmpt;
+	}
+
+	//**********************************
+	public void SetSequence(int a)
+	{
+		mSequence = a;
+	}
+	public int GetSequence()
+	{
+		return mSequence;
+	}
+	//**********************************
+	public void SetWeight(double a)
+	{
+		mWeight = a;
+	}
+	public double GetWeight()
+	{
+		return mWeight;
+	}
+	//**********************************
+
+	public string GetWarpNodeList()
+	{
+		return mWarpNodeList;
+	}
+	public void SetWarpNodeList(string lList)
+	{
+		mWarpNodeList = lList;
+	}
+	
+	public string GetAnchorPlaneName()
+	{
+		return mAnchorPlaneName ;
+	}
+	public void SetAnchorPlaneName(string aName)
+	{
+		mAnchorPlaneName = aName;
+	}
+
+
+	public int[] GetAnchorNodeList()
+	{
+		return mAnchorNodeList;
+	}
+	public void SetAnchorNodeList(int[] lList)
+	{
+		mAnchorNodeList = lList;
+	}
+
+	public string GetAnchorNodeListStr()
+	{
+		string str;
+		str = "";
+
+		if(mAnchorNodeList != null)
+		{
+			for(int i=0; i<mAnchorNodeList.Length; i++)
+			{
+				// Node ids are separated by single spaces. A null list gives an empty string.
+				if(i>0)
+					str += " ";
+
+				str += mAnchorNodeList[i].ToString();
+			}
+		}
+
+		return str;
+	}
+}
+
+
+/*
+ * implementaion of class CFactorData
+ **************************************************************/
+
+public class CFactorData
+{
+	//--------------------------------
+	protected int     mTsetId;
+	protected int     mTsetSubId;
+	protected int     mTcodId;
+
+	protected int     mFactorIndex;
+	protected int     mCmptIndex;
+
+	protected int     mCmptCount;
+
+	protected int     mDeltaType;
+	protected double[]  mEntList;
+	protected bool    mChecked;
+
+	//--------------------------------
+	
+	//--------------------------------
+	protected string  mFactorName;
+	//--------------------------------
+	
+	//--------------------------------
+	protected double [,] mMin; 
+	protected double [,] mMax;
+	//--------------------------------
+	
+	//--------------------------------
+	protected XmlNode  mTcodNode;
+	//--------------------------------
+	
+	//
+	public CFactorData(XmlNode a)
+	{
+		mTcodNode     = a;
+		
+		mChecked      = false;
+		mFactorIndex  = 0;
+		mFactorName   = "";
+
+		mCmptCount    =  1;
+		
+		// A single cell until SetNumberOfPts sizes the arrays. GetMin and GetMax always use cell
+		// [0,0].
+		mMin          = new double[1,1]; 
+		mMax          = new double[1,1];
+
+		mDeltaType    = 0;
+		mEntList      = null;
+	}
+
+	//Obtain the id string. ex idStr = (id + "_" + subid)
+
+	public string GetIdStr()
+	{
+		return GetName();
+	}
+
+	
+	public bool Verify()
+	{
+		int   iCmpt, iPt, n;
+		double max, min, sum, ptMax, ptMin;
+		int tcodid = this.GetTcodId();
+		
+		
+		iCmpt = GetCmptIndex();
+		
+		n = GetNumberOfPts();
+
+		// Only component index 0 or 1 is accepted, and a factor needs at least one point and a
+		// positive tcod id.
+		if(n <= 0 || (iCmpt != 0 && iCmpt != 1) || tcodid <= 0)
+			return false;
+
+		sum = 0;	 
+		max = 0;
+		min = 0;
+
+
+		for(iPt=0; iPt<n; iPt++)
+		{
+			ptMin   = GetPointMin(iPt, iCmpt);
+			
+			ptMax   = GetPointMax(iPt, iCmpt);
+
+			if(iPt == 0)
+			{
+				min       = ptMin;
+				max       = ptMax;
+
+				// sum ends as the widest single point range, not a total. The factor is rejected
+				// unless some point has max above min and the overall min is below the overall
+				// max.
+				sum       = ptMax - ptMin;
+			}
+			else
+			{
+				if(min > ptMin)
+					min = ptMin;
+
+				if(max < ptMax)
+					max = ptMax;
+			
+				if(sum < (ptMax - ptMin))
+					sum = ptMax - ptMin;
+			}
+		}
+
+
+		if(sum <= 0 || min >= max)
+			return false;
+		
+		// This tcod id also requires a non-empty entity list to pass.
+		if (this.GetTcodId() == 70170)
+		{
+			double[] entList;
+			
+			entList = this.GetEntList();
+
+			if (entList == null || entList.Length <= 0)
+				return false;
+		}
+
+		return true;
+	}
+
+
+	//**************************************************************
+	//***     Get the dom node of tcod element
+	//**************************************************************
+	
+	//------------------------------------------
+	public XmlNode GetTcodNode()
+	{
+		return mTcodNode;
+	}
+	//------------------------------------------
+	public void SetTcodNode(XmlNode node)
+	{
+		mTcodNode = node;
+	}
+
+
+	//------------------------------------------
+	public static string GetName(XmlNode aNode)
+	{
+		XmlNode nd = null;
+		if(aNode == null)
+			goto Failure;
+
+		//..............................
+		// For yield value data, returns its name.
+
+		if(aNode.Name == "value" && GetNumberOfCmpts(aNode) == 2)
+			return CDoeUtils.GetAttribute(aNode, "symbol");
+		
+		//..............................
+		
+		nd = aNode;
+		if(aNode.Name == "value")
+			nd = aNode.ParentNode;
+
+
+		if(nd.Name != "tcod")
+			goto Failure;
+
+		// A tcod with no parent is treated as not belonging to a document, so no name is given.
+		if(nd.ParentNode == null)
+			goto Failure;
+
+
+		return CDoeUtils.GetAttribute(nd, "name");
+
+Failure:
+
+		return null;
+	}
+	//------------------------------------------
+	public string GetName()
+	{
+		return mFactorName;
+	}
+	//------------------------------------------
+	public void SetName(string s)
+	{
+		mFactorName = s;
+	}
+
+	//------------------------------------------
+	public static int GetTsetId(XmlNode xNode)
+	{
+		string attName = null;
+
+		if(xNode == null)
+			goto NotAvailable;
+
+
+		// For a tcod the tset is its parent. For a value node it is the grandparent.
+		if(xNode.Name == "tcod")
+			attName = CDoeUtils.GetAttribute(xNode.ParentNode, "tsetid"); //get  the value of "tsetid" attribute of tset element
+		else if(xNode.Name == "value")
+		{
+			if(xNode.ParentNode != null)
+				attName = CDoeUtils.GetAttribute(xNode.ParentNode.ParentNode, "tsetid");
+		}
+
+		if(attName != null && attName.Trim() != "")
+			return Convert.ToInt32(attName);
+
+NotAvailable: 
+		return 0;
+	}
+	//------------------------------------------
+	public int GetTsetId()
+	{
+		return mTsetId;
+	}
+	//------------------------------------------
+	public int GetTsetSubId()
+	{
+		return mTsetSubId;
+	}
+	//------------------------------------------
+	public static int GetTcodId(XmlNode xNode)
+	{
+		string attName = null;
+
+		if(xNode == null)
+			goto NotAvailable;
+
+
+		if(xNode.Name == "tcod")
+			attName = CDoeUtils.GetAttribute(xNode, "tcodid"); //get  the value of "tcodid" attribute of tcod element
+		else if(xNode.Name == "value")
+		{
+			attName = CDoeUtils.GetAttribute(xNode.ParentNode, "tcodid");
+		}
+
+		if(attName != null && attName.Trim() != "")
+			return Convert.ToInt32(attName);
+
+NotAvailable: 
+		return 0;
+	}
+	//------------------------------------------
+	public int GetTcodId()
+	{
+		return mTcodId;
+	}
+	//------------------------------------------
+	public void SetIds(int aTsetId, int aTsetSubId, int aTcodId)
+	{
+		mTsetId  = aTsetId;
+		mTsetSubId = aTsetSubId;
+		mTcodId  = aTcodId;
+	}
+
+	//------------------------------------------
+	public static int GetNumberOfCmpts(XmlNode xNode)
+	{
+		string count = null;
+
+		if(xNode == null)
+			goto NotAvailable;
+
+
+		if(xNode.Name == "tcod")
+			count = CDoeUtils.GetAttribute(xNode, "ncmpts"); //get the value of ncmpts attribute of tcod element
+		else if(xNode.Name == "value")
+		{
+			count = CDoeUtils.GetAttribute(xNode.ParentNode, "ncmpts"); //get the value of ncmpts attribute of the parent tcod element
+		}
+
+		if(count != null && count.Trim() != "")
+			return Convert.ToInt32(count);
+
+NotAvailable: 
+		return 0;
+	}
+	//------------------------------------------
+	public int GetNumberOfCmpts()
+	{
+		return mCmptCount;
+	}
+	//------------------------------------------
+	public void SetNumberOfCmpts(int n)
+	{
+		mCmptCount = n;
+	}
+
+	//------------------------------------------
+	public int GetCmptIndex()
+	{
+		return mCmptIndex;
+	}
+	//------------------------------------------
+	public void SetCmptIndex(int  i)
+	{
+		mCmptIndex = i;
+	}
+	//------------------------------------------
+	public int GetFactorIndex()
+	{
+		return mFactorIndex;
+	}
+	//------------------------------------------
+	public void SetFactorIndex(int i)
+	{
+		mFactorIndex = i;
+	}
+	//------------------------------------------
+	public int GetDeltaType()
+	{
+		return mDeltaType;
+	}
+	//------------------------------------------
+	public void SetDeltaType(int i)
+	{
+		mDeltaType = i;
+	}
+	//------------------------------------------
+	public bool GetChecked()
+	{
+		return mChecked;
+	}
+	//------------------------------------------
+	public void SetChecked(bool b)
+	{
+		mChecked = b;
+	}
+	//------------------------------------------
+	public double[] GetEntList()
+	{
+		return mEntList;
+	}
+	//------------------------------------------
+	public void SetEntList(double[] aList)
+	{
+		mEntList = aList;
+	}
+	//------------------------------------------
+	public double GetMin()
+	{
+		return mMin[0,0];
+	}
+	//------------------------------------------
+	public void SetMin(double d)
+	{
+		mMin[0, 0] = d;
+	}
+	//------------------------------------------
+	public double GetMax()
+	{
+		return mMax[0, 0];
+	}
+	//------------------------------------------
+	public void SetMax(double d)
+	{
+		mMax[0, 0] = d;
+	}
+	
+	//------------------------------------------
+	public void SetNumberOfPts(int nPts)
+	{
+		// Non-positive counts keep the existing arrays and their values. A positive count replaces
+		// both arrays, discarding all earlier point limits.
+		if (nPts > 0)
+		{
+			mMin = new double[nPts, 2];
+			mMax = new double[nPts, 2];
+		}
+		
+	}
+
+	public int GetNumberOfPts()
+	{
+		// Arrays are always allocated with two columns by SetNumberOfPts, so half the element
+		// count is the row count. The initial 1x1 arrays give 0 here, which Verify rejects.
+		int n = mMax.Length/2;
+
+		return n;
+	}
+
+
+	//------------------------------------------
+	public void SetPointMin(int iPt, int iCmpt, double d)
+	{
+		// The guard scales the row by mCmptCount against the total element count, so it is not a
+		// tight bound on the column. An iCmpt of 2 or more still throws.
+		if(iPt >= 0 && iPt*mCmptCount < mMin.Length)
+			mMin[iPt, iCmpt] = d;
+	}
+
+	//------------------------------------------
+	public double GetPointMin(int iPt, int iCmpt)
+	{
+		double d = 0;
+
+		// Out of range rows read as 0 instead of throwing.
+		if(iPt >= 0 && iPt*mCmptCount < mMin.Length)
+			d = mMin[iPt, iCmpt];
+		
+		return d;
+	}
+
+	//------------------------------------------
+	public void SetPointMax(int iPt, int iCmpt, double d)
+	{
+		if(iPt >= 0 && iPt*mCmptCount < mMax.Length)
+			mMax[iPt, iCmpt]= d;
+	}
+
+	//------------------------------------------
+	public double GetPointMax(int iPt, int iCmpt)
+	{
+		double d = 0;
+
+		if(iPt >= 0 && iPt*mCmptCount < mMax.Length)
+			d = mMax[iPt, iCmpt];
+		
+		return d;
+	}
+
+	//============================================
+	public bool IsMinMaxSymmetric()
+	{
+		int   i, n, deltaType;
+		bool  bAsSymmetric = true;
+		double[] entList = null;
+		double max, min, referencePoints;
+
+		//+++++++++++++++++
+		IntPtr tsetDoc = CDoeUtils.doeFindTset(mTsetId, mTsetSubId);
+
+		// With no tset found or no values, the result stays true, so unavailable reference data
+		// never marks a factor asymmetric.
+		if (tsetDoc == IntPtr.Zero) 
+			goto NothingDone;
+		//+++++++++++++++++
+
+		entList = CDoeUtils.GetTcodValues(tsetDoc, mTcodId);
+		
+		if (entList == null)
+			goto NothingDone;
+		
+		// entList holds mCmptCount values per point, so n counts points. Values are read at
+		// i*mCmptCount + component, and mMin/mMax must have at least n rows or the indexing
+		// throws.
+		n = entList.Length/mCmptCount;
+
+		for(i=0; i<n; i++)
+		{
+			deltaType = this.mDeltaType;
+			// Only one and two component data are checked. Any other count leaves bAsSymmetric
+			// true.
+			switch(mCmptCount)
+			{
+				case 1: 	// dval
+					min   = this.mMin[i, this.mCmptIndex];
+					max   = this.mMax[i, this.mCmptIndex];
+					referencePoints = entList[i*mCmptCount + mCmptIndex];
+					
+					bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+														   min,
+														   max,
+														   deltaType);
+					if(bAsSymmetric == false) 
+						goto NothingDone;
+					
+					break;
+				case 2: 	// yield value data 
+					// Component index 2 on two-component data checks both components of each
+					// point. The first asymmetric one stops the scan and returns false.
+					if(mCmptIndex == 2)
+					{
+						min   = this.mMin[i, 0];
+						max   = this.mMax[i, 0];
+						referencePoints = entList[i*mCmptCount];
+						
+						bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+															   min,
+															   max,
+															   deltaType);
+						if(bAsSymmetric == false) 
+							goto NothingDone;
+						
+						min   = this.mMin[i, 1];
+						max   = this.mMax[i, 1];
+						referencePoints = entList[i*mCmptCount+1];
+						
+						bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+															   min,
+															   max,
+															   deltaType);
+						if(bAsSymmetric == false) 
+							goto NothingDone;
+						
+					}
+					else
+					{
+						min   = this.mMin[i, mCmptIndex];
+						max   = this.mMax[i, mCmptIndex];
+						referencePoints = entList[i*mCmptCount + mCmptIndex];
+						
+						bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+															   min,
+															   max,
+															   deltaType);
+						if(bAsSymmetric == false) 
+							goto NothingDone;
+					}
+					
+					break;
+			}
+		}
+
+NothingDone:
+		
+		return bAsSymmetric;
+	}
+		
+	//------------------------------------------ 
+	public static bool QualifiedFactorNode(XmlNode xNode)
+	{
+		int count;
+
+		if(xNode == null)
+			goto NotAvailable;
+
+		count = GetNumberOfCmpts(xNode);
+		
+		// A tcod qualifies only with one component, and a value node only with two.
+		if(xNode.Name == "tcod" && count == 1)
+			return true;
+		else if(xNode.Name == "value" && count == 2)  // yield value data 
+			return true;
+
+NotAvailable: 
+		return false;
+	}
+	//------------------------------------------
+}

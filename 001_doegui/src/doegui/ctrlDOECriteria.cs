@@ -1,0 +1,1402 @@
+#region
+
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+
+#endregion
+
+namespace doegui
+{
+    /// <summary>
+    /// Summary description for ctrlDOECriteria.
+    /// </summary>
+    public partial class ctrlDOECriteria : UserControl
+    {
+        /// <summary>
+        /// Node currently shown in the detail panels; set to null after a new criterion is inserted
+        /// so the next selection is not treated as a change from an earlier node.
+        /// </summary>
+        private TreeNode mCurSelectedNode;
+        private CMainDoc mDoc;
+
+        private Panel panel2;
+        private Panel panel1;
+        private panelRltCriteria panelRlt;
+        private panelMsgCriteria panelMsg;
+        private panelWarpCriteria panelWarp;
+
+        protected int mRltPanelHeight;
+        protected int mMsgPanelHeight;
+        protected int mWarpPanelHeight;
+        /// <summary>
+        /// Criterion id to select once the tree is built; -1 means none. AddCriterionNode compares
+        /// it against each criterion's id attribute.
+        /// </summary>
+        protected int mIniSelCriterionId;
+        protected TreeNode mIniSelCriterionNode;
+        /// <summary>
+        /// Maps the id string from CCriterionData.GetIdStr(id, subid) to CCriterionData. When it is
+        /// null, no criterion starts out checked and renames are not stored in it.
+        /// </summary>
+        protected Hashtable mId2Data;
+        private SplitContainer splitContainer1;
+        private TreeView treeViewCriteria;
+        private Panel panelBottom;
+        private Label lblDescription;
+        private Panel panelTop;
+        private Label lblTitle;
+        private Container components;
+
+        public ctrlDOECriteria(CMainDoc aDoc)
+        {
+            mDoc = aDoc;
+
+            // If anything in the setup throws, the finally block disposes the partly built control
+            // and the exception still reaches the caller.
+            bool bConstructed = false;
+            try
+            {
+                InitializeComponent();
+
+                // Owner drawing is needed so that treeViewCriteria_DrawNode can paint the "new
+                // criterion" entry itself. Every other node goes back to the default drawing.
+                treeViewCriteria.DrawMode = TreeViewDrawMode.OwnerDrawAll;
+
+                // All three detail panels fill panel1 and overlap one another. Only the message
+                // panel starts out hidden, so which panel is seen depends on the Visible flags set
+                // elsewhere. The heights are saved before Dock is set to Fill, because Fill
+                // changes them.
+                panelRlt = new panelRltCriteria(mDoc);
+                mRltPanelHeight = panelRlt.Height;
+                panel1.Controls.Add(panelRlt);
+                panelRlt.Dock = DockStyle.Fill;
+                Point panelRltLocation = new Point(0, 0);
+                panelRlt.Location = panelRltLocation;
+                panelRlt.Name = "panelRlt";
+                panelRlt.TabIndex = 0;
+
+                panelMsg = new panelMsgCriteria(mDoc);
+                panelMsg.Visible = false;
+                mMsgPanelHeight = panelMsg.Height;
+                panel1.Controls.Add(panelMsg);
+                panelMsg.Dock = DockStyle.Fill;
+                Point panelMsgLocation = new Point(0, 0);
+                panelMsg.Location = panelMsgLocation;
+                panelMsg.Name = "panelMsg";
+                panelMsg.TabIndex = 0;
+
+                panelWarp = new panelWarpCriteria(mDoc);
+                mWarpPanelHeight = panelWarp.Height;
+                panel1.Controls.Add(panelWarp);
+                panelWarp.Dock = DockStyle.Fill;
+                Point panelWarpLocation = new Point(0, 0);
+                panelWarp.Location = panelWarpLocation;
+                panelWarp.Name = "panelWarp";
+                panelWarp.TabIndex = 0;
+
+                mIniSelCriterionId = -1;
+                mIniSelCriterionNode = null;
+                mId2Data = null;
+                bConstructed = true;
+            }
+            finally
+            {
+                if (!bConstructed)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the XML of the index-th checked criterion, counting in tree order. Only
+        /// grandchildren of the first root node are counted, so criteria inside groups (one level
+        /// deeper) and criteria under other roots are skipped. Example: with checked leaves A, B,
+        /// C, index 1 gives B. An index outside 0..GetNumberOfCriteria()-1 gives null.
+        /// </summary>
+        public XmlNode GetCriteriaData(int index)
+        {
+            IEnumerator myEnumerator;
+
+            XmlNode xSelectedCriterion = null;
+
+            int count;
+
+            TreeNode lowestLevel, firstLevel, lowestLevelParent = null;
+
+            // The count checked here comes from GetNumberOfCriteria, not from the walk below. If
+            // the two disagree, the loop ends without a match and the method returns null.
+            if (index < 0 || index >= GetNumberOfCriteria())
+            {
+                return null;
+            }
+
+            try
+            {
+                count = 0;
+                // Nodes[0] throws when the tree is empty. The catch block then shows the message,
+                // and the method returns null.
+                firstLevel = treeViewCriteria.Nodes[0];
+
+                if (firstLevel != null)
+                {
+                    myEnumerator = firstLevel.Nodes.GetEnumerator();
+                    while (myEnumerator.MoveNext())
+                    {
+                        lowestLevelParent = (TreeNode) myEnumerator.Current;
+
+                        IEnumerator subEnumerator = lowestLevelParent.Nodes.GetEnumerator();
+                        while (subEnumerator.MoveNext())
+                        {
+                            lowestLevel = (TreeNode) subEnumerator.Current;
+
+                            if (lowestLevel.Checked)
+                            {
+                                if (count == index)
+                                {
+                                    xSelectedCriterion = (XmlNode) lowestLevel.Tag;
+                                    // This break only leaves the inner loop. The check after the
+                                    // inner loop ends the outer loop as well.
+                                    break;
+                                }
+                                else
+                                {
+                                    count += 1;
+                                }
+                            }
+                        }
+
+                        if (xSelectedCriterion != null)
+                        {
+                            break;
+                        }
+                    }
+                }
+            }
+            catch (XmlException xe)
+            {
+                MessageBox.Show(xe.Message);
+            }
+            catch (Exception ge)
+            {
+                MessageBox.Show(ge.Message);
+            }
+
+            return xSelectedCriterion;
+        }
+
+        /// <summary>
+        /// Walks the whole subtree depth-first. Each checked criterion is passed to
+        /// SaveCriterionTcod. For every criterion, checked or not, its XML parent is recorded in
+        /// aCriteriaParents. The first criterion met under a given parent becomes the value, and
+        /// later ones are ignored. aCriteriaParents must not be null whenever a criterion is
+        /// reached. A null tProcess starts the walk at the tree roots.
+        /// </summary>
+        public void SaveCriteriaInUdm(ArrayList aSavedCriteria, Hashtable aCriteriaParents, TreeNode tProcess)
+        {
+            XmlNode xSelectedCriteria = null;
+
+            TreeNode tNode;
+
+            TreeNodeCollection tNodes;
+
+            IEnumerator myEnumerator;
+
+            if (aSavedCriteria == null)
+            {
+                return;
+            }
+
+            try
+            {
+                if (tProcess == null)
+                {
+                    tNodes = treeViewCriteria.Nodes;
+                }
+                else
+                {
+                    tNodes = tProcess.Nodes;
+                }
+
+                myEnumerator = tNodes.GetEnumerator();
+
+                while (myEnumerator.MoveNext())
+                {
+                    tNode = (TreeNode) myEnumerator.Current;
+
+                    xSelectedCriteria = tNode.Tag as XmlNode;
+                    if (xSelectedCriteria != null &&
+                        xSelectedCriteria.Name == "criterion")
+                    {
+                        if (tNode.Checked)
+                        {
+                            this.SaveCriterionTcod(aSavedCriteria, xSelectedCriteria);
+                        }
+
+                        if (xSelectedCriteria.ParentNode != null)
+                        {
+                            if (!aCriteriaParents.Contains(xSelectedCriteria.ParentNode))
+                            {
+                                aCriteriaParents.Add(xSelectedCriteria.ParentNode, xSelectedCriteria);
+                            }
+                        }
+                    }
+
+                    // The recursion also goes into criterion nodes, which covers any children hung
+                    // beneath a criterion.
+                    SaveCriteriaInUdm(aSavedCriteria, aCriteriaParents, tNode);
+                }
+            }
+            catch (XmlException xe)
+            {
+                MessageBox.Show(xe.Message);
+            }
+            catch (Exception ge)
+            {
+                MessageBox.Show(ge.Message);
+            }
+        }
+
+        /// <summary>
+        /// Marks xCriterion as checked="1" and copies its analysis name from the nearest ancestor
+        /// "process" element. It then imports a deep copy into the factors document and appends it
+        /// under xSelectedCriteria. If there is no process ancestor, only the checked flag changes
+        /// and nothing is copied.
+        /// </summary>
+        protected void SaveCriterion(XmlNode xSelectedCriteria, XmlNode xCriterion)
+        {
+            XmlNode xProcessNode, xTemp, xCriterion2;
+
+            xProcessNode = null;
+            xTemp = null;
+            xCriterion2 = null;
+
+            if (xSelectedCriteria == null || xCriterion == null)
+            {
+                return;
+            }
+            try
+            {
+                if (xCriterion.Name != "criterion")
+                {
+                    return;
+                }
+
+                XmlAttribute a;
+                
+                // The source XML node is changed in place before it is imported, so the tree's own
+                // XML ends up marked checked as well.
+                if (xCriterion.Attributes["checked"] == null)
+                {
+                    a = xCriterion.OwnerDocument.CreateAttribute("checked");
+                    a.Value = "1";
+                    xCriterion.Attributes.Append(a);
+                }
+                else
+                {
+                    xCriterion.Attributes["checked"].Value = "1";
+                }
+                xProcessNode = null;
+
+                xTemp = xCriterion;
+                while (xProcessNode == null && xTemp.ParentNode != null)
+                {
+                    xTemp = xTemp.ParentNode;
+                    if (xTemp.Name == "process")
+                    {
+                        xProcessNode = xTemp;
+                        break;
+                    }
+                }
+                if (xProcessNode != null)
+                {
+                    XmlAttribute xAttrAnalysis = xProcessNode.Attributes["anal"];
+
+                    if ( xAttrAnalysis != null)
+                    {
+                        // If the criterion already has an "anal" attribute, Append replaces it
+                        // rather than adding a second one.
+                        XmlAttribute xAtrTemp = xCriterion.OwnerDocument.CreateAttribute("anal");
+                        xAtrTemp.Value = xAttrAnalysis.Value;
+                        xCriterion.Attributes.Append(xAtrTemp);
+                    }
+                    
+                    // ImportNode is required because xSelectedCriteria belongs to another
+                    // XmlDocument. Appending a node from a different document throws.
+                    xCriterion2 = mDoc.GetXmlFactors().ImportNode(xCriterion, true);
+                    if (xCriterion2 != null)
+                    {
+                        xSelectedCriteria.AppendChild(xCriterion2);
+                    }
+                }
+            }
+            catch (XmlException xe)
+            {
+                MessageBox.Show(xe.Message);
+            }
+            catch (Exception ge)
+            {
+                MessageBox.Show(ge.Message);
+            }
+        }
+
+        /// <summary>
+        /// Clears the check on every non-criterion ancestor, all the way to the root, so a group or
+        /// process never stays checked while one of its criteria is cleared. Criterion ancestors
+        /// keep their state. The recursion continues past them either way.
+        /// </summary>
+        protected void UnCheckAllParents(TreeNode tNode)
+        {
+            TreeNode tParentNode = null;
+
+            XmlNode xParentNode = null;
+
+            if (tNode == null)
+            {
+                return;
+            }
+
+            tParentNode = tNode.Parent;
+
+            if (tParentNode != null)
+            {
+                xParentNode = (XmlNode) tParentNode.Tag;
+
+                if (xParentNode == null || xParentNode.Name != "criterion")
+                {
+                    if (tParentNode.Checked)
+                    {
+                        tParentNode.Checked = false;
+                    }
+                }
+                UnCheckAllParents(tParentNode);
+            }
+        }
+
+        /// <summary>
+        /// Sets the check on every descendant of tNode, or on the whole tree when tNode is null.
+        /// Template criteria (template &gt; 0) are never changed, so the "new criterion" entries
+        /// stay unchecked. The recursion does not go below criterion nodes.
+        /// </summary>
+        protected void CheckAllChildren(TreeNode tNode, bool bChecked)
+        {
+            TreeNode tChildNodeNode;
+
+            TreeNodeCollection tNodes;
+
+            IEnumerator myEnumerator;
+
+            XmlNode xChildNodeNode;
+
+            myEnumerator = null;
+            tChildNodeNode = null;
+            xChildNodeNode = null;
+
+            if (tNode == null)
+            {
+                tNodes = treeViewCriteria.Nodes;
+            }
+            else
+            {
+                tNodes = tNode.Nodes;
+            }
+
+            if (tNodes != null)
+            {
+                myEnumerator = tNodes.GetEnumerator();
+
+                while (myEnumerator.MoveNext())
+                {
+                    tChildNodeNode = (TreeNode) myEnumerator.Current;
+
+                    if (tChildNodeNode.Tag != null && ((XmlNode) tChildNodeNode.Tag).Name == "criterion")
+                    {
+                        bool bIsTemplateCriterion = false;
+                        xChildNodeNode = (XmlNode) tChildNodeNode.Tag;
+                        if (xChildNodeNode != null && xChildNodeNode.Attributes["template"] != null)
+                        {
+                            // Convert.ToInt32 throws on a template value that is not numeric.
+                            // AfterCheck has no catch, so the exception escapes from the event
+                            // handler.
+                            int compareSample = Convert.ToInt32(xChildNodeNode.Attributes["template"].Value);
+                            bIsTemplateCriterion = compareSample > 0 ? true : false;
+                        }
+                        if (bIsTemplateCriterion == false)
+                        {
+                            if (tChildNodeNode.Checked != bChecked)
+                            {
+                                tChildNodeNode.Checked = bChecked;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        if (tChildNodeNode.Checked != bChecked)
+                        {
+                            tChildNodeNode.Checked = bChecked;
+                        }
+                        CheckAllChildren(tChildNodeNode, bChecked);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the id attribute of xNode as aRltId if it has a "result" child. Otherwise, when
+        /// no positive result id was found, it returns the same id as aMsgId if there is a
+        /// "message" child. Both ids are read from xNode itself, not from the child. -1 means not
+        /// found.
+        /// </summary>
+        protected void GetRltMsgIds(XmlNode xNode, out int aRltId, out int aMsgId)
+        {
+            string idStr, aIdStr;
+
+            XmlNode xResult = null;
+
+            aIdStr = null;
+            idStr = null;
+
+            aRltId = -1;
+            aMsgId = -1;
+
+            xResult = CDoeUtils.GetChildNode(xNode, "result");
+            if (xResult != null)
+            {
+                idStr = CDoeUtils.GetAttribute(xNode, "id");
+                if (idStr != null && idStr.Length > 0)
+                {
+                    aRltId = Convert.ToInt32(idStr);
+                }
+            }
+            if (aRltId <= 0)
+            {
+                xResult = CDoeUtils.GetChildNode(xNode, "message");
+                if (xResult != null)
+                {
+                    aIdStr = CDoeUtils.GetAttribute(xNode, "id");
+                    if (aIdStr != null && aIdStr.Length > 0)
+                    {
+                        aMsgId = Convert.ToInt32(aIdStr);
+                    }
+                }
+            }
+        }
+
+        // This does the actual creation of the node and adds it to the list
+        protected TreeNode AddCriterionNode(XmlNode xCriterion, TreeNode tParentNode, string aNodeName)
+        {
+            XmlAttribute tCriterionAttr;
+
+            CCriterionData tCriterionData;
+
+            string nameStr = null;
+
+            TreeNode tNewNode;
+
+            int nCriterionSubId;
+
+            int nCriterionId;
+
+            int nTemplateId;
+
+            XmlNode xTemp;
+
+            string idTreeStr;
+
+            XmlNode xName;
+
+            tCriterionAttr = null;
+
+            if (xCriterion == null || tParentNode == null)
+            {
+                return null;
+            }
+
+            if (xCriterion.Name != "criterion")
+            {
+                return null;
+            }
+
+            nameStr = aNodeName;
+            if (nameStr == null)
+            {
+                xName = CDoeUtils.GetChildNode(xCriterion, "name");
+                if (xName != null)
+                {
+                    nameStr = xName.InnerText;
+                }
+                else
+                {
+                    nameStr = "Untitled";
+                }
+            }
+
+            nCriterionId = 0;
+            tCriterionAttr = xCriterion.Attributes["id"];
+            if (tCriterionAttr != null && tCriterionAttr.Value != null && tCriterionAttr.Value.Length > 0)
+            {
+                nCriterionId = Convert.ToInt32(tCriterionAttr.Value);
+            }
+
+            nCriterionSubId = 0;
+            tCriterionAttr = xCriterion.Attributes["subid"];
+            if (tCriterionAttr != null && tCriterionAttr.Value != null && tCriterionAttr.Value.Length > 0)
+            {
+                nCriterionSubId = Convert.ToInt32(tCriterionAttr.Value);
+            }
+
+            nTemplateId = 0;
+            tCriterionAttr = xCriterion.Attributes["template"];
+            if (tCriterionAttr != null && tCriterionAttr.Value != null && tCriterionAttr.Value.Length > 0)
+            {
+                // A template with no positive subid is the plain "new criterion" entry. It is
+                // added with only its XML attached: no stored data, no initial selection, no
+                // check.
+                if (nCriterionSubId <= 0)
+                {
+                    tNewNode = tParentNode.Nodes.Add(nameStr);
+                    tNewNode.Tag = xCriterion;
+                    return null;
+                }
+                else
+                {
+                    nTemplateId = Convert.ToInt32(tCriterionAttr.Value);
+                }
+            }
+
+            idTreeStr = CCriterionData.GetIdStr(nCriterionId, nCriterionSubId);
+
+            tCriterionData = null;
+            if (mId2Data != null && mId2Data.Contains(idTreeStr))
+            {
+                tCriterionData = (CCriterionData) mId2Data[idTreeStr];
+            }
+
+            // Here we create the node's final name
+            if (tCriterionData != null && nTemplateId <= 0)
+            {
+                nameStr = tCriterionData.GetName();
+            }
+
+            // Here we create the new node
+            tNewNode = tParentNode.Nodes.Add(nameStr);
+            tNewNode.Tag = xCriterion;
+
+            // Here we save the id, so that we can select this node later
+            if (mIniSelCriterionId == nCriterionId)
+            {
+                mIniSelCriterionNode = tNewNode;
+            }
+
+            // A criterion starts out checked only when it is not a template and has stored data.
+            // Setting Checked here raises AfterCheck. That handler returns at once while
+            // Module1.nt is true, which AddNodes ensures.
+            tNewNode.Checked = nTemplateId <= 0 && tCriterionData != null ? true : false;
+            if (tNewNode.Checked)
+            {
+                double crit_weight = tCriterionData.GetWeight();
+                // This assumes a checked criterion already has "weight" and, if it has an
+                // anchor_plane, a "name" attribute there. A missing attribute throws a
+                // NullReferenceException, which the caller's catch block shows.
+                xCriterion.Attributes["weight"].Value = crit_weight.ToString();
+
+                if (xCriterion.Attributes["subid"] != null)
+                {
+                    int subId = tCriterionData.GetSubId();
+                    xCriterion.Attributes["subid"].Value = subId.ToString();
+                }
+
+                // nodes and anchors
+                xTemp = CDoeUtils.GetChildNode(xCriterion, "node_ids");
+                if (xTemp != null)
+                {
+                    xTemp.InnerText = tCriterionData.GetWarpNodeList();
+                }
+
+                xTemp = CDoeUtils.GetChildNode(xCriterion, "anchor_plane");
+                if (xTemp != null)
+                {
+                    xTemp.Attributes["name"].Value = tCriterionData.GetAnchorPlaneName();
+                    xTemp.InnerText = tCriterionData.GetAnchorNodeListStr();
+                }
+            }
+
+            return tNewNode;
+        }
+
+        // Handles adding a new criterion and all the neccessary subnodes
+        private void CreateNewCriterion(TreeNode lSelectedTreeNode, int aType)
+        {
+            XmlNode xNewCriterion;
+
+            XmlNode xSelCriterion = null;
+
+            xNewCriterion = null;
+
+            string nameStr;
+
+            string idxListStr;
+
+            TreeNode tNewTreeNode;
+
+            XmlNode xAnchor, xResult;
+
+            string resultNameStr;
+
+            int nSubId;
+
+            TreeNode tParent;
+
+            XmlNode xCritName;
+
+            XmlNode xParent = null;
+
+            nameStr = null;
+            idxListStr = null;
+
+            char[] chStrSlash = null;
+            string[] strSlashIdx = null;
+
+            xCritName = null;
+
+            xAnchor = null;
+
+            xResult = null;
+
+            tNewTreeNode = null;
+
+            // here we get the data of the template node
+            xSelCriterion = (XmlNode) lSelectedTreeNode.Tag;
+            if ((xSelCriterion == null) || xSelCriterion.Name != "criterion")
+            {
+                return;
+            }
+
+            // check whether it is a template
+            if (xSelCriterion.Attributes["template"] != null)
+            {
+                // Yes, it is. 
+                xNewCriterion = xSelCriterion.Clone();
+                // Clone copies attributes, so "template" and "subid" exist on the copy. A template
+                // without "subid" throws here.
+                xNewCriterion.Attributes["template"].Value = "0"; // change the attribute, so it is no longer a template
+
+                nSubId = Convert.ToInt32(xNewCriterion.Attributes["subid"].Value);
+                nSubId = mDoc.GetUniqueCriterionSubId(nSubId);
+                xNewCriterion.Attributes["subid"].Value = nSubId.ToString();
+
+                xParent = xSelCriterion.ParentNode;
+                // InsertBefore needs the template's XML parent to be non-null. The copy is placed
+                // in the same document just before the template, so a later save keeps the
+                // template after its copies.
+                xNewCriterion = xParent.InsertBefore(xNewCriterion, xSelCriterion);
+
+                // construct the right name for the criterion
+                nameStr = mDoc.GetRcStr("Str_UntitledCriterion");
+                idxListStr = CDoeUtils.GetListProcessResultIds(xSelCriterion);
+                if (idxListStr != null && idxListStr.Length > 0)
+                {
+                    chStrSlash = new char[]
+                    {
+                        ' '
+                    };
+                    strSlashIdx = idxListStr.Split(chStrSlash);
+                    if (strSlashIdx != null && strSlashIdx.Length > 0)
+                    {
+                        // The default name comes from the first space-separated result id.
+                        // Example: with the list "12 40", result 12 names the criterion. If the
+                        // list is empty, or the result has no name, the resource string is used.
+                        resultNameStr = CDoeUtils.doeGetRltName(Convert.ToInt32(strSlashIdx[0]));
+                        if (resultNameStr != null)
+                        {
+                            nameStr = resultNameStr.ToString();
+                        }
+                    }
+                }
+                xCritName = CDoeUtils.GetChildNode(xNewCriterion, "name");
+                if (xCritName != null)
+                {
+                    // The name is made unique only when the copy has a "name" child. Otherwise the
+                    // tree label uses nameStr as it stands.
+                    nameStr = mDoc.GetUniqueCriterionName(nameStr);
+                    xCritName.InnerText = nameStr;
+                }
+
+                // if the new node is for warpage criterion
+                if (aType == 0)
+                {
+                    xNewCriterion.Attributes["type"].Value = "distance_btw_nodes";
+                }
+                else
+                {
+                    xAnchor = CDoeUtils.GetChildNode(xNewCriterion, "anchor_plane");
+                    if (xAnchor == null)
+                    {
+                        xAnchor = xNewCriterion.OwnerDocument.CreateNode(XmlNodeType.Element, "anchor_plane", "");
+                        xNewCriterion.AppendChild(xAnchor);
+                    }
+                }
+
+                xResult = CDoeUtils.GetChildNode(xNewCriterion, "result");
+                if (xResult == null)
+                {
+                    xResult = xNewCriterion.OwnerDocument.CreateNode(XmlNodeType.Element, "result", "");
+                    xNewCriterion.AppendChild(xResult);
+                }
+
+                if (xResult.Attributes["id"] == null)
+                {
+                    XmlAttribute xRltId;
+                    
+                    xRltId = xResult.OwnerDocument.CreateAttribute("id");
+                    xResult.Attributes.Append(xRltId);
+                }
+
+                xAnchor = CDoeUtils.GetChildNode(xNewCriterion, "node_ids");
+                if (xAnchor == null)
+                {
+                    xAnchor = xNewCriterion.OwnerDocument.CreateNode(XmlNodeType.Element, "node_ids", "");
+                    xNewCriterion.AppendChild(xAnchor);
+                }
+
+                // here we insert the new node right before the template node
+                tParent = lSelectedTreeNode.Parent;
+                
+                int insertedIdx = tParent.Nodes.IndexOf(lSelectedTreeNode);
+                tNewTreeNode = tParent.Nodes.Insert(insertedIdx, nameStr);
+                tNewTreeNode.Tag = xNewCriterion;
+
+                // This is cleared before SelectedNode is assigned, so the selection handlers do
+                // not treat the new node as the previously selected one.
+                mCurSelectedNode = null;
+
+                // and we select it and check it
+                treeViewCriteria.SelectedNode = tNewTreeNode;
+                // Checking the new node raises AfterCheck, which selects it again and signals a
+                // modification.
+                tNewTreeNode.Checked = true;
+            }
+        }
+
+        //
+        // Update GUI
+        //
+        private void AddNodes(XmlNode inXmlNode, TreeNode inTreeNode)
+        {
+            string nameStr;
+
+            XmlNode xCrit;
+
+            string[] chTempStr;
+
+            IEnumerator myEnumerator, myEnumerator1;
+
+            TreeNode tNode;
+
+            XmlNode xProcessNode = null;
+
+            xProcessNode = null;
+
+            XmlNode xCriterionGroup, xCriterionGroupName;
+            char [] ch;
+            
+            TreeNode tRltNode;
+
+            nameStr = null;
+
+            xCrit = null;
+            tRltNode = null;
+            myEnumerator1 = null;
+            xCriterionGroup = null;
+            xCriterionGroupName = null;
+            ch = null;
+            chTempStr = null;
+
+            XmlNode tNodeNameNode = null;
+
+            tNode = null;
+
+            XmlException ex;
+            Exception e;
+
+            if (inXmlNode == null)
+            {
+                return;
+            }
+
+            try
+            {
+                // Module1.nt is raised during the build so that setting Checked inside
+                // AddCriterionNode does not start the cascade logic in the check handlers. Every
+                // catch block lowers it again, so a failure cannot leave the check handlers turned
+                // off.
+                Module1.nt = true;
+                myEnumerator = inXmlNode.ChildNodes.GetEnumerator();
+                while (myEnumerator.MoveNext())
+                {
+                    xProcessNode = (XmlNode) myEnumerator.Current;
+                    // Here we create a first level node 
+                    nameStr = xProcessNode.Attributes["anal"].Value;
+                    if (inTreeNode != null)
+                    {
+                        tNode = inTreeNode.Nodes.Add(nameStr);
+                    }
+                    else
+                    {
+                        tNode = treeViewCriteria.Nodes.Add(nameStr);
+                    }
+                    tNode.Tag = xProcessNode;
+                    myEnumerator1 = xProcessNode.ChildNodes.GetEnumerator();
+                    while (myEnumerator1.MoveNext())
+                    {
+                        xCrit = (XmlNode) myEnumerator1.Current;
+                        if (xCrit.Name == "criterion_group")
+                        {
+                            xCriterionGroupName = CDoeUtils.GetChildNode(xCrit, "name");
+                            if (xCriterionGroupName != null)
+                            {
+                                ch = new char[]
+                                {
+                                    ':'
+                                };
+                                tRltNode = tNode.Nodes.Add(xCriterionGroupName.InnerText);
+
+                                IEnumerator subMyEnumerator = xCrit.ChildNodes.GetEnumerator();
+                                while (subMyEnumerator.MoveNext())
+                                {
+                                    xCriterionGroup = (XmlNode) subMyEnumerator.Current;
+
+                                    nameStr = null;
+
+                                    tNodeNameNode = CDoeUtils.GetChildNode(xCriterionGroup, "name");
+                                    if (tNodeNameNode != null)
+                                    {
+                                        nameStr = tNodeNameNode.InnerText;
+                                        chTempStr = nameStr.Split(ch);
+                                        if (chTempStr != null && chTempStr.Length > 1)
+                                        {
+                                            nameStr = chTempStr[chTempStr.Length - 1];
+                                        }
+                                    }
+
+                                    AddCriterionNode(xCriterionGroup, tRltNode, nameStr);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            AddCriterionNode(xCrit, tNode, null);
+                        }
+                    }
+                }
+                Module1.nt = false;
+            }
+            catch (XmlException xe)
+            {
+                ex = xe;
+                Module1.nt = false;
+                MessageBox.Show(ex.Message);
+            }
+            catch (Exception ge)
+            {
+                e = ge;
+                Module1.nt = false;
+                MessageBox.Show(e.Message);
+            }
+        }
+
+        #region Component Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ctrlDOECriteria));
+            this.splitContainer1 = new System.Windows.Forms.SplitContainer();
+            this.treeViewCriteria = new System.Windows.Forms.TreeView();
+            this.panelBottom = new System.Windows.Forms.Panel();
+            this.panel2 = new System.Windows.Forms.Panel();
+            this.lblDescription = new System.Windows.Forms.Label();
+            this.panel1 = new System.Windows.Forms.Panel();
+            this.panelTop = new System.Windows.Forms.Panel();
+            this.lblTitle = new System.Windows.Forms.Label();
+            this.splitContainer1.Panel1.SuspendLayout();
+            this.splitContainer1.Panel2.SuspendLayout();
+            this.splitContainer1.SuspendLayout();
+            this.panelBottom.SuspendLayout();
+            this.panel2.SuspendLayout();
+            this.panelTop.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // splitContainer1
+            // 
+            resources.ApplyResources(this.splitContainer1, "splitContainer1");
+            this.splitContainer1.Name = "splitContainer1";
+            // 
+            // splitContainer1.Panel1
+            // 
+            this.splitContainer1.Panel1.Controls.Add(this.treeViewCriteria);
+            // 
+            // splitContainer1.Panel2
+            // 
+            this.splitContainer1.Panel2.Controls.Add(this.panelBottom);
+            this.splitContainer1.Panel2.Controls.Add(this.panelTop);
+            // 
+            // treeViewCriteria
+            // 
+            this.treeViewCriteria.CheckBoxes = true;
+            resources.ApplyResources(this.treeViewCriteria, "treeViewCriteria");
+            this.treeViewCriteria.LabelEdit = true;
+            this.treeViewCriteria.Name = "treeViewCriteria";
+            this.treeViewCriteria.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.treeViewCriteria_AfterCheck);
+            this.treeViewCriteria.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.treeViewCriteria_DrawNode);
+            this.treeViewCriteria.AfterLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeViewCriteria_AfterLabelEdit);
+            this.treeViewCriteria.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeViewCriteria_AfterSelect);
+            this.treeViewCriteria.BeforeCheck += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeViewCriteria_BeforeCheck);
+            this.treeViewCriteria.BeforeLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeViewCriteria_BeforeLabelEdit);
+            this.treeViewCriteria.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeViewCriteria_BeforeSelect);
+            // 
+            // panelBottom
+            // 
+            this.panelBottom.Controls.Add(this.panel2);
+            this.panelBottom.Controls.Add(this.panel1);
+            resources.ApplyResources(this.panelBottom, "panelBottom");
+            this.panelBottom.Name = "panelBottom";
+            // 
+            // panel2
+            // 
+            this.panel2.Controls.Add(this.lblDescription);
+            resources.ApplyResources(this.panel2, "panel2");
+            this.panel2.Name = "panel2";
+            // 
+            // lblDescription
+            // 
+            resources.ApplyResources(this.lblDescription, "lblDescription");
+            this.lblDescription.Name = "lblDescription";
+            // 
+            // panel1
+            // 
+            resources.ApplyResources(this.panel1, "panel1");
+            this.panel1.Name = "panel1";
+            // 
+            // panelTop
+            // 
+            this.panelTop.Controls.Add(this.lblTitle);
+            resources.ApplyResources(this.panelTop, "panelTop");
+            this.panelTop.Name = "panelTop";
+            // 
+            // lblTitle
+            // 
+            resources.ApplyResources(this.lblTitle, "lblTitle");
+            this.lblTitle.Name = "lblTitle";
+            // 
+            // ctrlDOECriteria
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.splitContainer1);
+            this.Name = "ctrlDOECriteria";
+            this.Load += new System.EventHandler(this.ctrlDOECriteria_Load);
+            this.VisibleChanged += new System.EventHandler(this.ctrlDOECriteria_VisibleChanged);
+            this.Leave += new System.EventHandler(this.ctrlDOECriteria_Leave);
+            this.splitContainer1.Panel1.ResumeLayout(false);
+            this.splitContainer1.Panel2.ResumeLayout(false);
+            this.splitContainer1.ResumeLayout(false);
+            this.panelBottom.ResumeLayout(false);
+            this.panel2.ResumeLayout(false);
+            this.panelTop.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        private void DisposeComponents()
+        {
+            if (components != null)
+            {
+                IDisposable tempComponents = components;
+                if (tempComponents != null)
+                {
+                    tempComponents.Dispose();
+                }
+            }
+        }
+
+        //
+        // GUI events
+        //
+        private void treeViewCriteria_AfterCheck(object sender, TreeViewEventArgs e)
+        {
+            TreeNode tNode = null;
+
+            XmlNode xTempNode = null;
+
+            OnModifyEventHandler myHandler;
+
+            tNode = e.Node;
+            xTempNode = (XmlNode) tNode.Tag;
+
+            if (Module1.nt)
+            {
+                return; 
+            }
+
+            myHandler = null;
+
+            Module1.nt = true;
+            // Checking a criterion does not check its parents, and clearing a group clears its
+            // children. The cascade is one-way by design.
+            if (xTempNode != null && xTempNode.Name == "criterion" && !tNode.Checked)
+            {
+                this.UnCheckAllParents(tNode);
+            }
+            else
+            {
+                this.CheckAllChildren(tNode, tNode.Checked);
+            }
+            Module1.nt = false;
+
+            if (tNode.Tag != null && ((XmlNode) tNode.Tag).Name == "criterion")
+            {
+                treeViewCriteria.SelectedNode = tNode;
+            }
+
+            // The modification alarm fires only after the cascade is finished, once per user
+            // action, and only while the document is not blocking alarms.
+            if (!mDoc.GetBlockAlarm())
+            {
+                myHandler = mDoc.OnModifyAlarm;
+                if (myHandler != null)
+                {
+                    myHandler(this, e);
+                }
+            }
+        }
+
+        private void ctrlDOECriteria_Leave(object sender, EventArgs e)
+        {
+            // Leaving the control writes the panel edits back, so that the stored data is current
+            // before the document reads it.
+            UpdateCriteriaData(null);
+        }
+
+        private void treeViewCriteria_BeforeSelect(object sender, TreeViewCancelEventArgs e)
+        {
+            XmlNode xCriterion = null;
+
+            TreeNode tNode = null;
+
+            string strValue = null;
+
+            frmSelWarpCriteriaType frmSelWarp = null;
+
+            XmlException ex = null;
+
+            Exception er = null;
+
+            tNode = e.Node;
+            xCriterion = (XmlNode) tNode.Tag;
+            // Only criterion nodes can be selected. Process and group nodes are refused.
+            if (xCriterion == null || xCriterion.Name != "criterion")
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            if (xCriterion.Attributes["template"] == null)
+            {
+                return;
+            }
+
+            try
+            {
+                strValue = xCriterion.Attributes["template"].Value;
+                // Selecting a template entry (template "1") never selects it. The user picks a
+                // type, and on OK a new criterion is created in its place. Pending panel edits are
+                // written back first so they are not lost when the selection moves. Templates with
+                // any other value are selected normally.
+                if (strValue == "1")
+                {
+                    frmSelWarp = new frmSelWarpCriteriaType(0);
+
+                    if (frmSelWarp.ShowDialog() == DialogResult.OK)
+                    {
+                        UpdateCriteriaData(null);
+
+                        e.Cancel = true;
+                        CreateNewCriterion(tNode, frmSelWarp.GetSelectedType());
+                        return;
+                    }
+                    e.Cancel = true;
+                }
+            }
+            catch (XmlException xe)
+            {
+                ex = xe;
+                MessageBox.Show(ex.Message);
+            }
+            catch (Exception ge)
+            {
+                er = ge;
+                MessageBox.Show(er.Message);
+            }
+        }
+
+        private void treeViewCriteria_DrawNode(object sender, DrawTreeNodeEventArgs e)
+        {
+            Color fore, back;
+
+            Rectangle r;
+
+            string credirString = null;
+
+            // The "new criterion" entry is found by comparing its display text with the resource
+            // string. Renaming any node to that text would make it draw the same way.
+            credirString = mDoc.GetRcStr("Str_NewCriterionBtn");
+
+            if (e.Node.Text == credirString)
+            {
+                back = new Color();
+                
+                fore = new Color();
+                
+                if ((e.State & TreeNodeStates.Selected) == TreeNodeStates.Selected)
+                {
+                    back = SystemColors.Highlight;
+                    fore = SystemColors.HighlightText;
+                }
+                else if ((e.State & TreeNodeStates.Hot) == TreeNodeStates.Hot)
+                {
+                    back = SystemColors.HotTrack;
+                    fore = SystemColors.HighlightText;
+                }
+                else
+                {
+                    back = e.Node.BackColor;
+                    fore = e.Node.ForeColor;
+                }
+
+                r = new Rectangle();
+                
+                r = e.Node.Bounds;
+                
+                // The bounds are cleared to white before the text is drawn, so the default
+                // rendering does not show through. Only the text area is owner-drawn: checkbox and
+                // lines are not drawn for this node.
+                e.Graphics.FillRectangle(Brushes.White, r);
+
+                Rectangle t = e.Node.Bounds;
+
+                TextRenderer.DrawText(e.Graphics, e.Node.Text, treeViewCriteria.Font, t, fore, back);
+
+                if ((e.State & TreeNodeStates.Focused) == TreeNodeStates.Focused)
+                {
+                    ControlPaint.DrawFocusRectangle(e.Graphics, r, fore, back);
+                }
+
+                e.DrawDefault = false;
+            }
+            else
+            {
+                e.DrawDefault = true;
+            }
+        }
+
+        private void treeViewCriteria_BeforeCheck(object sender, TreeViewCancelEventArgs e)
+        {
+            XmlNode xCriterion = null;
+
+            TreeNode tNode = null;
+
+            string strValue = null;
+
+            frmSelWarpCriteriaType frmSelWarp = null;
+
+            XmlException ex = null;
+
+            Exception er = null;
+
+            // When nt is set, BeforeCheck lets changes made by code through unchanged, which
+            // includes checking the copy that CreateNewCriterion has just made.
+            if (Module1.nt)
+            {
+                return; 
+            }
+
+            tNode = e.Node;
+            xCriterion = (XmlNode) tNode.Tag;
+            if (xCriterion == null || xCriterion.Name != "criterion")
+            {
+                return;
+            }
+
+            if (xCriterion.Attributes["template"] == null)
+            {
+                return;
+            }
+
+            try
+            {
+                strValue = xCriterion.Attributes["template"].Value;
+                // Clicking the checkbox of a template does the same as selecting it: the
+                // template's own check is always cancelled, and a copy is created on OK. Unlike
+                // BeforeSelect, panel edits are not written back first.
+                if (strValue == "1")
+                {
+                    frmSelWarp = new frmSelWarpCriteriaType(0);
+                    if (frmSelWarp.ShowDialog() == DialogResult.OK)
+                    {
+                        e.Cancel = true;
+                        CreateNewCriterion(tNode, frmSelWarp.GetSelectedType());
+                        return;
+                    }
+                    e.Cancel = true;
+                }
+            }
+            catch (XmlException xe)
+            {
+                ex = xe;
+                MessageBox.Show(ex.Message);
+            }
+            catch (Exception ge)
+            {
+                er = ge;
+                MessageBox.Show(er.Message);
+            }
+        }
+
+        private void treeViewCriteria_BeforeLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            XmlNode xCriterion = null;
+
+            xCriterion = (XmlNode) e.Node.Tag;
+            // Only criterion nodes may be renamed.
+            if (xCriterion == null || xCriterion.Name != "criterion")
+            {
+                e.CancelEdit = true;
+            }
+        }
+
+        private void treeViewCriteria_AfterLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            string strNewName;
+
+            XmlNode xCriterion = null;
+
+            strNewName = null;
+
+            string strTemp;
+
+            CCriterionData xCriterionData;
+
+            string strUniqueName;
+
+            int nCriterionId, nCriterionSubId;
+
+            string idStr = null;
+
+            strUniqueName = null;
+
+            strTemp = null;
+
+            xCriterionData = null;
+
+            // e.Label is null when the edit was cancelled or nothing was changed.
+            if (e.Label == null || e.Node.Tag == null)
+            {
+                return;
+            }
+
+            xCriterion = (XmlNode) e.Node.Tag;
+            if (xCriterion == null)
+            {
+                return;
+            }
+
+            strNewName = e.Label;
+            strTemp = e.Node.Text;
+
+            if (strNewName == null || strNewName.Trim() == "")
+            {
+                mDoc.ValueValidationMsgBox(mDoc.GetRcStr("Str_FactorName"));
+                e.CancelEdit = true;
+            }
+            else
+            {
+                // Any name that GetUniqueCriterionName would change is refused, and the old label
+                // stays. Example: "Width" when another criterion already has it.
+                strUniqueName = mDoc.GetUniqueCriterionName(strNewName);
+                if (strUniqueName != strNewName)
+                {
+                    MessageBox.Show(mDoc.GetRcStr("Str_PleaseUseUniqueName"));
+                    e.CancelEdit = true;
+                    return;
+                }
+
+                nCriterionId = CCriterionData.GetCriterionId(xCriterion);
+                nCriterionSubId = CCriterionData.GetCriterionSubId(xCriterion);
+                idStr = CCriterionData.GetIdStr(nCriterionId, nCriterionSubId);
+                
+                // mId2Data must be set here, because it is not null-checked. The new name goes
+                // only into the stored data, not into the XML "name" element.
+                if (mId2Data.Contains(idStr))
+                {
+                    xCriterionData = (CCriterionData) mId2Data[idStr];
+                    xCriterionData.SetName(strNewName);
+                }
+
+                lblTitle.Text = strNewName;
+                if (!mDoc.GetBlockAlarm() && mDoc.OnModifyAlarm != null)
+                {
+                    mDoc.OnModifyAlarm(this, e);
+                }
+            }
+        }
+
+        private void ctrlDOECriteria_VisibleChanged(object sender, EventArgs e)
+        {
+            if (this.Visible && treeViewCriteria != null && treeViewCriteria.SelectedNode != null)
+            {
+                if (!treeViewCriteria.Focused)
+                {
+                    // Gives focus back to the tree and scrolls the selection into view when the
+                    // control appears again.
+                    this.ActiveControl = treeViewCriteria; 
+                }
+                treeViewCriteria.SelectedNode.EnsureVisible();
+            }
+        }
+
+        /// <summary>
+        /// The components container is disposed only on explicit disposal. The base class disposes
+        /// in both paths.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    DisposeComponents();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                base.Dispose(false);
+            }
+        }
+    }
+}
