@@ -328,6 +328,19 @@ internal partial class CDoeUtils : IDisposable
     }
 
     /// <summary>
+    /// Stores in aSelAttr the word that the space-separated list in aListAttr has at aIndex, as a
+    /// combo box filled from that list chose it; an index outside the list changes nothing.
+    /// </summary>
+    public static void SetSelectedWord(XmlNode xNode, string aListAttr, string aSelAttr, int aIndex)
+    {
+        string list = GetAttribute(xNode, aListAttr);
+        if (list == null || aIndex < 0 || aIndex >= list.Split(' ').Length)
+            return;
+
+        ((XmlElement)xNode).SetAttribute(aSelAttr, list.Split(' ')[aIndex]);
+    }
+
+    /// <summary>
     /// Depth-first, pre-order search over all descendants, not only direct children; returns the
     /// first element with the given name, or null.
     /// </summary>

@@ -2,8 +2,10 @@ using System;
 using System.Xml;
 using System.Resources;
 using System.Windows.Forms;
+using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using doeXml;
 
 //
 // Description:
@@ -318,6 +320,29 @@ public class CMainDoc : IDisposable
 		}
 	}
 
+	// Whether a value, in SI, lies in the host's valid range of the tcod.
+	public bool CheckTcodValueRange(int aTcodId, int aCmpt, double aValue)
+	{
+		return SimHost.Host.CheckTcodValueRange(aTcodId, aCmpt, aValue);
+	}
+
+	//---------------------------------------------------------------
+	// Get the unique factor name: the name itself while no factor in the map and no factor of the
+	// factor XML has it, else name_1, name_2 and so on.
+
+	public string GetNextUniqueFactorName(string aName, Hashtable aFactorDataMap)
+	{
+		string xName = aName;
+
+		for(int iNum = 1; (aFactorDataMap != null && aFactorDataMap.Contains(xName)) ||
+			(mFactors != null && mFactors.SelectSingleNode("//tcod[@name=" + XPathLiteral(xName) + "] | //value[@symbol=" + XPathLiteral(xName) + "]") != null); iNum++)
+		{
+			xName = aName + "_" + iNum.ToString();
+		}
+
+		return xName;
+	}
+
 	//***********************************************************
 	//           Edit criterion event
 	//***********************************************************
@@ -522,7 +547,7 @@ public class CCriterionData
 		
 		return id;
 	}
-	// Obtain the value of the "id" attribute of a criterion node.
+	// Obtain the value of the "subid" attribute of a criterion node.
 
 	public static int GetCriterionSubId(XmlNode aCriterion)
 	{
@@ -530,10 +555,9 @@ public class CCriterionData
 		int subid = 0;
 		if (aCriterion != null)
 		{
-			// This reads the "id" attribute, the same as GetCriterionId.
-			if (aCriterion.Attributes["id"] != null)
+			if (aCriterion.Attributes["subid"] != null)
 			{
-				attValue = aCriterion.Attributes["id"].Value;
+				attValue = aCriterion.Attributes["subid"].Value;
 				if (attValue != null)
 				{
 					subid = Convert.ToInt32(attValue);
@@ -827,6 +851,14 @@ public class CCriterionData
 
 public class CFactorData
 {
+	// Component index of a two-component factor: X varied, Y varied, or both.
+	public class enumXYCmpt
+	{
+		public const int X  = 0;
+		public const int Y  = 1;
+		public const int XY = 2;
+	}
+
 	//--------------------------------
 	protected int     mTsetId;
 	protected int     mTsetSubId;
@@ -952,6 +984,68 @@ public class CFactorData
 		return true;
 	}
 
+
+	//**************************************************************
+	//***     Read the factor from its tcod node (one component) or from a value node of a
+	//***     two-component tcod (the first value stands for X, the next for Y; the other component
+	//***     stays at its points). Every point takes its range from the min_value and max_value of
+	//***     its value node, else from doe.dat's default range of the tcod (a percentage of the
+	//***     value or a delta), else 50 % to 150 % of the value. False for a node that is no factor.
+	//**************************************************************
+	public unsafe bool ReadFromXml(XmlNode aNode, XmlDocument aDoeDat)
+	{
+		if(!QualifiedFactorNode(aNode))
+			return false;
+
+		XmlNode tcodNode = (aNode.Name == "tcod") ? aNode : aNode.ParentNode;
+		string subId = CDoeUtils.GetAttribute(tcodNode.ParentNode, "tsetsubid");
+		SetIds(GetTsetId(tcodNode), (subId == null) ? 0 : Convert.ToInt32(subId), GetTcodId(tcodNode));
+		SetName(GetName(aNode));
+		mCmptCount = GetNumberOfCmpts(aNode);
+		mCmptIndex = (aNode.Name == "value" && aNode.PreviousSibling != null) ? 1 : 0;
+		string deltaType = CDoeUtils.GetAttribute(tcodNode, "delta_type");
+		mDeltaType = (deltaType == null) ? 0 : Convert.ToInt32(deltaType);
+
+		XmlNodeList valueNodes = tcodNode.SelectNodes("value");
+		int nPts = valueNodes.Count / mCmptCount;
+		SetNumberOfPts(nPts);
+
+		for(int iPt = 0; iPt < nPts; iPt++)
+		{
+			for(int iCmpt = 0; iCmpt < mCmptCount; iCmpt++)
+			{
+				XmlNode valueNode = valueNodes[iPt * mCmptCount + iCmpt];
+				double value = CDoeUtils.StringToDouble(valueNode.FirstChild.Value);
+				XmlNode minNode = CDoeUtils.GetChildNode(valueNode, "min_value");
+				XmlNode maxNode = CDoeUtils.GetChildNode(valueNode, "max_value");
+				int defaultType;
+				double delta;
+
+				mMin[iPt, iCmpt] = 0.5 * value;
+				mMax[iPt, iCmpt] = 1.5 * value;
+				if(iCmpt != mCmptIndex)
+				{
+					mMin[iPt, iCmpt] = value;
+					mMax[iPt, iCmpt] = value;
+				}
+				else if(minNode != null && maxNode != null)
+				{
+					mMin[iPt, iCmpt] = CDoeUtils.StringToDouble(minNode.InnerText);
+					mMax[iPt, iCmpt] = CDoeUtils.StringToDouble(maxNode.InnerText);
+				}
+				else if(CDoeUtils.GetDefaultRangeFactor(aDoeDat, mTcodId, iCmpt, &defaultType, &delta))
+				{
+					if(defaultType == (int)CConstDefine.TCOD_DELTA_TYPE.TCOD_DELTA_TYPE_PERCENTAGE)
+						delta = Math.Abs(value) * delta / 100;
+
+					mMin[iPt, iCmpt] = value - delta;
+					mMax[iPt, iCmpt] = value + delta;
+				}
+			}
+		}
+
+		return true;
+	}
 
 	//**************************************************************
 	//***     Get the dom node of tcod element

@@ -113,6 +113,222 @@ namespace doegui
         }
 
         /// <summary>
+        /// Builds the tree from doe.dat's criteria under one root node. The criteria the study saved
+        /// (study/DOE/criteria) first take the place of their own in doe.dat or, when made from a
+        /// template, their place before it, and their data fill mId2Data, which checks them. The
+        /// criterion with the given id is selected when the control loads.
+        /// </summary>
+        public void LoadXml(int iniSelCriterionId)
+        {
+            XmlDocument xDoeDat = mDoc.GetXmlDoeDat();
+            XmlNode xCriteria = (xDoeDat == null) ? null : xDoeDat.SelectSingleNode("/doe_dat/criteria");
+            XmlNode xOwn, xTemplate, xCopy;
+            CCriterionData xData;
+            string idPath;
+
+            mIniSelCriterionId = iniSelCriterionId;
+            mIniSelCriterionNode = null;
+            mCurSelectedNode = null;
+            mId2Data = new Hashtable();
+            treeViewCriteria.Nodes.Clear();
+            if (xCriteria == null)
+            {
+                return;
+            }
+
+            foreach (XmlNode xSaved in mDoc.GetXmlFactors().SelectNodes("/study/DOE/criteria/criterion"))
+            {
+                xData = ReadCriterionData(xSaved);
+                idPath = ".//criterion[@id='" + xData.GetId().ToString() + "'";
+                xOwn = xCriteria.SelectSingleNode(idPath + " and @subid='" + xData.GetSubId().ToString() + "' and not(@template='1')]");
+                xTemplate = xCriteria.SelectSingleNode(idPath + " and @template='1']");
+                xCopy = xDoeDat.ImportNode(xSaved, true);
+                if (xOwn != null)
+                {
+                    xOwn.ParentNode.ReplaceChild(xCopy, xOwn);
+                }
+                else if (xTemplate != null)
+                {
+                    xTemplate.ParentNode.InsertBefore(xCopy, xTemplate);
+                }
+                else
+                {
+                    continue;
+                }
+                mId2Data[xData.GetIdStr()] = xData;
+            }
+
+            TreeNode tRoot = treeViewCriteria.Nodes.Add(mDoc.GetRcStr("Str_QualityCriteria"));
+            tRoot.Tag = xCriteria;
+            AddNodes(xCriteria, tRoot);
+            treeViewCriteria.ExpandAll();
+        }
+
+        /// <summary>
+        /// Counts the checked criteria the way GetCriteriaData walks them, so that every index below
+        /// the count gives a criterion.
+        /// </summary>
+        public int GetNumberOfCriteria()
+        {
+            int count = 0;
+            XmlNode xCriterion;
+
+            if (treeViewCriteria.Nodes.Count == 0)
+            {
+                return 0;
+            }
+            foreach (TreeNode tParent in treeViewCriteria.Nodes[0].Nodes)
+            {
+                foreach (TreeNode tNode in tParent.Nodes)
+                {
+                    xCriterion = tNode.Tag as XmlNode;
+                    if (tNode.Checked && xCriterion != null && xCriterion.Name == "criterion")
+                    {
+                        count += 1;
+                    }
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Writes the shown panel back and replaces the study's saved criteria with the checked ones.
+        /// </summary>
+        public void SaveXml()
+        {
+            UpdateCriteriaData(null);
+            CDoeUtils.FindDoeChildNode(mDoc.GetXmlFactors(), "criteria").RemoveAll();
+            SaveCriteriaInUdm(new ArrayList(), new Hashtable(), null);
+        }
+
+        /// <summary>
+        /// Saves a checked criterion: its data, under the name the tree shows, join the list, and its
+        /// XML, carrying that name, is imported into the study's saved criteria.
+        /// </summary>
+        protected void SaveCriterionTcod(ArrayList aSavedCriteria, XmlNode xCriterion)
+        {
+            CCriterionData xData = ReadCriterionData(xCriterion);
+            CCriterionData xShown = (CCriterionData) mId2Data[xData.GetIdStr()];
+            XmlNode xName = CDoeUtils.GetChildNode(xCriterion, "name");
+
+            if (xShown != null)
+            {
+                xData.SetName(xShown.GetName());
+            }
+            if (xName != null)
+            {
+                xName.InnerText = xData.GetName();
+            }
+            aSavedCriteria.Add(xData);
+            SaveCriterion(CDoeUtils.FindDoeChildNode(mDoc.GetXmlFactors(), "criteria"), xCriterion);
+        }
+
+        /// <summary>
+        /// The data of a criterion as its XML holds them; the name drops a "group:" prefix, as the
+        /// tree shows it.
+        /// </summary>
+        protected static CCriterionData ReadCriterionData(XmlNode xCriterion)
+        {
+            CCriterionData xData = new CCriterionData();
+            XmlNode xName = CDoeUtils.GetChildNode(xCriterion, "name");
+            XmlNode xNodeIds = CDoeUtils.GetChildNode(xCriterion, "node_ids");
+            XmlNode xAnchor = CDoeUtils.GetChildNode(xCriterion, "anchor_plane");
+            string strWeight = CDoeUtils.GetAttribute(xCriterion, "weight");
+            string strRltId = CDoeUtils.GetAttribute(CDoeUtils.GetChildNode(xCriterion, "result"), "id");
+            string[] strParts;
+
+            xData.SetId(CCriterionData.GetCriterionId(xCriterion));
+            xData.SetSubId(CCriterionData.GetCriterionSubId(xCriterion));
+            xData.SetSequence(CCriterionData.GetCriterionWhen(xCriterion));
+            xData.SetIndicatorType(CCriterionData.GetCriterionWhat(xCriterion));
+            xData.SetIndicatorCmpt(CCriterionData.GetCriterionWhatCmptIndex(xCriterion));
+            if (xName != null)
+            {
+                strParts = xName.InnerText.Split(':');
+                xData.SetName(strParts[strParts.Length - 1]);
+            }
+            if (!string.IsNullOrEmpty(strWeight))
+            {
+                xData.SetWeight(CDoeUtils.StringToDouble(strWeight));
+            }
+            if (!string.IsNullOrEmpty(strRltId))
+            {
+                xData.SetRltId(Convert.ToInt32(strRltId));
+            }
+            if (xNodeIds != null)
+            {
+                xData.SetWarpNodeList(xNodeIds.InnerText);
+            }
+            if (xAnchor != null)
+            {
+                xData.SetAnchorPlaneName(CDoeUtils.GetAttribute(xAnchor, "name") ?? "");
+                if (xAnchor.InnerText.Trim().Length > 0)
+                {
+                    xData.SetAnchorNodeList(Array.ConvertAll(xAnchor.InnerText.Trim().Split(' '), int.Parse));
+                }
+            }
+            return xData;
+        }
+
+        /// <summary>
+        /// The panel that shows a criterion: the warp panel for node lists and critical dimensions,
+        /// else the result or the message panel.
+        /// </summary>
+        protected UserControl GetCriterionPanel(XmlNode xCriterion)
+        {
+            int nRltId, nMsgId;
+
+            if (CDoeUtils.GetChildNode(xCriterion, "node_ids") != null)
+            {
+                return panelWarp;
+            }
+            GetRltMsgIds(xCriterion, out nRltId, out nMsgId);
+            if (nRltId > 0)
+            {
+                return panelRlt;
+            }
+            return (nMsgId > 0) ? panelMsg : null;
+        }
+
+        /// <summary>
+        /// Writes the values of the panel that shows a criterion (null: the node shown) back into its
+        /// XML and renews its data, which keep the name they have.
+        /// </summary>
+        public void UpdateCriteriaData(TreeNode tNode)
+        {
+            XmlNode xCriterion;
+            UserControl xPanel;
+            CCriterionData xData, xOld;
+
+            if (tNode == null)
+            {
+                tNode = mCurSelectedNode;
+            }
+            xCriterion = (tNode == null) ? null : tNode.Tag as XmlNode;
+            if (xCriterion == null || xCriterion.Name != "criterion" || mId2Data == null)
+            {
+                return;
+            }
+            xPanel = GetCriterionPanel(xCriterion);
+            if (xPanel == panelRlt)
+            {
+                panelRlt.GetData(xCriterion);
+            }
+            else if (xPanel == panelMsg)
+            {
+                panelMsg.GetData(xCriterion);
+            }
+            else if (xPanel == panelWarp)
+            {
+                panelWarp.GetData(xCriterion);
+            }
+            xData = ReadCriterionData(xCriterion);
+            xOld = (CCriterionData) mId2Data[xData.GetIdStr()];
+            xData.SetName((xOld != null) ? xOld.GetName() : tNode.Text);
+            mId2Data[xData.GetIdStr()] = xData;
+        }
+
+        /// <summary>
         /// Returns the XML of the index-th checked criterion, counting in tree order. Only
         /// grandchildren of the first root node are counted, so criteria inside groups (one level
         /// deeper) and criteria under other roots are skipped. Example: with checked leaves A, B,
@@ -1079,6 +1295,78 @@ namespace doegui
                 {
                     myHandler(this, e);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The criterion chosen by LoadXml is selected once the control shows; without one no panel
+        /// shows.
+        /// </summary>
+        private void ctrlDOECriteria_Load(object sender, EventArgs e)
+        {
+            if (mIniSelCriterionNode != null)
+            {
+                treeViewCriteria.SelectedNode = mIniSelCriterionNode;
+                mIniSelCriterionNode.EnsureVisible();
+            }
+            else if (treeViewCriteria.SelectedNode == null)
+            {
+                panelRlt.Visible = false;
+                panelWarp.Visible = false;
+            }
+        }
+
+        /// <summary>
+        /// The panel still holds the values of the criterion shown so far, which go back first; then
+        /// the panel that fits the new criterion shows it, with its title and description. A
+        /// criterion shown for the first time gets its data in mId2Data, under the name the tree
+        /// shows, so that a rename is kept.
+        /// </summary>
+        private void treeViewCriteria_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            XmlNode xCriterion = e.Node.Tag as XmlNode;
+            XmlNode xDescription;
+            UserControl xPanel;
+            CCriterionData xData;
+
+            if (mCurSelectedNode != e.Node)
+            {
+                UpdateCriteriaData(null);
+            }
+            mCurSelectedNode = e.Node;
+            if (xCriterion == null || xCriterion.Name != "criterion")
+            {
+                return;
+            }
+
+            xData = ReadCriterionData(xCriterion);
+            if (!mId2Data.Contains(xData.GetIdStr()))
+            {
+                xData.SetName(e.Node.Text);
+                mId2Data.Add(xData.GetIdStr(), xData);
+            }
+            lblTitle.Text = e.Node.Text;
+            xDescription = CDoeUtils.GetChildNode(xCriterion, "description");
+            lblDescription.Text = (xDescription == null) ? "" : xDescription.InnerText;
+
+            xPanel = GetCriterionPanel(xCriterion);
+            panelRlt.Visible = (xPanel == panelRlt);
+            panelMsg.Visible = (xPanel == panelMsg);
+            panelWarp.Visible = (xPanel == panelWarp);
+            if (xPanel == panelRlt)
+            {
+                panelRlt.SetData(xCriterion);
+                panel1.Height = mRltPanelHeight;
+            }
+            else if (xPanel == panelMsg)
+            {
+                panelMsg.SetData(xCriterion);
+                panel1.Height = mMsgPanelHeight;
+            }
+            else if (xPanel == panelWarp)
+            {
+                panelWarp.SetData(xCriterion);
+                panel1.Height = panelWarp.GetHeight();
             }
         }
 

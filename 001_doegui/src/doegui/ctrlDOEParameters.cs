@@ -8,6 +8,8 @@ using System.Xml;
 
 namespace doegui
 {
+    public delegate void ParameterSelectEventHandler(object sender, EventArgs e);
+
     public partial class ctrlDOEParameters : UserControl
     {
         /// <summary>
@@ -190,6 +192,135 @@ namespace doegui
 			{
 				this.Visible = true;
 			}
+        }
+
+        /// <summary>
+        /// Adds the tree node of an XML node and, below it, those of its tsets, geometries, factor
+        /// tcods and the value nodes of two-component tcods that name a factor. A factor node is
+        /// checked when its factor data is; factor data that shares the node under another name
+        /// (factors added with the "new factor" entry) gets a node of its own beside it. Nodes are
+        /// checked before they join the tree, so no check handler runs.
+        /// </summary>
+        protected void AddNode(XmlNode xNode, TreeNode tParent)
+        {
+            TreeNode tNode;
+            TreeNodeCollection tSiblings = (tParent == null) ? treeFactors.Nodes : tParent.Nodes;
+            string xName = null;
+
+            if (CFactorData.QualifiedFactorNode(xNode))
+            {
+                xName = CFactorData.GetName(xNode);
+            }
+            else if (xNode.Name != "value")
+            {
+                xName = CDoeUtils.GetAttribute(xNode, "name") ?? xNode.Name;
+            }
+            if (xName == null)
+            {
+                return;
+            }
+            tNode = new TreeNode(xName);
+            tNode.Tag = xNode;
+            if (mFactorDataMap != null && mFactorDataMap.Contains(xName))
+            {
+                tNode.Checked = ((CFactorData)mFactorDataMap[xName]).GetChecked();
+            }
+            foreach (XmlNode xChild in xNode.ChildNodes)
+            {
+                if (xChild.Name == "tset" || xChild.Name == "geometry" || xChild.Name == "tcod" || xChild.Name == "value")
+                {
+                    AddNode(xChild, tNode);
+                }
+            }
+            tSiblings.Add(tNode);
+            if (mFactorDataMap != null && CFactorData.QualifiedFactorNode(xNode))
+            {
+                foreach (CFactorData xFactor in mFactorDataMap.Values)
+                {
+                    if (xFactor.GetTcodNode() == xNode && xFactor.GetName() != xName)
+                    {
+                        TreeNode tShared = new TreeNode(xFactor.GetName());
+                        tShared.Tag = xNode;
+                        tShared.Checked = xFactor.GetChecked();
+                        tSiblings.Add(tShared);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The factor nodes of the tree, in tree order.
+        /// </summary>
+        protected void CollectFactorNodes(TreeNodeCollection tNodes, ArrayList aFactorNodes)
+        {
+            foreach (TreeNode tNode in tNodes)
+            {
+                if (CFactorData.QualifiedFactorNode(tNode.Tag as XmlNode))
+                {
+                    aFactorNodes.Add(tNode);
+                }
+                CollectFactorNodes(tNode.Nodes, aFactorNodes);
+            }
+        }
+
+        public int GetNumberOfFactors()
+        {
+            ArrayList xNodes = new ArrayList();
+            int xCount = 0;
+            CollectFactorNodes(treeFactors.Nodes, xNodes);
+            foreach (TreeNode tNode in xNodes)
+            {
+                if (tNode.Checked)
+                {
+                    xCount++;
+                }
+            }
+            return xCount;
+        }
+
+        /// <summary>
+        /// True when every checked factor has factor data that passes Verify.
+        /// </summary>
+        public bool CheckFactors()
+        {
+            ArrayList xNodes = new ArrayList();
+            CollectFactorNodes(treeFactors.Nodes, xNodes);
+            foreach (TreeNode tNode in xNodes)
+            {
+                if (!tNode.Checked)
+                {
+                    continue;
+                }
+                CFactorData xFactor = (mFactorDataMap == null) ? null : (CFactorData)mFactorDataMap[tNode.Text];
+                if (xFactor == null || !xFactor.Verify())
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the open editor back and saves the checked factors, in tree order, to the
+        /// study's DOE tset, from which LoadXml reads them again.
+        /// </summary>
+        public void SaveXml()
+        {
+            ArrayList xNodes = new ArrayList();
+            ArrayList xFactors = new ArrayList();
+            if (mActiveUserCtrl != null)
+            {
+                factorPanel_Leave(mActiveUserCtrl, EventArgs.Empty);
+            }
+            CollectFactorNodes(treeFactors.Nodes, xNodes);
+            foreach (TreeNode tNode in xNodes)
+            {
+                if (tNode.Checked && mFactorDataMap != null && mFactorDataMap.Contains(tNode.Text))
+                {
+                    xFactors.Add(mFactorDataMap[tNode.Text]);
+                }
+            }
+            CDoeUtils.WriteFactorsToUdm(xFactors);
         }
 
         public CFactorData FindFirstUnsymmetricFactor()

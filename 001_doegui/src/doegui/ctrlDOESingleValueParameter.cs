@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using System.Windows.Forms.VisualStyles;
-using CYVAVEL.TCADPPT;
-using doeLIB;
 
 namespace doegui
 {

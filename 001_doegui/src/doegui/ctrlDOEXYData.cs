@@ -692,6 +692,51 @@ namespace doegui
             mOldCellContent = cell.Value.ToString();
         }
 
+        // An edited range that is no number gets its text from before the edit back; a change is
+        // reported and reaches the plot.
+        private void gridXYData_CellEndEdit(object sender, DataGridViewCellEventArgs e)
+        {
+            DataGridViewCell cell = gridXYData.Rows[e.RowIndex].Cells[e.ColumnIndex];
+            string text = (cell.Value == null) ? "" : cell.Value.ToString();
+            bool isNumber = text.Trim() != "";
+            try
+            {
+                CDoeUtils.StringToDouble(text);
+            }
+            catch (Exception)
+            {
+                isNumber = false;
+            }
+            if (!isNumber)
+            {
+                cell.Value = mOldCellContent;
+                return;
+            }
+            if (text != mOldCellContent && !mDoc.GetBlockAlarm() && mDoc.OnModifyAlarm != null)
+            {
+                mDoc.OnModifyAlarm(this, e);
+            }
+            if (mXyPlot.Visible)
+            {
+                FillChartData();
+            }
+        }
+
+        // The plot takes the grid's rows: x, x min, x max, y, y min, y max of each point.
+        protected void FillChartData()
+        {
+            double[][] rows = new double[gridXYData.Rows.Count][];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                rows[i] = new double[6];
+                for (int k = 0; k < 6; k++)
+                {
+                    rows[i][k] = CDoeUtils.StringToDouble(gridXYData.Rows[i].Cells[k + 1].Value);
+                }
+            }
+            mXyPlot.SetPoints(rows);
+        }
+
         private void gridXYData_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
 

@@ -7,6 +7,8 @@ using System.Windows.Forms;
 
 namespace doegui
 {
+    public delegate void dlgDoeCtrlPanelCallback(object sender, int aRowIndex, double aValue, int aXIndex, int aYIndex);
+
     public partial class dlgDoeCtrlPanel : UserControl
     {
         private ArrayList mRowDataList;
@@ -181,6 +183,33 @@ namespace doegui
             this.ResumeLayout(false);
         }
 
+        /// <summary>
+        /// Shows a row per added row, wires its slider to trackBar1_Scroll and lists the row names
+        /// for the X and Y axes; rows marked as X (xy 1) or Y (xy 2) start chosen there, which is
+        /// not reported, since the user did not choose them.
+        /// </summary>
+        private void dlgDoeCtrlPanel_Load(object sender, EventArgs e)
+        {
+            for (int i = 0; i < this.mRowDataList.Count; i++)
+            {
+                ManagedRowData rowData = (ManagedRowData)this.mRowDataList[i];
+                this.AddCtrlPanel(rowData);
+                ((dlgCtrlRow)this.flowCtrlList.Controls[i]).trackBar1.Scroll += new EventHandler(trackBar1_Scroll);
+                this.cmbX.Items.Add(rowData.name);
+                this.cmbY.Items.Add(rowData.name);
+                if (rowData.xy == 1)
+                {
+                    this.mSelectedIndexX = i;
+                }
+                else if (rowData.xy == 2)
+                {
+                    this.mSelectedIndexY = i;
+                }
+            }
+            this.cmbX.SelectedIndex = this.mSelectedIndexX;
+            this.cmbY.SelectedIndex = this.mSelectedIndexY;
+        }
+
         private void trackBar1_Scroll(object sender, EventArgs e)
         {
             if (this.mCB != null)
@@ -242,7 +271,7 @@ namespace doegui
             else
             {
                 // One must manage so that it's not possible to have the same index for X and Y
-                if (this.cmbY.SelectedItem != null & this.cmbX.SelectedItem.ToString() == this.cmbY.SelectedItem.ToString())
+                if (this.cmbY.SelectedItem != null && this.cmbX.SelectedItem.ToString() == this.cmbY.SelectedItem.ToString())
                 {
                     // Items are compared by text, so equal text is refused even at different
                     // indexes. Restoring the old index re-enters this handler without a second
@@ -286,7 +315,7 @@ namespace doegui
             }
             else
             {
-                if (this.cmbX.SelectedItem != null & this.cmbY.SelectedItem.ToString() == this.cmbX.SelectedItem.ToString())
+                if (this.cmbX.SelectedItem != null && this.cmbY.SelectedItem.ToString() == this.cmbX.SelectedItem.ToString())
                 {
                     this.cmbY.SelectedIndex = this.mSelectedIndexY;
                 }

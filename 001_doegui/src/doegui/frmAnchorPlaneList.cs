@@ -150,6 +150,21 @@ namespace doegui
         }
 
         /// <summary>
+        /// Lists the host's anchor planes, each holding its node ids in its Tag.
+        /// </summary>
+        private void frmAnchorPlaneList_Load(object sender, System.EventArgs e)
+        {
+            TreeNode node = null;
+
+            treeLayerList.Nodes.Clear();
+            for (int i = 0; i < CDoeUtils.doeGetAnchorPlaneCount(); i++)
+            {
+                node = treeLayerList.Nodes.Add(CDoeUtils.doeGetAnchorPlaneName(i));
+                node.Tag = CDoeUtils.doeGetAnchorPlaneNodeIds(i);
+            }
+        }
+
+        /// <summary>
         /// Any selection in the tree enables OK. Nothing here disables it again.
         /// </summary>
         private void treeLayerList_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)

@@ -405,6 +405,30 @@ namespace doegui
             btnNext.Enabled = ((mActivePage < mPages.Length - 1) ? true : false);
         }
 
+        /// <summary>
+        /// Saves the DOE setup into the study: the method, the factors (the open editor first), the
+        /// criteria (the shown panel first) and the options. When a factor's range is not symmetric
+        /// about its value, the user decides whether the middle values are to be modified.
+        /// </summary>
+        private void btnFinish_Click(object sender, System.EventArgs e)
+        {
+            CFactorData xUnsymmetric = null;
+
+            mCtrlMethod.SaveXml();
+            mCtrlParameters.SaveXml();
+            mCtrlCriteria.SaveXml();
+            mCtrlOptions.SaveXml();
+
+            mModifyMiddleValues = false;
+            xUnsymmetric = mCtrlParameters.FindFirstUnsymmetricFactor();
+            if (xUnsymmetric != null)
+            {
+                mModifyMiddleValues = (MessageBox.Show(String.Format(mDoc.GetRcStr("Str_ModifyMiddleValues"), xUnsymmetric.GetName()),
+                    mDoc.GetRcStr("Str_Warning"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes);
+            }
+            mDoc.SetModifiedFlag(false);
+        }
+
         private void btnCancel_Click(object sender, System.EventArgs e)
         {
         }

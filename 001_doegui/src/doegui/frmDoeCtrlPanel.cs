@@ -6,6 +6,8 @@ using System.Resources;
 
 namespace doegui
 {
+	public delegate void frmDoeCtrlPanelCallback(object sender, int aCode);
+
 	public class frmDoeCtrlPanel : System.Windows.Forms.Form
 	{
         /// <summary>

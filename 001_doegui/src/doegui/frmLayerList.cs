@@ -112,6 +112,22 @@ namespace doegui
 
 		}
 
+        /// <summary>
+        /// Lists the host's layers that no other factor holds. OK stays off until one is selected.
+        /// </summary>
+        private void frmLayerList_Load(object sender, EventArgs e)
+        {
+            listLayers.Items.Clear();
+            foreach (int xId in CDoeUtils.doeGetLyerIds())
+            {
+                if (!mDoc.IsLyerSelected(xId))
+                {
+                    listLayers.Items.Add(new LayerInfo(CDoeUtils.doeGetLyerName(CDoeUtils.doeFindLyer((uint)xId)), xId));
+                }
+            }
+            btnOk.Enabled = false;
+        }
+
         private void listLayers_SelectedIndexChanged(object sender, EventArgs e)
         {
             // OK is enabled only while a layer is selected.

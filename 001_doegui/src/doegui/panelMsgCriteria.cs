@@ -93,6 +93,36 @@ namespace doegui
                 txtWeight.Text = "1.0" ;
 
         }
+        /// <summary>
+        /// Writes the chosen goal, as the word SetData listed, and the weight back into the
+        /// criterion's XML.
+        /// </summary>
+        public void GetData(System.Xml.XmlNode xNode)
+        {
+            CDoeUtils.SetSelectedWord(xNode, "goal", "goal_selected", cmboGoal.SelectedIndex);
+            ((XmlElement)xNode).SetAttribute("weight", txtWeight.Text);
+        }
+
+        /// <summary>
+        /// A weight that is no number above 0 is refused.
+        /// </summary>
+        void txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            double weight = 0;
+            try
+            {
+                weight = CDoeUtils.StringToDouble(txtWeight.Text);
+            }
+            catch (Exception)
+            {
+            }
+            if (weight <= 0)
+            {
+                mDoc.ValueValidationMsgBox(lblWeighting.Text);
+                e.Cancel = true;
+            }
+        }
+
         void DisposeComponents()
         {
             if (components != null)

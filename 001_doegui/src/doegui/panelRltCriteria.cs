@@ -136,6 +136,37 @@ namespace doegui
             mDoc.SetBlockAlarm(false);
         }
 
+        /// <summary>
+        /// Writes the chosen goal and type, as the words SetData listed, and the weight back into the
+        /// criterion's XML.
+        /// </summary>
+        public void GetData(System.Xml.XmlNode xNode)
+        {
+            CDoeUtils.SetSelectedWord(xNode, "goal", "goal_selected", cmboGoal.SelectedIndex);
+            CDoeUtils.SetSelectedWord(xNode, "type", "type_selected", cmboWhat.SelectedIndex);
+            ((XmlElement)xNode).SetAttribute("weight", txtWeight.Text);
+        }
+
+        /// <summary>
+        /// A weight that is no number above 0 is refused.
+        /// </summary>
+        void txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            double weight = 0;
+            try
+            {
+                weight = CDoeUtils.StringToDouble(txtWeight.Text);
+            }
+            catch (Exception)
+            {
+            }
+            if (weight <= 0)
+            {
+                mDoc.ValueValidationMsgBox(lblWeighting.Text);
+                e.Cancel = true;
+            }
+        }
+
         void DisposeComponents()
         {
             if (components != null)

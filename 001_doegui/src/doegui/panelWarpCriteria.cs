@@ -428,6 +428,45 @@ namespace doegui
         }
 
         /// <summary>
+        /// Writes the panel's values back into the criterion's XML: goal and type as the words
+        /// SetData listed, weight, component, mesh result, node list and anchor plane (a prompt
+        /// stands for none).
+        /// </summary>
+        public void GetData(XmlNode xNode)
+        {
+            string[] components = { "norm", "X", "Y", "Z" };
+            XmlElement xResultNode = CDoeUtils.GetChildNode(xNode, "result") as XmlElement;
+            XmlNode xNodeIdsNode = CDoeUtils.GetChildNode(xNode, "node_ids");
+            XmlElement xAnchorPlaneNode = CDoeUtils.GetChildNode(xNode, "anchor_plane") as XmlElement;
+            MeshResult xResult = cmboMshRlt.SelectedItem as MeshResult;
+
+            CDoeUtils.SetSelectedWord(xNode, "goal", "goal_selected", cmboGoal.SelectedIndex);
+            CDoeUtils.SetSelectedWord(xNode, "type", "type_selected", cmboWhat.SelectedIndex);
+            ((XmlElement)xNode).SetAttribute("weight", txtWeight.Text);
+            if (mNodeListType != 0 && xNode.Attributes["component"] != null && cmboComponent.SelectedIndex >= 0)
+            {
+                xNode.Attributes["component"].Value = components[cmboComponent.SelectedIndex];
+            }
+            if (xResultNode != null && xResult != null)
+            {
+                xResultNode.SetAttribute("id", xResult.ResultId.ToString());
+            }
+            if (xNodeIdsNode != null)
+            {
+                xNodeIdsNode.InnerText = (txtNodeList.Text == mDoc.GetRcStr("Str_DoubleClickOnCriticalDimension") ||
+                    txtNodeList.Text == mDoc.GetRcStr("Str_DoubleClickOnWarpNodeList")) ? "" : txtNodeList.Text;
+            }
+            if (xAnchorPlaneNode != null)
+            {
+                if (mAnchorPlaneNodeIds != null)
+                {
+                    xAnchorPlaneNode.InnerText = string.Join(" ", mAnchorPlaneNodeIds);
+                }
+                xAnchorPlaneNode.SetAttribute("name", (txtAnchorPlane.Text == mDoc.GetRcStr("Str_DoubleClickOnAnchorPlane")) ? "" : txtAnchorPlane.Text);
+            }
+        }
+
+        /// <summary>
         /// Returns the same height SetData applies for the current mode, so a container can lay out
         /// panels before or without resizing this one.
         /// </summary>
@@ -705,6 +744,26 @@ namespace doegui
             if ((!mDoc.GetBlockAlarm()) && (mDoc.OnModifyAlarm != null))
             {
                 mDoc.OnModifyAlarm(this, e);
+            }
+        }
+
+        /// <summary>
+        /// A weight that is no number above 0 is refused.
+        /// </summary>
+        private void txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            double weight = 0;
+            try
+            {
+                weight = CDoeUtils.StringToDouble(txtWeight.Text);
+            }
+            catch (Exception)
+            {
+            }
+            if (weight <= 0)
+            {
+                mDoc.ValueValidationMsgBox(lblWeighting.Text);
+                e.Cancel = true;
             }
         }
 
