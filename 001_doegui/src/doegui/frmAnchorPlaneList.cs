@@ -43,7 +43,7 @@ namespace doegui
             ret = null;
             try
             {
-                node = treeLayerList.SelectedNode;
+                node = mSelectedNode;
                 if (node != null)
                 {
                     ret = (int[])node.Tag;
@@ -71,7 +71,7 @@ namespace doegui
             ret = null;
             try
             {
-                node = treeLayerList.SelectedNode;
+                node = mSelectedNode;
                 if (node != null)
                 {
                     ret = node.Text;
@@ -170,6 +170,7 @@ namespace doegui
         private void treeLayerList_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
         {
             btnOk.Enabled = true;
+            mSelectedNode = e.Node;
         }
 
         /// <summary>
@@ -203,6 +204,9 @@ namespace doegui
         private System.Windows.Forms.Button btnOk;
         private CMainDoc mDoc;
         private System.Windows.Forms.TreeView treeLayerList;
+        // Mono's TreeView forgets its selection once the closed dialog's handle is gone, so the
+        // getters read the node that AfterSelect keeps.
+        private TreeNode mSelectedNode;
 
         private System.ComponentModel.Container components = null;
 	}

@@ -16,6 +16,10 @@ namespace doegui
 
         protected int mListType;
 
+        // Mono's TreeView forgets its selection once the closed dialog's handle is gone, so the
+        // getters read the node that AfterSelect keeps.
+        private TreeNode mSelectedNode;
+
         public frmSelListNameList(CMainDoc aDoc, int aListType)
         {
             this.mDoc = aDoc;
@@ -44,7 +48,7 @@ namespace doegui
             listId = null;
             try
             {
-                selectedNode = this.treeLayerList.SelectedNode;
+                selectedNode = this.mSelectedNode;
                 if (selectedNode != null)
                 {
                     listId = (int[])selectedNode.Tag;
@@ -71,7 +75,7 @@ namespace doegui
             listName = null;
             try
             {
-                selectedNode = this.treeLayerList.SelectedNode;
+                selectedNode = this.mSelectedNode;
                 if (selectedNode != null)
                 {
                     listName = selectedNode.Text;
@@ -233,6 +237,7 @@ namespace doegui
         {
             // Selecting any node enables OK. Nothing here turns it off again.
             btnOk.Enabled = true;
+            mSelectedNode = e.Node;
         }
     }
 
