@@ -583,7 +583,7 @@ public class CCriterionData
 			// any such ancestor the result is 0.
 			while(node != null)
 			{
-				if(node.Attributes["when"] != null)
+				if(node.Attributes != null && node.Attributes["when"] != null)
 					break;
 
 				node = node.ParentNode;
