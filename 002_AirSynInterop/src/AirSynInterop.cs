@@ -20,7 +20,7 @@ namespace AirSynInterop
     {
         internal static AirSynToolTipService Instance;
 
-        private ImpAirSynToolTipService implementation;
+        private ImpAirSynToolTipService implementation = new ImpAirSynToolTipService();
 
         /// <summary>
         /// Calling this is harmless when no instance exists. The static reference is cleared either
@@ -330,7 +330,7 @@ namespace AirSynInterop
     {
         internal static InfoCenterHost Instance;
 
-        private InfoCenterHostImp implementation;
+        private InfoCenterHostImp implementation = new InfoCenterHostImp();
 
         internal static InfoCenterHost GetInstance()
         {
@@ -480,7 +480,7 @@ namespace AirSynInterop
     {
         internal static CQuickAccessToolBar Instance;
 
-        private CQuickAccessToolBarImp implementation;
+        private CQuickAccessToolBarImp implementation = new CQuickAccessToolBarImp();
 
         /// <summary>
         /// Clears the instance, and this is harmless to call when none exists.
