@@ -266,6 +266,24 @@ public class CMainDoc : IDisposable
 		MessageBox.Show(str, this.GetRcStr("Str_Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 	}
 	
+	// A weight must be a number above 0; any other text is refused with the warning.
+	public bool CheckWeight(string aText, string aCtrlName)
+	{
+		double weight = 0;
+
+		try
+		{
+			weight = CDoeUtils.StringToDouble(aText);
+		}
+		catch(Exception)
+		{
+		}
+		if(weight <= 0)
+			ValueValidationMsgBox(aCtrlName);
+
+		return weight > 0;
+	}
+
 	//***********************************************************
 	//           Control Alarm Message 
 	//***********************************************************

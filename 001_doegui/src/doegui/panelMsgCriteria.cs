@@ -108,19 +108,7 @@ namespace doegui
         /// </summary>
         void txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            double weight = 0;
-            try
-            {
-                weight = CDoeUtils.StringToDouble(txtWeight.Text);
-            }
-            catch (Exception)
-            {
-            }
-            if (weight <= 0)
-            {
-                mDoc.ValueValidationMsgBox(lblWeighting.Text);
-                e.Cancel = true;
-            }
+            e.Cancel = !mDoc.CheckWeight(txtWeight.Text, lblWeighting.Text);
         }
 
         void DisposeComponents()

@@ -752,19 +752,7 @@ namespace doegui
         /// </summary>
         private void txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            double weight = 0;
-            try
-            {
-                weight = CDoeUtils.StringToDouble(txtWeight.Text);
-            }
-            catch (Exception)
-            {
-            }
-            if (weight <= 0)
-            {
-                mDoc.ValueValidationMsgBox(lblWeighting.Text);
-                e.Cancel = true;
-            }
+            e.Cancel = !mDoc.CheckWeight(txtWeight.Text, lblWeighting.Text);
         }
 
         private void txtAnchorPlane_Validating(object sender, System.ComponentModel.CancelEventArgs e)
