@@ -63,8 +63,10 @@ namespace doegui
                 InitializeComponent();
 
                 // Owner drawing is needed so that treeViewCriteria_DrawNode can paint the "new
-                // criterion" entry itself. Every other node goes back to the default drawing.
-                treeViewCriteria.DrawMode = TreeViewDrawMode.OwnerDrawAll;
+                // criterion" entry itself. Every other node goes back to the default drawing. Mono
+                // draws neither the check boxes nor the selection of owner-drawn nodes, so under Mono
+                // the tree draws itself.
+                treeViewCriteria.DrawMode = (Type.GetType("Mono.Runtime") == null) ? TreeViewDrawMode.OwnerDrawAll : TreeViewDrawMode.Normal;
 
                 // All three detail panels fill panel1 and overlap one another. Only the message
                 // panel starts out hidden, so which panel is seen depends on the Visible flags set

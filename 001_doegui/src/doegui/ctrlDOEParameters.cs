@@ -46,8 +46,9 @@ namespace doegui
             mBtnNewFactor = null;
             InitializeComponent();
             // Owner drawing is turned on so the "new factor" entry can be painted differently.
-            // DrawNode hands every other node back to default drawing.
-            treeFactors.DrawMode = TreeViewDrawMode.OwnerDrawAll;
+            // DrawNode hands every other node back to default drawing. Mono draws neither the
+            // check boxes nor the selection of owner-drawn nodes, so under Mono the tree draws itself.
+            treeFactors.DrawMode = (Type.GetType("Mono.Runtime") == null) ? TreeViewDrawMode.OwnerDrawAll : TreeViewDrawMode.Normal;
 			mCtrlNdbc = new ctrlDOESingleValueParameter(mDoc);
 			panelContent.Controls.Add(mCtrlNdbc);
 			mCtrlNdbc.Dock = DockStyle.Fill;
