@@ -14,12 +14,13 @@ using SimHost;
 static class Program
 {
     // The document the host hands the dialogs: the study's TSET document as the factor XML and
-    // doe.dat as it applies to the study.
+    // doe.dat as it applies to the study; its factors are customized when there is such DOE data.
     public static CMainDoc OpenStudy(string aFile)
     {
         IntPtr study = Host.Open(aFile);
         CMainDoc doc = new CMainDoc(study, study, Host.SelectionLists(study), Host.Study, CDoeUtils.LoadCriteriaFromDoeDat(study));
-        doc.CustomizeFactors();
+        if (doc.GetXmlDoeDat() != null)
+            doc.CustomizeFactors();
         return doc;
     }
 
