@@ -38,9 +38,16 @@ namespace Tests
                 Assert.False(filling.Checked);
                 Assert.Equal("Quality Criteria(2)", page.Text);
 
+                foreach (TreeNode n in filling.Nodes)
+                {
+                    n.Checked = false;
+                }
+                Assert.Equal(1, page.ImageIndex);
                 TreeNode group = Node(builder, "Warpage", "Warpage");
                 group.Checked = true;
                 Assert.Equal(new[] { true, true, false }, group.Nodes.Cast<TreeNode>().Select(n => n.Checked));
+                Assert.Equal("Quality Criteria(2)", page.Text);
+                Assert.Equal(0, page.ImageIndex);
             }
         }
 

@@ -167,28 +167,26 @@ namespace doegui
         }
 
         /// <summary>
-        /// Counts the checked criteria the way GetCriteriaData walks them, so that every index below
-        /// the count gives a criterion.
+        /// Counts the checked criteria at any depth of the tree, the ones SaveXml saves.
         /// </summary>
         public int GetNumberOfCriteria()
+        {
+            return CountCheckedCriteria(treeViewCriteria.Nodes);
+        }
+
+        protected static int CountCheckedCriteria(TreeNodeCollection tNodes)
         {
             int count = 0;
             XmlNode xCriterion;
 
-            if (treeViewCriteria.Nodes.Count == 0)
+            foreach (TreeNode tNode in tNodes)
             {
-                return 0;
-            }
-            foreach (TreeNode tParent in treeViewCriteria.Nodes[0].Nodes)
-            {
-                foreach (TreeNode tNode in tParent.Nodes)
+                xCriterion = tNode.Tag as XmlNode;
+                if (tNode.Checked && xCriterion != null && xCriterion.Name == "criterion")
                 {
-                    xCriterion = tNode.Tag as XmlNode;
-                    if (tNode.Checked && xCriterion != null && xCriterion.Name == "criterion")
-                    {
-                        count += 1;
-                    }
+                    count += 1;
                 }
+                count += CountCheckedCriteria(tNode.Nodes);
             }
             return count;
         }
