@@ -20,7 +20,17 @@ namespace AirSynInterop
     {
         internal static AirSynToolTipService Instance;
 
-        private ImpAirSynToolTipService implementation = new ImpAirSynToolTipService();
+        private ImpAirSynToolTipService implementation;
+
+        /// <summary>
+        /// The shell creates the tooltip service once.
+        /// </summary>
+        internal static AirSynToolTipService CreateInstance()
+        {
+            Instance = new AirSynToolTipService();
+            Instance.implementation = new ImpAirSynToolTipService();
+            return Instance;
+        }
 
         /// <summary>
         /// Calling this is harmless when no instance exists. The static reference is cleared either
@@ -217,6 +227,7 @@ namespace AirSynInterop
 
         internal void Release()
         {
+            implementation.Release();
             implementation = null;
         }
 
@@ -330,7 +341,17 @@ namespace AirSynInterop
     {
         internal static InfoCenterHost Instance;
 
-        private InfoCenterHostImp implementation = new InfoCenterHostImp();
+        private InfoCenterHostImp implementation;
+
+        /// <summary>
+        /// The shell creates the InfoCenter host once.
+        /// </summary>
+        internal static InfoCenterHost CreateInstance()
+        {
+            Instance = new InfoCenterHost();
+            Instance.implementation = new InfoCenterHostImp();
+            return Instance;
+        }
 
         internal static InfoCenterHost GetInstance()
         {
@@ -339,6 +360,7 @@ namespace AirSynInterop
 
         internal void Release()
         {
+            implementation.Release();
             implementation = null;
         }
 
@@ -480,7 +502,17 @@ namespace AirSynInterop
     {
         internal static CQuickAccessToolBar Instance;
 
-        private CQuickAccessToolBarImp implementation = new CQuickAccessToolBarImp();
+        private CQuickAccessToolBarImp implementation;
+
+        /// <summary>
+        /// The shell creates the quick access toolbar once.
+        /// </summary>
+        internal static CQuickAccessToolBar CreateInstance()
+        {
+            Instance = new CQuickAccessToolBar();
+            Instance.implementation = new CQuickAccessToolBarImp();
+            return Instance;
+        }
 
         /// <summary>
         /// Clears the instance, and this is harmless to call when none exists.

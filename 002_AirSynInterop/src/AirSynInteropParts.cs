@@ -1,24 +1,32 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
 using AirSynRibbon;
+using Autodesk.Internal.InfoCenter;
 using Autodesk.Windows;
 
 namespace AirSynInterop
 {
     /// <summary>
-    /// The tooltip's content (a XAML file and the key of the content in it) and whether it is open.
+    /// A WPF tooltip that shows one entry of a XAML resource dictionary.
     /// </summary>
     internal sealed class ImpAirSynToolTipService
     {
-        internal string contentXamlFile;
-        internal string contentKey;
-        private bool open;
+        private readonly ToolTip toolTip = new ToolTip();
 
+        /// <summary>
+        /// The file is a ResourceDictionary; the tooltip shows its entry under the key and opens.
+        /// </summary>
         internal void SetContent(string contentXamlFile, string contentKey)
         {
-            this.contentXamlFile = contentXamlFile;
-            this.contentKey = contentKey;
-            open = true;
+            using (FileStream stream = File.OpenRead(contentXamlFile))
+            {
+                toolTip.Content = ((ResourceDictionary)XamlReader.Load(stream))[contentKey];
+            }
+            toolTip.IsOpen = true;
         }
 
         /// <summary>
@@ -26,12 +34,12 @@ namespace AirSynInterop
         /// </summary>
         internal void Hide(int immediately)
         {
-            open = false;
+            toolTip.IsOpen = false;
         }
 
         internal bool IsOpen()
         {
-            return open;
+            return toolTip.IsOpen;
         }
     }
 
@@ -40,22 +48,42 @@ namespace AirSynInterop
         /// <summary>
         /// The window hosting the InfoCenter journal; Release lets it go.
         /// </summary>
-        internal object journalHost;
+        private ToolBarHost journalHost;
+
+        /// <summary>
+        /// Takes the InfoCenter toolbar host and attaches the handlers to the palette manager, when
+        /// InfoCenter has one.
+        /// </summary>
+        internal InfoCenterHostImp()
+        {
+            PaletteMgr paletteManager = ComponentManager.InfoCenterPaletteManager;
+            journalHost = ComponentManager.InfoCenterToolBarHost;
+            if (paletteManager != null)
+            {
+                paletteManager.ToolbarItemClicked += OnToolbarItemClicked;
+                paletteManager.ItemLaunched += OnItemLaunched;
+                paletteManager.SettingsDialogLaunched += OnSettingsDialogLaunched;
+                paletteManager.ActivePaletteClosed += OnActivePaletteClosed;
+                paletteManager.ActivePalettePinToggled += OnActivePalettePinToggled;
+                paletteManager.PropertyChanged += OnPropertyChanged;
+                paletteManager.RssCollectionChanged += OnRssCollectionChanged;
+                paletteManager.SearchCollectionChanged += OnSearchCollectionChanged;
+                paletteManager.SearchLocationClicked += OnSearchLocationClicked;
+            }
+        }
     }
 
     internal sealed partial class CQuickAccessToolBarImp
     {
-        internal bool aboveRibbon;
-
         internal void SetPosition(bool bAboveRibbon)
         {
-            aboveRibbon = bAboveRibbon;
+            ComponentManager.QuickAccessToolBar.IsAboveRibbon = bAboveRibbon;
         }
     }
 
     internal sealed partial class CRibbonControlBarImp
     {
-        internal RibbonControl ribbon;
+        private RibbonControl ribbon;
 
         private void CreateRibbonControl()
         {
@@ -74,9 +102,22 @@ namespace AirSynInterop
         }
     }
 
+    /// <summary>
+    /// The shell creates one control bar per ribbon window.
+    /// </summary>
     internal sealed class CRibbonControlBar
     {
         private CRibbonControlBarImp implementation = new CRibbonControlBarImp();
+
+        internal int OnCreate(IntPtr lpCreateStruct)
+        {
+            return implementation.OnCreate(lpCreateStruct);
+        }
+
+        internal void SetTheme(ThemeSetting theme)
+        {
+            implementation.SetTheme(theme);
+        }
 
         internal void Snoop()
         {

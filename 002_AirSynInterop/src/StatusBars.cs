@@ -1,4 +1,9 @@
 using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Interop;
 using AirSynRibbon;
 using Autodesk.Windows;
@@ -22,20 +27,28 @@ namespace AirSynInterop
     }
 
     /// <summary>
-    /// The status bar's state: its items, texts, progress and mode. The host framework draws it.
+    /// The status bar's items, which the host framework draws: the command pane (the product's name
+    /// until a command is set), the comment pane, the tray and the progress bar.
     /// </summary>
     internal sealed partial class CApplicationStatusBarImp
     {
-        internal ToolBarSource source;
-        internal string product, logsText, summaryText, command, comment, operation;
-        internal int progressMin, progressMax, progressPosition, width, height;
-        internal bool visible, resizeEqually;
-        internal StatusBarMode mode;
+        private ToolBarSource source;
+
+        private string logsText;
+
+        private string summaryText;
+
+        private bool visible;
+
+        private bool resizeEqually;
+
+        private StatusBarMode mode;
 
         private void CreateStatusBar(string aProduct, string aLogsString, string aSummaryString)
         {
             source = new ToolBarSource();
-            product = aProduct;
+            source.Items.Add(new RibbonItem { Id = "MFLO_ID_Command", Text = aProduct });
+            source.Items.Add(new RibbonItem { Id = "MFLO_ID_Comment" });
             logsText = aLogsString;
             summaryText = aSummaryString;
             visible = true;
@@ -57,18 +70,14 @@ namespace AirSynInterop
         /// </summary>
         private void CreateProgressBar()
         {
-            progressMin = 0;
-            progressMax = 100;
-            progressPosition = 0;
+            source.Items.Add(new RibbonProgressBar { Id = "MFLO_ID_Progress", Maximum = 100, IsVisible = false });
         }
 
         /// <summary>
-        /// nType 1 is SIZE_MINIMIZED.
+        /// nType 1 is SIZE_MINIMIZED. The framework lays the items out in the bar's width.
         /// </summary>
         internal void OnSize(uint nType, int cx, int cy)
         {
-            width = cx;
-            height = cy;
             visible = nType != 1;
         }
 
@@ -79,46 +88,49 @@ namespace AirSynInterop
 
         internal void ShowProgressBar()
         {
+            FindItem("MFLO_ID_Progress", source).IsVisible = true;
             mode = StatusBarMode.Progress;
         }
 
         internal void SetProgressPosition(int aPos)
         {
-            progressPosition = aPos;
+            ((RibbonProgressBar)FindItem("MFLO_ID_Progress", source)).Value = aPos;
         }
 
         internal void HideProgressBar()
         {
+            FindItem("MFLO_ID_Progress", source).IsVisible = false;
             mode = StatusBarMode.Ready;
         }
 
         internal void SetCommand(string aCommand)
         {
-            command = aCommand;
+            FindItem("MFLO_ID_Command", source).Text = aCommand;
         }
 
         internal void SetComment(string aComment)
         {
-            comment = aComment;
+            FindItem("MFLO_ID_Comment", source).Text = aComment;
         }
 
         internal void RunCommand(string aCommand)
         {
-            command = aCommand;
+            SetCommand(aCommand);
             mode = StatusBarMode.Command;
         }
 
         internal void BeginProgress(string aCurrentOperation, int nMinPos, int nMaxPos)
         {
-            operation = aCurrentOperation;
-            progressMin = nMinPos;
-            progressMax = nMaxPos;
-            progressPosition = nMinPos;
+            RibbonProgressBar progressBar = (RibbonProgressBar)FindItem("MFLO_ID_Progress", source);
+            progressBar.Text = aCurrentOperation;
+            progressBar.Minimum = nMinPos;
+            progressBar.Maximum = nMaxPos;
+            progressBar.Value = nMinPos;
             ShowProgressBar();
         }
 
         /// <summary>
-        /// Keeps the layout choice; true when there is a shown item to arrange.
+        /// Keeps the layout choice for Refresh; true when there is a shown item to arrange.
         /// </summary>
         internal bool ArrangeItems(bool bResizeEqually)
         {
@@ -168,28 +180,46 @@ namespace AirSynInterop
             implementation = new CDocumentStatusBarImp();
             implementation.Initialize(RibbonInterop.WcharToString(aProduct), RibbonInterop.WcharToString(aLogsString), RibbonInterop.WcharToString(aSummaryString));
         }
+
+        internal IntPtr GetHandle()
+        {
+            return implementation.GetHandle();
+        }
     }
 
     /// <summary>
-    /// Keeps the same state as the application status bar, in a window of its own whose handle the
-    /// shell places in the document frame.
+    /// The same items as the application status bar, shown in a window of its own whose handle the
+    /// shell places in the document frame. The progress bar joins them at the first progress.
     /// </summary>
     internal sealed partial class CDocumentStatusBarImp
     {
         private HwndSource hwndSource;
-        internal ToolBarSource source;
-        internal string product, logsText, summaryText, command, comment, operation;
-        internal int progressMin, progressMax, progressPosition, width, height;
-        internal bool resizeEqually;
-        internal StatusBarMode mode;
 
+        private ToolBarSource source;
+
+        private string logsText;
+
+        private string summaryText;
+
+        private StatusBarMode mode;
+
+        [DllImport("user32.dll")]
+        private static extern bool MoveWindow(IntPtr hWnd, int x, int y, int width, int height, bool repaint);
+
+        /// <summary>
+        /// The window's root visual lists the items by their text; hidden items collapse.
+        /// </summary>
         private void CreateStatusBar(string aProduct, string aLogsString, string aSummaryString)
         {
-            hwndSource = new HwndSource(new HwndSourceParameters(aProduct));
             source = new ToolBarSource();
-            product = aProduct;
+            source.Items.Add(new RibbonItem { Id = "MFLO_ID_Command", Text = aProduct });
+            source.Items.Add(new RibbonItem { Id = "MFLO_ID_Comment" });
             logsText = aLogsString;
             summaryText = aSummaryString;
+            Style itemStyle = new Style(typeof(StatusBarItem));
+            itemStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, new Binding("IsVisible") { Converter = new BooleanToVisibilityConverter() }));
+            hwndSource = new HwndSource(new HwndSourceParameters(aProduct));
+            hwndSource.RootVisual = new StatusBar { ItemsSource = source.Items, DisplayMemberPath = "Text", ItemContainerStyle = itemStyle };
         }
 
         private void CreateTrayItems()
@@ -200,10 +230,17 @@ namespace AirSynInterop
             source.Items.Add(showLog);
         }
 
+        internal void Release()
+        {
+            hwndSource.Dispose();
+        }
+
+        /// <summary>
+        /// The window fills the pane that the document frame gives it.
+        /// </summary>
         internal void OnSize(uint nType, int cx, int cy)
         {
-            width = cx;
-            height = cy;
+            MoveWindow(hwndSource.Handle, 0, 0, cx, cy, true);
         }
 
         internal StatusBarMode GetMode()
@@ -211,9 +248,11 @@ namespace AirSynInterop
             return mode;
         }
 
+        /// <summary>
+        /// The window lays its items out itself; true when there is a shown item to arrange.
+        /// </summary>
         internal bool ArrangeItems(bool bResizeEqually)
         {
-            resizeEqually = bResizeEqually;
             foreach (RibbonItem item in source.Items)
             {
                 if (item.IsVisible)
@@ -224,32 +263,51 @@ namespace AirSynInterop
             return false;
         }
 
+        /// <summary>
+        /// Nothing moves before the first progress has made the progress bar.
+        /// </summary>
         internal void SetProgressPosition(int aPos)
         {
-            progressPosition = aPos;
+            RibbonProgressBar progressBar = (RibbonProgressBar)FindItem("MFLO_ID_Progress", source);
+            if (progressBar != null)
+            {
+                progressBar.Value = aPos;
+            }
         }
 
         internal void SetCommand(string aCommand)
         {
-            command = aCommand;
+            FindItem("MFLO_ID_Command", source).Text = aCommand;
         }
 
         internal void SetComment(string aComment)
         {
-            comment = aComment;
+            FindItem("MFLO_ID_Comment", source).Text = aComment;
         }
 
         internal void HideProgressBar()
         {
+            RibbonItem progressBar = FindItem("MFLO_ID_Progress", source);
+            if (progressBar != null)
+            {
+                progressBar.IsVisible = false;
+            }
             mode = StatusBarMode.Ready;
         }
 
         internal void BeginProgress(string aCurrentOperation, int nMinPos, int nMaxPos)
         {
-            operation = aCurrentOperation;
-            progressMin = nMinPos;
-            progressMax = nMaxPos;
-            progressPosition = nMinPos;
+            RibbonProgressBar progressBar = (RibbonProgressBar)FindItem("MFLO_ID_Progress", source);
+            if (progressBar == null)
+            {
+                progressBar = new RibbonProgressBar { Id = "MFLO_ID_Progress" };
+                source.Items.Add(progressBar);
+            }
+            progressBar.Text = aCurrentOperation;
+            progressBar.Minimum = nMinPos;
+            progressBar.Maximum = nMaxPos;
+            progressBar.Value = nMinPos;
+            progressBar.IsVisible = true;
             mode = StatusBarMode.Progress;
         }
 

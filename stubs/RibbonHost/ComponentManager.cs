@@ -47,6 +47,7 @@ namespace Autodesk.Windows
         public RibbonItemCollection StandardCommands { get; } = new RibbonItemCollection();
         public bool AreCustomizeVisibilityItemPositionsFixed { get; set; }
         public QuickAccessStandardCommands DefaultCommands { get; set; }
+        public bool IsAboveRibbon { get; set; }
 
         public void InsertStandardItem(int index, RibbonItem item)
         {

@@ -1,4 +1,4 @@
-// A stand-in for the host program's ribbon framework (ribbon items, their collections, the toolbar
+// A stand-in for the host program's ribbon framework (ribbon items, the progress bar, their collections, the toolbar
 // source and the standard quick access commands), not rebuilt: only the members AirSynInterop calls.
 using System;
 using System.Collections.ObjectModel;
@@ -34,6 +34,14 @@ namespace Autodesk.Windows
 
         /// <summary>An ImageSource in the host; typed object so that no WPF type is named here.</summary>
         public object Image { get; set; }
+    }
+
+    /// <summary>A progress bar item: Text names the operation, Value lies in Minimum..Maximum.</summary>
+    public sealed class RibbonProgressBar : RibbonItem
+    {
+        public int Minimum { get; set; }
+        public int Maximum { get; set; }
+        public int Value { get; set; }
     }
 
     public sealed class RibbonItemCollection : Collection<RibbonItem>
