@@ -137,11 +137,43 @@ namespace Tests
                 Assert.Equal("Side plane", plane.Text);
                 Ui.Answering(() => Ui.Raise(plane, "DoubleClick", EventArgs.Empty), DialogResult.OK, form => form.DialogResult = DialogResult.Cancel);
                 Assert.Equal("Side plane", plane.Text);
+                using (frmSelListNameList lists = new frmSelListNameList(Ui.Field<CMainDoc>(builder, "mDoc"), 1))
+                {
+                    int[] ids = null;
+                    Ui.Answering(() => lists.ShowDialog(), DialogResult.OK, pickSecond);
+                    Assert.Empty(Ui.Answering(() => ids = lists.GetSelectedListNodeIds()));
+                    Assert.Equal(new[] { 1 }, ids);
+                }
 
                 Ui.Find<ctrlDOECriteria>(builder, "Criteria").UpdateCriteriaData(null);
                 XmlNode criterion = (XmlNode)tree.SelectedNode.Tag;
                 Assert.Equal("Boss nodes", criterion.SelectSingleNode("node_ids").InnerText);
                 Assert.Equal("10 20 30", criterion.SelectSingleNode("anchor_plane").InnerText);
+            }
+        }
+
+        [Fact]
+        public void Panels_report_edits_again_after_a_criterion_they_cannot_fill_and_the_warp_panel_stores_the_result_it_shows()
+        {
+            CMainDoc doc = Program.OpenStudy(Ui.Sample);
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml("<process><criterion goal='minimize maximize'><result id='5'/></criterion><criterion><result id='3000'/></criterion></process>");
+            XmlNode criterion = xml.DocumentElement.FirstChild;
+            using (panelRltCriteria rlt = new panelRltCriteria(doc))
+            using (panelWarpCriteria warp = new panelWarpCriteria(doc))
+            {
+                rlt.SetData(criterion.NextSibling);
+                Assert.False(doc.GetBlockAlarm());
+                rlt.SetData(criterion);
+                Assert.False(doc.GetBlockAlarm());
+                warp.SetData(null);
+                Assert.False(doc.GetBlockAlarm());
+
+                ((XmlElement)criterion).SetAttribute("type", "average maximum");
+                ((XmlElement)criterion).SetAttribute("component", "X");
+                warp.SetData(criterion);
+                Assert.Equal(3000, ((MeshResult)Ui.Find<ComboBox>(warp, "cmboMshRlt").SelectedItem).ResultId);
+                Assert.Equal("3000", criterion.SelectSingleNode("result/@id").Value);
             }
         }
 

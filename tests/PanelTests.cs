@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void X_is_reported_before_Y_is_chosen_in_plot_type_1()
+        public void X_is_reported_before_Y_is_chosen_in_plot_type_1_and_a_row_added_later_reports_its_slider()
         {
             List<string> reports = new List<string>();
             dlgDoeCtrlPanel panel = new dlgDoeCtrlPanel();
@@ -89,6 +89,10 @@ namespace Tests
                 Application.DoEvents();
                 Ui.Find<ComboBox>(panel, "cmbX").SelectedIndex = 1;
                 Assert.Equal(new[] { "1 -1" }, reports);
+
+                panel.AddCtrlPanel(new ManagedRowData { name = "C", max = 1 });
+                Ui.Raise(((dlgCtrlRow)panel.flowCtrlList.Controls[2]).trackBar1, "Scroll", EventArgs.Empty);
+                Assert.Equal(new[] { "1 -1", "-1 -1" }, reports);
             }
         }
 
@@ -137,6 +141,7 @@ namespace Tests
             Assert.Equal("Gap A-B \u00e9", Marshal.PtrToStringUni(new IntPtr(native)));
             context.Dispose();
             Assert.True(text.Disposed);
+            context.Dispose();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -36,6 +37,36 @@ namespace Tests
             ((XmlElement)doc.GetXmlFactors().SelectSingleNode("//tcod")).SetAttribute("name", name);
             Assert.Equal(name + "_1", doc.GetUniqueCriterionName(name));
             Assert.Equal(name + "_1", doc.GetNextUniqueFactorName(name, null));
+        }
+
+        [Fact]
+        public void A_switched_off_group_leaves_with_its_switched_criteria_and_process_and_result_ids_are_listed_whole()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), study = Path.Combine(folder, "study.xml");
+            Directory.CreateDirectory(folder);
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(Host.InstallFolder, "doe.dat"));
+            foreach (XmlElement criterion in xml.SelectNodes("//criterion_group/criterion"))
+                criterion.SetAttribute("visibility_switch_tcode", "10900");
+            xml.Save(Path.Combine(folder, "doe.dat"));
+            xml.Load(Ui.Sample);
+            ((XmlElement)xml.SelectSingleNode("//setting[@tcodid='10910']")).SetAttribute("value", "0");
+            xml.Save(study);
+            string installed = Host.InstallFolder;
+            try
+            {
+                Host.InstallFolder = folder;
+                XmlDocument criteria = CDoeUtils.LoadCriteriaFromDoeDat(Host.Open(study));
+                Assert.Equal(new[] { "Filling", "Packing" }, criteria.SelectNodes("//process/@anal").Cast<XmlNode>().Select(a => a.Value));
+            }
+            finally
+            {
+                Host.InstallFolder = installed;
+                Directory.Delete(folder, true);
+            }
+
+            xml.LoadXml("<process><criterion><result id='123'/></criterion><criterion><result id='12'/><result id='123'/></criterion></process>");
+            Assert.Equal("123 12", CDoeUtils.GetListProcessResultIds(xml.SelectSingleNode("//criterion")));
         }
 
         [Fact]

@@ -64,6 +64,10 @@ namespace Tests
                 Assert.Empty(Ui.Answering(() => Ui.Raise(editor, "Leave", EventArgs.Empty)));
                 Assert.Equal(493.15, Factor(builder, "Melt temperature").GetMin(), 6);
                 Assert.Equal(518.15, Factor(builder, "Melt temperature").GetMax(), 6);
+
+                min.Text = " ";
+                Assert.Contains("Invalid value: Lower limit", Ui.Answering(() => Ui.Raise(editor, "Leave", EventArgs.Empty)));
+                Assert.Equal("0.0", min.Text);
             }
         }
 
@@ -97,10 +101,18 @@ namespace Tests
                 Assert.Equal(new double[] { 5, 5, 5, 80, 70, 88 }, plot.mRows[1]);
                 show.Checked = false;
                 Assert.False(plot.Visible);
+                FormClosingEventArgs userClosing = new FormClosingEventArgs(CloseReason.UserClosing, false), ownerClosing = new FormClosingEventArgs(CloseReason.FormOwnerClosing, false);
+                Ui.Raise(plot, "FormClosing", userClosing);
+                Ui.Raise(plot, "FormClosing", ownerClosing);
+                Assert.Equal(new[] { true, false }, new[] { userClosing.Cancel, ownerClosing.Cancel });
 
                 Ui.Raise(editor, "Leave", EventArgs.Empty);
                 Assert.Equal(70e6, Factor(builder, "Packing pressure").GetPointMin(1, 1), 3);
                 Assert.Equal(40e6, Factor(builder, "Packing pressure").GetPointMax(2, 1), 3);
+
+                editor.SetXmlNode((XmlNode)tree.SelectedNode.Tag, 0, Ui.Field<Hashtable>(editor, "mFactorDataMap"));
+                Assert.True(grid.Columns["clmMinX"].Visible);
+                Assert.False(grid.Columns["clmMinY"].Visible);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using System.Windows.Forms;
 
@@ -135,7 +136,8 @@ internal partial class CDoeUtils : IDisposable
         XmlNodeList xNodeList = xDoc.SelectNodes(xPathStr);
         if (xNodeList != null)
         {
-            foreach(XmlNode processNode in xNodeList)
+            // A copy of the list is walked, since nodes are removed from the document on the way.
+            foreach(XmlNode processNode in xNodeList.Cast<XmlNode>().ToList())
             {
                 if (processNode.ParentNode == null)
                     continue;
@@ -192,7 +194,7 @@ internal partial class CDoeUtils : IDisposable
         XmlNodeList visSwitchTcodeNodes = xDoc.SelectNodes(xPathStr1);
         if (visSwitchTcodeNodes != null)
         {
-            foreach (XmlNode visSwitchTcodeNode in visSwitchTcodeNodes)
+            foreach (XmlNode visSwitchTcodeNode in visSwitchTcodeNodes.Cast<XmlNode>().ToList())
             {
                 XmlNode parentXmlNode = visSwitchTcodeNode.ParentNode;
                 if (parentXmlNode == null)
@@ -202,7 +204,8 @@ internal partial class CDoeUtils : IDisposable
                 if (Module1.AreSwitchCriteriaMet(tcodId) == false)
                 {
                     parentXmlNode.RemoveChild(visSwitchTcodeNode);
-                    if (GetChildNode(parentXmlNode, "criterion") == null)
+                    // A parent that an earlier switch node's removal took out already has no parent.
+                    if (GetChildNode(parentXmlNode, "criterion") == null && parentXmlNode.ParentNode != null)
                         parentXmlNode.ParentNode.RemoveChild(parentXmlNode);
                 }
             }//for
@@ -624,9 +627,9 @@ internal partial class CDoeUtils : IDisposable
 				if (rltList != null)
 				{
 					string rltId = node.Attributes["id"].Value;
-					// Duplicate check is a substring test, so an id contained in one already
-					// listed, such as "12" after "123", is skipped as well.
-					if (rltList.Contains(rltId) == false)
+					// Duplicate check compares whole ids, so "12" after "123" is still listed; an
+					// empty id, as a new criterion's result has, is not added.
+					if (rltId.Length > 0 && (" " + rltList + " ").Contains(" " + rltId + " ") == false)
 						rltList = rltList + " " + rltId;
 				}
 				else 

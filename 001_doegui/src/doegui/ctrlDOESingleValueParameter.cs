@@ -290,8 +290,10 @@ namespace doegui
 		private void txtMin_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			bool bOK = false;
-			// Empty or whitespace-only input always fails.
+			// Empty or whitespace-only input always fails, and is replaced as text that fails to
+			// parse is.
 			if(txtMin.Text.Trim() == "") {
+				txtMin.Text = "0.0";
 				bOK = false;
 			} else {
 				bOK = true;
@@ -317,7 +319,7 @@ namespace doegui
 				string szUnit=null;
 				if(bOK) {
 					tcodNode = mXmlNode;
-					if(tcodNode == null) tcodNode = CDoeUtils.GetChildNode(mXmlNode, "tcod");
+					if(tcodNode != null && tcodNode.Name != "tcod") tcodNode = CDoeUtils.GetChildNode(mXmlNode, "tcod");
 					if(tcodNode != null) {
 						string tcodId = CDoeUtils.GetAttribute(tcodNode, "tcodid");
 						if(tcodId != null) {
@@ -346,6 +348,7 @@ namespace doegui
 		{
 			bool bOK = false;
 			if(txtMax.Text.Trim() == "") {
+				txtMax.Text = "0.0";
 				bOK = false;
 			} else {
 				bOK = true;
@@ -370,7 +373,7 @@ namespace doegui
 				string szUnit=null;
 				if(bOK) {
 					tcodNode = mXmlNode;
-					if(tcodNode == null) tcodNode = CDoeUtils.GetChildNode(mXmlNode, "tcod");
+					if(tcodNode != null && tcodNode.Name != "tcod") tcodNode = CDoeUtils.GetChildNode(mXmlNode, "tcod");
 					if(tcodNode != null) {
 						string tcodId = CDoeUtils.GetAttribute(tcodNode, "tcodid");
 						if(tcodId != null) {

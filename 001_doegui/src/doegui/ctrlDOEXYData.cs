@@ -184,9 +184,9 @@ namespace doegui
                 return;
             }
 
-            // The component index comes from the factor data, which may differ from mCmptIndex for
+            // The component index is the one the control was given, as ReadGrid reads it, even for
             // a factor already cached under an earlier index.
-            int icmpt = aFactorData.GetCmptIndex();
+            int icmpt = mCmptIndex;
             this.clmCheckBox.Visible = false;
             // Component index 0 hides the Y range columns and 1 hides the X range columns; any
             // other value (XY) shows all four.
@@ -591,9 +591,10 @@ namespace doegui
         private void frmDOEXYPlot_FormClosing(object sender, FormClosingEventArgs e)
         {
             chkShowXYPlot.Checked = false;
-            // Closing the plot window only hides it and unchecks the box, so the single plot form
-            // made in the constructor stays usable for the life of the control.
-            e.Cancel = true;
+            // The user closing the plot window only hides it and unchecks the box, so the single
+            // plot form made in the constructor stays usable for the life of the control; the
+            // owner's close or the application's exit closes it.
+            e.Cancel = (e.CloseReason == CloseReason.UserClosing);
         }
         private void checkBox1_CheckedChanged(object sender, EventArgs e)
         {
@@ -642,7 +643,7 @@ namespace doegui
         {
             DataGridViewRow row = null;
             DataGridViewCheckBoxCell chkCell = null;
-            if (e.ColumnIndex >= 0)
+            if (e.ColumnIndex >= 0 && e.RowIndex >= 0)
             {
                 if (gridXYData.Columns[e.ColumnIndex] == clmCheckBox)
                 {

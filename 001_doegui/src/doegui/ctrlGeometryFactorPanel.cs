@@ -411,7 +411,7 @@ namespace doegui
                 if (lValue)
                 {
                     System.Xml.XmlNode lTcodNode = mXmlNode;
-                    if (lTcodNode == null)
+                    if (lTcodNode != null && lTcodNode.Name != "tcod")
                     {
                         lTcodNode = CDoeUtils.GetChildNode(this.mXmlNode, "tcod");
                     }

@@ -87,6 +87,7 @@ namespace doegui
             pn = new dlgCtrlRow();
             this.flowCtrlList.Controls.Add(pn);
             pn.SetData(aRowData);
+            pn.trackBar1.Scroll += new EventHandler(trackBar1_Scroll);
             System.Drawing.Point pt = new System.Drawing.Point(3, 3);
             pn.Location = pt;
             pn.Name = "panel1";
@@ -184,9 +185,9 @@ namespace doegui
         }
 
         /// <summary>
-        /// Shows a row per added row, wires its slider to trackBar1_Scroll and lists the row names
-        /// for the X and Y axes; rows marked as X (xy 1) or Y (xy 2) start chosen there, which is
-        /// not reported, since the user did not choose them.
+        /// Shows a row per added row and lists the row names for the X and Y axes; rows marked as X
+        /// (xy 1) or Y (xy 2) start chosen there, which is not reported, since the user did not
+        /// choose them.
         /// </summary>
         private void dlgDoeCtrlPanel_Load(object sender, EventArgs e)
         {
@@ -194,7 +195,6 @@ namespace doegui
             {
                 ManagedRowData rowData = (ManagedRowData)this.mRowDataList[i];
                 this.AddCtrlPanel(rowData);
-                ((dlgCtrlRow)this.flowCtrlList.Controls[i]).trackBar1.Scroll += new EventHandler(trackBar1_Scroll);
                 this.cmbX.Items.Add(rowData.name);
                 this.cmbY.Items.Add(rowData.name);
                 if (rowData.xy == 1)

@@ -37,7 +37,8 @@ namespace doegui
         private Container components;
 
         /// <summary>
-        /// Returns null when nothing is selected.
+        /// Returns the selected list's index, which its node holds, or null when nothing is
+        /// selected.
         /// </summary>
         public int[] GetSelectedListNodeIds()
         {
@@ -51,7 +52,7 @@ namespace doegui
                 selectedNode = this.mSelectedNode;
                 if (selectedNode != null)
                 {
-                    listId = (int[])selectedNode.Tag;
+                    listId = new int[] { (int)selectedNode.Tag };
                 }
             }
             catch (Exception ex)

@@ -59,10 +59,12 @@ namespace doegui
             resourceManager = new ResourceManager("doegui.doegui", this.GetType().Assembly);
 
             goalAttr = (XmlAttribute)xNode.Attributes["goal"];
-	        // Early returns leave the alarm blocked, since SetBlockAlarm(false) is only reached at
-	        // the end.
+	        // Early returns lower the alarm block too, so later edits are reported.
 	        if(goalAttr == null)
+	        {
+		        mDoc.SetBlockAlarm(false);
 		        return;
+	        }
 
 	        cmboGoal.Items.Clear();
 
@@ -92,7 +94,10 @@ namespace doegui
 
             whatAttr = (XmlAttribute)xNode.Attributes["type"];
             if (whatAttr == null)
+            {
+                mDoc.SetBlockAlarm(false);
                 return;
+            }
             cmboWhat.Items.Clear();
             splitChars = new char[] { ' ' };
             whatList = whatAttr.Value.Split(splitChars);

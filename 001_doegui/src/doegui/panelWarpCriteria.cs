@@ -103,12 +103,13 @@ namespace doegui
             string currentResultId;
 
             // Raise the document's block flag so the TextChanged and SelectedIndexChanged handlers
-            // below do not report loading as a user edit. It is lowered again only at the end of
-            // this method.
+            // below do not report loading as a user edit. It is lowered again at the end of this
+            // method and before each early return.
             mDoc.SetBlockAlarm(true);
 
             if (xNode == null)
             {
+                mDoc.SetBlockAlarm(false);
                 return;
             }
 
@@ -162,6 +163,7 @@ namespace doegui
             }
             else
             {
+                mDoc.SetBlockAlarm(false);
                 return;
             }
 
@@ -219,6 +221,7 @@ namespace doegui
             }
             else
             {
+                mDoc.SetBlockAlarm(false);
                 return;
             }
 
@@ -280,10 +283,10 @@ namespace doegui
                 // result is available in the 'cmboMshRlt'
                 if ((xResultNode.Attributes["id"].Value == null) || (tmpInx == -1))
                 {
-                    // No listed id matched the stored one, so the first id in the list is written
-                    // back into the XML node. Index 0 is then selected, so the stored result and
-                    // the combo agree.
-                    xResultNode.Attributes["id"].Value = rltArray[0];
+                    // No listed id matched the stored one, so the id of the first named result, or
+                    // else the first id in the list, is written back into the XML node. Index 0 is
+                    // then selected, so the stored result and the combo agree.
+                    xResultNode.Attributes["id"].Value = (cmboMshRlt.Items.Count > 0) ? ((MeshResult)cmboMshRlt.Items[0]).ResultId.ToString() : rltArray[0];
                     tmpInx = 0;
                 }
 
@@ -337,6 +340,7 @@ namespace doegui
                 }
                 else
                 {
+                    mDoc.SetBlockAlarm(false);
                     return;
                 }
             }

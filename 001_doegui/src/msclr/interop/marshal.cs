@@ -33,14 +33,14 @@ namespace msclr.interop
         }
 
         /// <summary>
-        /// _ptr is not cleared after release; a single release relies on Dispose suppressing the
-        /// finalizer.
+        /// _ptr is cleared after release, so a second Dispose frees nothing.
         /// </summary>
         private unsafe void ReleasePointer()
         {
             if (_ptr != null)
             {
                 Module1.aff((void*)_ptr);
+                _ptr = null;
             }
         }
 
@@ -103,6 +103,7 @@ namespace msclr.interop
             if (_ip != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(_ip);
+                _ip = IntPtr.Zero;
             }
         }
 
