@@ -1422,8 +1422,10 @@ namespace doegui
 
                         e.Cancel = true;
                         CreateNewCriterion(tNode, frmSelWarp.GetSelectedType());
+                        frmSelWarp.Dispose();
                         return;
                     }
+                    frmSelWarp.Dispose();
                     e.Cancel = true;
                 }
             }
@@ -1545,8 +1547,10 @@ namespace doegui
                     {
                         e.Cancel = true;
                         CreateNewCriterion(tNode, frmSelWarp.GetSelectedType());
+                        frmSelWarp.Dispose();
                         return;
                     }
+                    frmSelWarp.Dispose();
                     e.Cancel = true;
                 }
             }

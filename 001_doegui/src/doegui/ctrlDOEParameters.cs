@@ -149,7 +149,7 @@ namespace doegui
 
                 treeFactors.Nodes.Clear();
 				AddNode(mDoc.GetXmlFactors().DocumentElement, null);
-				if (treeFactors.HasChildren)
+				if (treeFactors.Nodes.Count > 0)
 				{
 					treeFactors.Nodes[0].ExpandAll();
 					treeFactors.SelectedNode =  treeFactors.Nodes[0].Nodes[0];

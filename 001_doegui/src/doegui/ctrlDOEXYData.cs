@@ -752,6 +752,7 @@ namespace doegui
                 try
                 {
                     ReleaseComponents();
+                    mXyPlot.Dispose();
                 }
                 finally
                 {

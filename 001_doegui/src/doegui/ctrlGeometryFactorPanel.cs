@@ -553,6 +553,7 @@ namespace doegui
                     }
                 }
             }
+            lFrmLayerList.Dispose();
 
             return;
         }

@@ -713,7 +713,7 @@ namespace doegui
                     txtAnchorPlane.Text = mDoc.GetRcStr("Str_DoubleClickOnAnchorPlane");
                 }
             }
-            
+            dlg.Dispose();
         }
 
         private void txtNodeList_Validating(object sender, System.ComponentModel.CancelEventArgs e)
@@ -808,6 +808,7 @@ namespace doegui
                     }
                 }
             }
+            dlg.Dispose();
         }
 
         protected override void Dispose(bool disposing)
