@@ -290,8 +290,8 @@ namespace doegui
 		private void txtMin_Validating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			bool bOK = false;
-			// Empty or whitespace-only input always fails, and is replaced as text that fails to
-			// parse is.
+			// Empty or whitespace-only input always fails and, like text that fails to parse, is
+			// replaced with "0.0".
 			if(txtMin.Text.Trim() == "") {
 				txtMin.Text = "0.0";
 				bOK = false;
