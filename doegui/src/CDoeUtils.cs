@@ -21,7 +21,7 @@ internal partial class CDoeUtils : IDisposable
 
     #endregion Construction and Destruction
 
-    #region Max_CDoeUtilsereotype Data
+    #region Methods
 
     /// <summary>
     /// Null yields 0; any other object is parsed through its ToString() with the
@@ -640,7 +640,7 @@ internal partial class CDoeUtils : IDisposable
 		}
         return rltList;
     }
-	#endregion Max_CDoeUtilsereotype Methods
+	#endregion Methods
     #region IDisposable Members
 
    private void DisposeResources()
@@ -663,8 +663,4 @@ internal partial class CDoeUtils : IDisposable
 
     #endregion IDisposable Members
 
-    #region Boost Includes
-    #endregion Boost Includes
-    #region Methods
-    #endregion Methods
 }
