@@ -78,12 +78,12 @@ internal partial class CDoeUtils : IDisposable
         if( strDoeDatFileLoc == null)
             return null;
         
-        string photoXmlFileName;
+        string doeDatFile;
 
-        photoXmlFileName =strDoeDatFileLoc.ToString() + "\\doe.dat";
+        doeDatFile =strDoeDatFileLoc.ToString() + "\\doe.dat";
 
         xDoc = new XmlDocument();
-        xDoc.Load(photoXmlFileName);
+        xDoc.Load(doeDatFile);
 
         string strProcName = doeGetProcName(aStudy);
         if (strProcName == null)
@@ -190,8 +190,8 @@ internal partial class CDoeUtils : IDisposable
         // not met, and its parent goes too once no "criterion" descendant remains, so empty groups
         // do not show up.
         const string cstrVisSwitchTcode = "visibility_switch_tcode";
-        string xPathStr1 = "//*" + "[@" + cstrVisSwitchTcode + "]"; 
-        XmlNodeList visSwitchTcodeNodes = xDoc.SelectNodes(xPathStr1);
+        string visSwitchXPath = "//*" + "[@" + cstrVisSwitchTcode + "]"; 
+        XmlNodeList visSwitchTcodeNodes = xDoc.SelectNodes(visSwitchXPath);
         if (visSwitchTcodeNodes != null)
         {
             foreach (XmlNode visSwitchTcodeNode in visSwitchTcodeNodes.Cast<XmlNode>().ToList())
@@ -219,32 +219,32 @@ internal partial class CDoeUtils : IDisposable
     /// Returns null when no tset matches both ids. The tcod search uses "//", which is rooted at
     /// the document, so a matching tcod outside the found tset is also returned.
     /// </summary>
-    public static XmlNode FindTcodNode(XmlDocument aXmlDoc, string lTsetId, string lTsetSubId, string lTcodId)
+    public static XmlNode FindTcodNode(XmlDocument aXmlDoc, string aTsetId, string aTsetSubId, string aTcodId)
     {
-	    XmlNode  studySetNode = null;
-        XmlNode transSetNode = null;
+	    XmlNode  tsetNode = null;
+        XmlNode tcodNode = null;
         string strXPath = null;
 
-        transSetNode = null;
-        studySetNode = null;
+        tcodNode = null;
+        tsetNode = null;
 
         strXPath = "/" + "study" + "/" +
                         "tset";
         strXPath = strXPath + "[@";
-        strXPath = strXPath + "tsetid"+ "='" + lTsetId + "' and @";
-        strXPath = strXPath + "tsetsubid" + "='" + lTsetSubId + "']";
+        strXPath = strXPath + "tsetid"+ "='" + aTsetId + "' and @";
+        strXPath = strXPath + "tsetsubid" + "='" + aTsetSubId + "']";
 	
-        studySetNode = aXmlDoc.SelectSingleNode(strXPath);
+        tsetNode = aXmlDoc.SelectSingleNode(strXPath);
 
-        if( studySetNode != null)
+        if( tsetNode != null)
         {
             strXPath = "//" + "tcod"
 		                + "[@" + "tcodid"
-		                + "='" + lTcodId + "']";
+		                + "='" + aTcodId + "']";
 
-            transSetNode = studySetNode.SelectSingleNode(strXPath);
+            tcodNode = tsetNode.SelectSingleNode(strXPath);
         }
-	    return transSetNode;
+	    return tcodNode;
     }
 
     /// <summary>
@@ -349,29 +349,29 @@ internal partial class CDoeUtils : IDisposable
     /// </summary>
     public static XmlNode GetChildNode(XmlNode xNode, string nodeName)
     {
-        XmlNode Node = null;
+        XmlNode foundNode = null;
         XmlNode node = null;
         
         if(xNode == null || xNode.HasChildNodes == false)
             return null;
 
-        Node = null;
+        foundNode = null;
         foreach (XmlNode node_loopVariable in xNode.ChildNodes)
         {
             node = node_loopVariable;
 			if (node.Name == nodeName)
             {
-                Node = node;
+                foundNode = node;
                 break;
             }
-            Node = GetChildNode(node, nodeName);
+            foundNode = GetChildNode(node, nodeName);
                 
-            if (Node != null)
+            if (foundNode != null)
 				break;
 			
         }//for each
 
-    return Node;
+    return foundNode;
 }
 
     /// <summary>
@@ -405,7 +405,7 @@ internal partial class CDoeUtils : IDisposable
         rltList = null;
         process = GetParentNode(xNode, "process");
         if (process != null)
-            rltList = GetNextResultId(process, rltList);
+            rltList = AppendResultIds(process, rltList);
 
         return rltList;
     }
@@ -465,12 +465,12 @@ internal partial class CDoeUtils : IDisposable
         XmlAttribute Attr;
         XmlNode methodNode;
         XmlDocument xDoc = null;
-        XmlNode lMnode;
+        XmlNode oldMethodNode;
         Exception e = null;
         XmlException xe = null;
 
         string strXPath = null;
-        lMnode = null;
+        oldMethodNode = null;
         methodNode = null;
         Attr = null;
         xe = null;
@@ -484,12 +484,12 @@ internal partial class CDoeUtils : IDisposable
 		    xDoc = xDoeNode.OwnerDocument;
 
 		    string methodXpath = "//" + "method";
-		    lMnode = xDoc.SelectSingleNode(methodXpath);
+		    oldMethodNode = xDoc.SelectSingleNode(methodXpath);
 
 		    // The lookup is document-wide but removal is from the DOE node; a method element
 		    // elsewhere makes RemoveChild throw, which is caught and shown in a message box.
-		    if(lMnode != null)
-				xDoeNode.RemoveChild(lMnode);
+		    if(oldMethodNode != null)
+				xDoeNode.RemoveChild(oldMethodNode);
 
 		    methodNode = FindDoeChildNode(xDoc, "method");
 
@@ -541,9 +541,9 @@ internal partial class CDoeUtils : IDisposable
             return null;
 
         fndTreeNode = null;
-        foreach (TreeNode rltChdNode in aTreeView.Nodes)
+        foreach (TreeNode rootNode in aTreeView.Nodes)
         {
-            fndTreeNode = Module1.FindNodeByTag(rltChdNode, aTag);
+            fndTreeNode = Module1.FindNodeByTag(rootNode, aTag);
             if (fndTreeNode != null)
                 break;
         }
@@ -578,8 +578,8 @@ internal partial class CDoeUtils : IDisposable
                 int iTcodId = Convert.ToInt32(factorNode.Attributes["tcodid"].Value);
                 // A factor with tcodid but no icmpt attribute throws here rather than being
                 // skipped.
-                int  iCompt = Convert.ToInt32(factorNode.Attributes["icmpt"].Value);
-                if (iTcodId == aTcodId && iCompt == aCmptIndex)
+                int  iCmpt = Convert.ToInt32(factorNode.Attributes["icmpt"].Value);
+                if (iTcodId == aTcodId && iCmpt == aCmptIndex)
                 {
                     *aDeltaType = Convert.ToInt32(factorNode.Attributes["delta_type"].Value);
                     *aFactorValue = StringToDouble(factorNode.Attributes["value"].Value);
@@ -618,7 +618,7 @@ internal partial class CDoeUtils : IDisposable
         return false;
     }
 
-    private static string GetNextResultId(XmlNode xNode, string rltList)
+    private static string AppendResultIds(XmlNode xNode, string rltList)
     {
         foreach (XmlNode node in xNode.ChildNodes)
         {
@@ -636,7 +636,7 @@ internal partial class CDoeUtils : IDisposable
 					rltList = node.Attributes["id"].Value;
 			}
 			else
-                rltList = GetNextResultId(node, rltList);
+                rltList = AppendResultIds(node, rltList);
 		}
         return rltList;
     }
@@ -647,9 +647,9 @@ internal partial class CDoeUtils : IDisposable
    {
    }
    
-   protected virtual void Dispose(bool aB)
+   protected virtual void Dispose(bool aDisposing)
    {
-        if (aB)
+        if (aDisposing)
         {
             DisposeResources();
         }
