@@ -80,7 +80,7 @@ internal partial class CDoeUtils : IDisposable
         
         string doeDatFile;
 
-        doeDatFile =strDoeDatFileLoc.ToString() + "\\doe.dat";
+        doeDatFile =strDoeDatFileLoc + "\\doe.dat";
 
         xDoc = new XmlDocument();
         xDoc.Load(doeDatFile);
@@ -111,7 +111,7 @@ internal partial class CDoeUtils : IDisposable
         if(strArrSeqNames == null)
             return null;
 
-        strArrSeqDescriptions = strSequenceDescriptions.ToString().Split(seps);
+        strArrSeqDescriptions = strSequenceDescriptions.Split(seps);
         if(strArrSeqDescriptions == null || strArrSeqDescriptions.Length != strArrSeqNames.Length)
             return null;
 
@@ -225,9 +225,6 @@ internal partial class CDoeUtils : IDisposable
         XmlNode tcodNode = null;
         string strXPath = null;
 
-        tcodNode = null;
-        tsetNode = null;
-
         strXPath = "/" + "study" + "/" +
                         "tset";
         strXPath = strXPath + "[@";
@@ -327,7 +324,7 @@ internal partial class CDoeUtils : IDisposable
         if (xNode.Attributes[attrName] == null) 
             return null;
 
-        return xNode.Attributes[attrName].Value.ToString();
+        return xNode.Attributes[attrName].Value;
     }
 
     /// <summary>
@@ -350,15 +347,12 @@ internal partial class CDoeUtils : IDisposable
     public static XmlNode GetChildNode(XmlNode xNode, string nodeName)
     {
         XmlNode foundNode = null;
-        XmlNode node = null;
         
         if(xNode == null || xNode.HasChildNodes == false)
             return null;
 
-        foundNode = null;
-        foreach (XmlNode node_loopVariable in xNode.ChildNodes)
+        foreach (XmlNode node in xNode.ChildNodes)
         {
-            node = node_loopVariable;
 			if (node.Name == nodeName)
             {
                 foundNode = node;
@@ -402,7 +396,6 @@ internal partial class CDoeUtils : IDisposable
     {
         string rltList = null;
         XmlNode process = null;
-        rltList = null;
         process = GetParentNode(xNode, "process");
         if (process != null)
             rltList = AppendResultIds(process, rltList);
@@ -466,15 +459,10 @@ internal partial class CDoeUtils : IDisposable
         XmlNode methodNode;
         XmlDocument xDoc = null;
         XmlNode oldMethodNode;
-        Exception e = null;
-        XmlException xe = null;
 
-        string strXPath = null;
         oldMethodNode = null;
         methodNode = null;
         Attr = null;
-        xe = null;
-        e = null;
 	    if(aMethodId < 0 || xDoeNode == null || aMethodName == null)
 		    return;
 
@@ -558,7 +546,6 @@ internal partial class CDoeUtils : IDisposable
     /// </summary>
     public static unsafe bool GetDefaultRangeFactor(XmlDocument aXmlDoeDat, int aTcodId, int aCmptIndex, int* aDeltaType, double* aFactorValue)
     {
-        XmlNode factorNode;
         XmlNode defaultRng = null;
 
         if (aXmlDoeDat == null || aTcodId <= 0)
@@ -568,9 +555,8 @@ internal partial class CDoeUtils : IDisposable
         defaultRng = GetChildNode(aXmlDoeDat, "default_range_factors");
         if (defaultRng != null)
         {
-            foreach (XmlNode factorNode_loopVariable in defaultRng.ChildNodes)
+            foreach (XmlNode factorNode in defaultRng.ChildNodes)
             {
-                factorNode = factorNode_loopVariable;
                 if (factorNode.Attributes == null || factorNode.Attributes["tcodid"] == null)
                     continue;
 
@@ -594,10 +580,7 @@ internal partial class CDoeUtils : IDisposable
 
     public static unsafe string SynRltValueToStr(double value)
     {
-        string retStr = null;
-        retStr = Module1.SynRltValueToStr(Value2Str(value));
-
-        return retStr;
+        return Module1.SynRltValueToStr(Value2Str(value));
     }
 
     /// <summary>
