@@ -177,7 +177,7 @@ internal static class Module1
         return SimHost.Host.IsSwitchedOn(aTcodId);
     }
 
-    public static unsafe void aff(void* aBuffer)
+    public static unsafe void FreeNativeBuffer(void* aBuffer)
     {
         Marshal.FreeHGlobal(new IntPtr(aBuffer));
     }

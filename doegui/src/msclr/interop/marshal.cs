@@ -39,7 +39,7 @@ namespace msclr.interop
         {
             if (_ptr != null)
             {
-                Module1.aff((void*)_ptr);
+                Module1.FreeNativeBuffer((void*)_ptr);
                 _ptr = null;
             }
         }
