@@ -55,9 +55,9 @@ public class CMainDoc : IDisposable
 		
 	}
 
-	protected virtual void Dispose(bool a)
+	protected virtual void Dispose(bool aDisposing)
 	{
-		if (a)
+		if (aDisposing)
 			this.ReleaseResources();
 	}
 
@@ -747,9 +747,9 @@ public class CCriterionData
 		return mName;
 	}
 	//**********************************
-	public void SetId(int a)
+	public void SetId(int aId)
 	{
-		mId = a;
+		mId = aId;
 	}
 	
 	public int GetId()
@@ -757,36 +757,36 @@ public class CCriterionData
 		return mId;
 	}
 	//**********************************
-	public void SetSubId(int a)
+	public void SetSubId(int aSubId)
 	{
-		mSubId = a;
+		mSubId = aSubId;
 	}
 	public int GetSubId()
 	{
 		return mSubId;
 	}
 	//**********************************
-	public void SetRltId(int a)
+	public void SetRltId(int aRltId)
 	{
-		mRltId = a;
+		mRltId = aRltId;
 	}
 	public int GetRltId()
 	{
 		return mRltId;
 	}
 	//**********************************
-	public void SetIndicatorType(int a)
+	public void SetIndicatorType(int aIndicatorType)
 	{
-		mIndicatorType = a;
+		mIndicatorType = aIndicatorType;
 	}
 	public int GetIndicatorType()
 	{
 		return mIndicatorType;
 	}
 	//**********************************
-	public void SetIndicatorCmpt(int a)
+	public void SetIndicatorCmpt(int aIndicatorCmpt)
 	{
-		mIndicatorCmpt = a;
+		mIndicatorCmpt = aIndicatorCmpt;
 	}
 	public int GetIndicatorCmpt()
 	{
@@ -794,18 +794,18 @@ public class CCriterionData
 	}
 
 	//**********************************
-	public void SetSequence(int a)
+	public void SetSequence(int aSequence)
 	{
-		mSequence = a;
+		mSequence = aSequence;
 	}
 	public int GetSequence()
 	{
 		return mSequence;
 	}
 	//**********************************
-	public void SetWeight(double a)
+	public void SetWeight(double aWeight)
 	{
-		mWeight = a;
+		mWeight = aWeight;
 	}
 	public double GetWeight()
 	{
@@ -817,9 +817,9 @@ public class CCriterionData
 	{
 		return mWarpNodeList;
 	}
-	public void SetWarpNodeList(string lList)
+	public void SetWarpNodeList(string aList)
 	{
-		mWarpNodeList = lList;
+		mWarpNodeList = aList;
 	}
 	
 	public string GetAnchorPlaneName()
@@ -836,9 +836,9 @@ public class CCriterionData
 	{
 		return mAnchorNodeList;
 	}
-	public void SetAnchorNodeList(int[] lList)
+	public void SetAnchorNodeList(int[] aList)
 	{
-		mAnchorNodeList = lList;
+		mAnchorNodeList = aList;
 	}
 
 	public string GetAnchorNodeListStr()
@@ -907,9 +907,9 @@ public class CFactorData
 	//--------------------------------
 	
 	//
-	public CFactorData(XmlNode a)
+	public CFactorData(XmlNode aTcodNode)
 	{
-		mTcodNode     = a;
+		mTcodNode     = aTcodNode;
 		
 		mChecked      = false;
 		mFactorIndex  = 0;
