@@ -653,7 +653,7 @@ public class CCriterionData
 	{
 		string  attValue = null;
 
-		int      got = 0;
+		int      indicatorType = 0;
 	
 		if (aCriterion != null)
 		{
@@ -666,42 +666,42 @@ public class CCriterionData
 					// Codes 9 and 16 are never produced. Unknown or missing types map to 0, the
 					// same as "average".
 					if (String.Compare(attValue, "average") == 0)	   // average					
-						got = 0;					
+						indicatorType = 0;					
 					else if (String.Compare(attValue, "minimum") == 0) // minimum
-						got = 1;
+						indicatorType = 1;
 					else if (String.Compare(attValue, "maximum") == 0)
-						got = 2;
+						indicatorType = 2;
 					else if (String.Compare(attValue, "range") == 0)
-						got = 3;
+						indicatorType = 3;
 					else if (String.Compare(attValue, "standard_deviation") == 0)
-						got = 4;
+						indicatorType = 4;
 					else if (String.Compare(attValue, "difference_btw_nodes") == 0)
-						got = 5;
+						indicatorType = 5;
 					else if (String.Compare(attValue, "distance_btw_nodes") == 0)
-						got = 6;
+						indicatorType = 6;
 					else if (String.Compare(attValue, "angle") == 0)
-						got = 7;
+						indicatorType = 7;
 					else if (String.Compare(attValue, "curvature") == 0)
-						got = 8;
+						indicatorType = 8;
 					else if (String.Compare(attValue, "average_abs") == 0)
-						got = 10;
+						indicatorType = 10;
 					else if (String.Compare(attValue, "minimum_abs") == 0)
-						got = 11;
+						indicatorType = 11;
 					else if (String.Compare(attValue, "maximum_abs") == 0)
-						got = 12;
+						indicatorType = 12;
 					else if (String.Compare(attValue, "range_abs") == 0)
-						got = 13;
+						indicatorType = 13;
 					else if (String.Compare(attValue, "standard_deviation_abs") == 0)
-						got = 14;
+						indicatorType = 14;
 					else if (String.Compare(attValue, "difference_btw_nodes_abs") == 0)
-						got = 15;
+						indicatorType = 15;
 					else if (String.Compare(attValue, "angle_abs") == 0)
-						got = 17;
+						indicatorType = 17;
 				}
 			}
 		}
 		
-		return got;
+		return indicatorType;
 	}
 
 	// Obtain the value of the "component" attribute of a criterion node.
@@ -709,7 +709,7 @@ public class CCriterionData
 	{
 		string   attValue = null;
 
-		int      got = 0;
+		int      indicatorCmpt = 0;
 	
 		if (aCriterion != null)
 		{
@@ -721,19 +721,19 @@ public class CCriterionData
 					// These are independent ifs, not an else chain. Unknown values stay 0, the
 					// same as "norm".
 					if (String.Compare(attValue, "norm") == 0)
-						got = 0;
+						indicatorCmpt = 0;
 					if (String.Compare(attValue, "X") == 0)
-						got = 1;
+						indicatorCmpt = 1;
 					if (String.Compare(attValue, "Y") == 0)
-						got = 2;
+						indicatorCmpt = 2;
 					if (String.Compare(attValue, "Z") == 0)
-						got = 3;
+						indicatorCmpt = 3;
 
 				}
 			}
 		}
 
-		return got;
+		return indicatorCmpt;
 	}
 
 	//**********************************
@@ -1129,7 +1129,7 @@ Failure:
 	//------------------------------------------
 	public static int GetTsetId(XmlNode xNode)
 	{
-		string attName = null;
+		string attValue = null;
 
 		if(xNode == null)
 			goto NotAvailable;
@@ -1137,15 +1137,15 @@ Failure:
 
 		// For a tcod the tset is its parent. For a value node it is the grandparent.
 		if(xNode.Name == "tcod")
-			attName = CDoeUtils.GetAttribute(xNode.ParentNode, "tsetid"); //get  the value of "tsetid" attribute of tset element
+			attValue = CDoeUtils.GetAttribute(xNode.ParentNode, "tsetid"); //get  the value of "tsetid" attribute of tset element
 		else if(xNode.Name == "value")
 		{
 			if(xNode.ParentNode != null)
-				attName = CDoeUtils.GetAttribute(xNode.ParentNode.ParentNode, "tsetid");
+				attValue = CDoeUtils.GetAttribute(xNode.ParentNode.ParentNode, "tsetid");
 		}
 
-		if(attName != null && attName.Trim() != "")
-			return Convert.ToInt32(attName);
+		if(attValue != null && attValue.Trim() != "")
+			return Convert.ToInt32(attValue);
 
 NotAvailable: 
 		return 0;
@@ -1163,21 +1163,21 @@ NotAvailable:
 	//------------------------------------------
 	public static int GetTcodId(XmlNode xNode)
 	{
-		string attName = null;
+		string attValue = null;
 
 		if(xNode == null)
 			goto NotAvailable;
 
 
 		if(xNode.Name == "tcod")
-			attName = CDoeUtils.GetAttribute(xNode, "tcodid"); //get  the value of "tcodid" attribute of tcod element
+			attValue = CDoeUtils.GetAttribute(xNode, "tcodid"); //get  the value of "tcodid" attribute of tcod element
 		else if(xNode.Name == "value")
 		{
-			attName = CDoeUtils.GetAttribute(xNode.ParentNode, "tcodid");
+			attValue = CDoeUtils.GetAttribute(xNode.ParentNode, "tcodid");
 		}
 
-		if(attName != null && attName.Trim() != "")
-			return Convert.ToInt32(attName);
+		if(attValue != null && attValue.Trim() != "")
+			return Convert.ToInt32(attValue);
 
 NotAvailable: 
 		return 0;
@@ -1366,27 +1366,27 @@ NotAvailable:
 	{
 		int   i, n, deltaType;
 		bool  bAsSymmetric = true;
-		double[] entList = null;
-		double max, min, referencePoints;
+		double[] tcodValues = null;
+		double max, min, referenceValue;
 
 		//+++++++++++++++++
-		IntPtr tsetDoc = CDoeUtils.doeFindTset(mTsetId, mTsetSubId);
+		IntPtr tset = CDoeUtils.doeFindTset(mTsetId, mTsetSubId);
 
 		// With no tset found or no values, the result stays true, so unavailable reference data
 		// never marks a factor asymmetric.
-		if (tsetDoc == IntPtr.Zero) 
+		if (tset == IntPtr.Zero) 
 			goto NothingDone;
 		//+++++++++++++++++
 
-		entList = CDoeUtils.GetTcodValues(tsetDoc, mTcodId);
+		tcodValues = CDoeUtils.GetTcodValues(tset, mTcodId);
 		
-		if (entList == null)
+		if (tcodValues == null)
 			goto NothingDone;
 		
-		// entList holds mCmptCount values per point, so n counts points. Values are read at
+		// tcodValues holds mCmptCount values per point, so n counts points. Values are read at
 		// i*mCmptCount + component, and mMin/mMax must have at least n rows or the indexing
 		// throws.
-		n = entList.Length/mCmptCount;
+		n = tcodValues.Length/mCmptCount;
 
 		for(i=0; i<n; i++)
 		{
@@ -1398,9 +1398,9 @@ NotAvailable:
 				case 1: 	// dval
 					min   = this.mMin[i, this.mCmptIndex];
 					max   = this.mMax[i, this.mCmptIndex];
-					referencePoints = entList[i*mCmptCount + mCmptIndex];
+					referenceValue = tcodValues[i*mCmptCount + mCmptIndex];
 					
-					bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+					bAsSymmetric = CDoeUtils.doeIsSymmetric(referenceValue,
 														   min,
 														   max,
 														   deltaType);
@@ -1415,9 +1415,9 @@ NotAvailable:
 					{
 						min   = this.mMin[i, 0];
 						max   = this.mMax[i, 0];
-						referencePoints = entList[i*mCmptCount];
+						referenceValue = tcodValues[i*mCmptCount];
 						
-						bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+						bAsSymmetric = CDoeUtils.doeIsSymmetric(referenceValue,
 															   min,
 															   max,
 															   deltaType);
@@ -1426,9 +1426,9 @@ NotAvailable:
 						
 						min   = this.mMin[i, 1];
 						max   = this.mMax[i, 1];
-						referencePoints = entList[i*mCmptCount+1];
+						referenceValue = tcodValues[i*mCmptCount+1];
 						
-						bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+						bAsSymmetric = CDoeUtils.doeIsSymmetric(referenceValue,
 															   min,
 															   max,
 															   deltaType);
@@ -1440,9 +1440,9 @@ NotAvailable:
 					{
 						min   = this.mMin[i, mCmptIndex];
 						max   = this.mMax[i, mCmptIndex];
-						referencePoints = entList[i*mCmptCount + mCmptIndex];
+						referenceValue = tcodValues[i*mCmptCount + mCmptIndex];
 						
-						bAsSymmetric = CDoeUtils.doeIsSymmetric(referencePoints,
+						bAsSymmetric = CDoeUtils.doeIsSymmetric(referenceValue,
 															   min,
 															   max,
 															   deltaType);
