@@ -145,8 +145,6 @@ public class CMainDoc : IDisposable
 		
 		//-------------------------------------------------------------
 				
-		seqList = null;
-		
 		string seqNames = CDoeUtils.doeGetSequenceNames(mStudy);
 		
 		if (seqNames == null)
@@ -155,7 +153,7 @@ public class CMainDoc : IDisposable
 		char[] DELIM = new char[1] { ',' };
 		// The sequence names arrive as one comma separated string. Split never returns null, and
 		// an empty string yields one empty entry.
-		seqList = seqNames.ToString().Split(DELIM);
+		seqList = seqNames.Split(DELIM);
 
 		if (seqList == null)
 			goto NothingDone;
@@ -536,12 +534,7 @@ public class CCriterionData
 
 	public static string GetIdStr(int id, int subid)
 	{
-		string idStr = null;
-
-		int n0 = id, n1 = subid;
-		idStr = n0.ToString() + "_" + n1.ToString();
-
-		return idStr;
+		return id.ToString() + "_" + subid.ToString();
 	}
 
 	// Obtain the value of the "id" attribute of a criterion node.
@@ -1316,9 +1309,7 @@ NotAvailable:
 	{
 		// Arrays are always allocated with two columns by SetNumberOfPts, so half the element
 		// count is the row count. The initial 1x1 arrays give 0 here, which Verify rejects.
-		int n = mMax.Length/2;
-
-		return n;
+		return mMax.Length/2;
 	}
 
 
