@@ -1402,7 +1402,7 @@ NotAvailable:
 				case 2: 	// yield value data 
 					// Component index 2 on two-component data checks both components of each
 					// point. The first asymmetric one stops the scan and returns false.
-					if(mCmptIndex == 2)
+					if(mCmptIndex == enumXYCmpt.XY)
 					{
 						min   = this.mMin[i, 0];
 						max   = this.mMax[i, 0];
