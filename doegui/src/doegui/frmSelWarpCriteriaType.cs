@@ -17,11 +17,11 @@ namespace doegui
 		/// 0 checks critical dimension and 1 checks node list. Any other value leaves both buttons
 		/// as the designer set them.
 		/// </summary>
-		public frmSelWarpCriteriaType(int aSelectedMethod)
+		public frmSelWarpCriteriaType(int aSelectedType)
 		{
 			InitializeComponent();
 
-			switch(aSelectedMethod)
+			switch(aSelectedType)
 			{
 				case 0:
 					rdoCriticalDimension.Checked = true;
@@ -44,14 +44,14 @@ namespace doegui
 		/// </summary>
 		public int GetSelectedType()
 		{
-			int lValue = 0;
+			int iSelectedType = 0;
 
 			if(rdoNodeList.Checked == true)
 			{
-				lValue = 1;
+				iSelectedType = 1;
 			}
 
-			return lValue;
+			return iSelectedType;
 		}
 
 		protected override void Dispose( bool disposing )
