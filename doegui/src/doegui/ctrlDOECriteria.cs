@@ -342,7 +342,7 @@ namespace doegui
 
             int count;
 
-            TreeNode lowestLevel, firstLevel, lowestLevelParent = null;
+            TreeNode tChild, tRoot, tProcess = null;
 
             // The count checked here comes from GetNumberOfCriteria, not from the walk below. If
             // the two disagree, the loop ends without a match and the method returns null.
@@ -356,25 +356,25 @@ namespace doegui
                 count = 0;
                 // Nodes[0] throws when the tree is empty. The catch block then shows the message,
                 // and the method returns null.
-                firstLevel = treeViewCriteria.Nodes[0];
+                tRoot = treeViewCriteria.Nodes[0];
 
-                if (firstLevel != null)
+                if (tRoot != null)
                 {
-                    myEnumerator = firstLevel.Nodes.GetEnumerator();
+                    myEnumerator = tRoot.Nodes.GetEnumerator();
                     while (myEnumerator.MoveNext())
                     {
-                        lowestLevelParent = (TreeNode) myEnumerator.Current;
+                        tProcess = (TreeNode) myEnumerator.Current;
 
-                        IEnumerator subEnumerator = lowestLevelParent.Nodes.GetEnumerator();
+                        IEnumerator subEnumerator = tProcess.Nodes.GetEnumerator();
                         while (subEnumerator.MoveNext())
                         {
-                            lowestLevel = (TreeNode) subEnumerator.Current;
+                            tChild = (TreeNode) subEnumerator.Current;
 
-                            if (lowestLevel.Checked)
+                            if (tChild.Checked)
                             {
                                 if (count == index)
                                 {
-                                    xSelectedCriterion = (XmlNode) lowestLevel.Tag;
+                                    xSelectedCriterion = (XmlNode) tChild.Tag;
                                     // This break only leaves the inner loop. The check after the
                                     // inner loop ends the outer loop as well.
                                     break;
@@ -414,7 +414,7 @@ namespace doegui
         /// </summary>
         public void SaveCriteriaInUdm(ArrayList aSavedCriteria, Hashtable aCriteriaParents, TreeNode tProcess)
         {
-            XmlNode xSelectedCriteria = null;
+            XmlNode xCriterion = null;
 
             TreeNode tNode;
 
@@ -444,20 +444,20 @@ namespace doegui
                 {
                     tNode = (TreeNode) myEnumerator.Current;
 
-                    xSelectedCriteria = tNode.Tag as XmlNode;
-                    if (xSelectedCriteria != null &&
-                        xSelectedCriteria.Name == "criterion")
+                    xCriterion = tNode.Tag as XmlNode;
+                    if (xCriterion != null &&
+                        xCriterion.Name == "criterion")
                     {
                         if (tNode.Checked)
                         {
-                            this.SaveCriterionTcod(aSavedCriteria, xSelectedCriteria);
+                            this.SaveCriterionTcod(aSavedCriteria, xCriterion);
                         }
 
-                        if (xSelectedCriteria.ParentNode != null)
+                        if (xCriterion.ParentNode != null)
                         {
-                            if (!aCriteriaParents.Contains(xSelectedCriteria.ParentNode))
+                            if (!aCriteriaParents.Contains(xCriterion.ParentNode))
                             {
-                                aCriteriaParents.Add(xSelectedCriteria.ParentNode, xSelectedCriteria);
+                                aCriteriaParents.Add(xCriterion.ParentNode, xCriterion);
                             }
                         }
                     }
@@ -480,18 +480,18 @@ namespace doegui
         /// <summary>
         /// Marks xCriterion as checked="1" and copies its analysis name from the nearest ancestor
         /// "process" element. It then imports a deep copy into the factors document and appends it
-        /// under xSelectedCriteria. If there is no process ancestor, only the checked flag changes
+        /// under xSavedCriteria. If there is no process ancestor, only the checked flag changes
         /// and nothing is copied.
         /// </summary>
-        protected void SaveCriterion(XmlNode xSelectedCriteria, XmlNode xCriterion)
+        protected void SaveCriterion(XmlNode xSavedCriteria, XmlNode xCriterion)
         {
-            XmlNode xProcessNode, xTemp, xCriterion2;
+            XmlNode xProcessNode, xAncestor, xImported;
 
             xProcessNode = null;
-            xTemp = null;
-            xCriterion2 = null;
+            xAncestor = null;
+            xImported = null;
 
-            if (xSelectedCriteria == null || xCriterion == null)
+            if (xSavedCriteria == null || xCriterion == null)
             {
                 return;
             }
@@ -518,13 +518,13 @@ namespace doegui
                 }
                 xProcessNode = null;
 
-                xTemp = xCriterion;
-                while (xProcessNode == null && xTemp.ParentNode != null)
+                xAncestor = xCriterion;
+                while (xProcessNode == null && xAncestor.ParentNode != null)
                 {
-                    xTemp = xTemp.ParentNode;
-                    if (xTemp.Name == "process")
+                    xAncestor = xAncestor.ParentNode;
+                    if (xAncestor.Name == "process")
                     {
-                        xProcessNode = xTemp;
+                        xProcessNode = xAncestor;
                         break;
                     }
                 }
@@ -541,12 +541,12 @@ namespace doegui
                         xCriterion.Attributes.Append(xAtrTemp);
                     }
                     
-                    // ImportNode is required because xSelectedCriteria belongs to another
+                    // ImportNode is required because xSavedCriteria belongs to another
                     // XmlDocument. Appending a node from a different document throws.
-                    xCriterion2 = mDoc.GetXmlFactors().ImportNode(xCriterion, true);
-                    if (xCriterion2 != null)
+                    xImported = mDoc.GetXmlFactors().ImportNode(xCriterion, true);
+                    if (xImported != null)
                     {
-                        xSelectedCriteria.AppendChild(xCriterion2);
+                        xSavedCriteria.AppendChild(xImported);
                     }
                 }
             }
@@ -600,17 +600,17 @@ namespace doegui
         /// </summary>
         protected void CheckAllChildren(TreeNode tNode, bool bChecked)
         {
-            TreeNode tChildNodeNode;
+            TreeNode tChildNode;
 
             TreeNodeCollection tNodes;
 
             IEnumerator myEnumerator;
 
-            XmlNode xChildNodeNode;
+            XmlNode xChildNode;
 
             myEnumerator = null;
-            tChildNodeNode = null;
-            xChildNodeNode = null;
+            tChildNode = null;
+            xChildNode = null;
 
             if (tNode == null)
             {
@@ -627,35 +627,35 @@ namespace doegui
 
                 while (myEnumerator.MoveNext())
                 {
-                    tChildNodeNode = (TreeNode) myEnumerator.Current;
+                    tChildNode = (TreeNode) myEnumerator.Current;
 
-                    if (tChildNodeNode.Tag != null && ((XmlNode) tChildNodeNode.Tag).Name == "criterion")
+                    if (tChildNode.Tag != null && ((XmlNode) tChildNode.Tag).Name == "criterion")
                     {
                         bool bIsTemplateCriterion = false;
-                        xChildNodeNode = (XmlNode) tChildNodeNode.Tag;
-                        if (xChildNodeNode != null && xChildNodeNode.Attributes["template"] != null)
+                        xChildNode = (XmlNode) tChildNode.Tag;
+                        if (xChildNode != null && xChildNode.Attributes["template"] != null)
                         {
                             // Convert.ToInt32 throws on a template value that is not numeric.
                             // AfterCheck has no catch, so the exception escapes from the event
                             // handler.
-                            int compareSample = Convert.ToInt32(xChildNodeNode.Attributes["template"].Value);
-                            bIsTemplateCriterion = compareSample > 0 ? true : false;
+                            int iTemplate = Convert.ToInt32(xChildNode.Attributes["template"].Value);
+                            bIsTemplateCriterion = iTemplate > 0 ? true : false;
                         }
                         if (bIsTemplateCriterion == false)
                         {
-                            if (tChildNodeNode.Checked != bChecked)
+                            if (tChildNode.Checked != bChecked)
                             {
-                                tChildNodeNode.Checked = bChecked;
+                                tChildNode.Checked = bChecked;
                             }
                         }
                     }
                     else
                     {
-                        if (tChildNodeNode.Checked != bChecked)
+                        if (tChildNode.Checked != bChecked)
                         {
-                            tChildNodeNode.Checked = bChecked;
+                            tChildNode.Checked = bChecked;
                         }
-                        CheckAllChildren(tChildNodeNode, bChecked);
+                        CheckAllChildren(tChildNode, bChecked);
                     }
                 }
             }
@@ -669,34 +669,34 @@ namespace doegui
         /// </summary>
         protected void GetRltMsgIds(XmlNode xNode, out int aRltId, out int aMsgId)
         {
-            string idStr, aIdStr;
+            string rltIdStr, msgIdStr;
 
-            XmlNode xResult = null;
+            XmlNode xChild = null;
 
-            aIdStr = null;
-            idStr = null;
+            msgIdStr = null;
+            rltIdStr = null;
 
             aRltId = -1;
             aMsgId = -1;
 
-            xResult = CDoeUtils.GetChildNode(xNode, "result");
-            if (xResult != null)
+            xChild = CDoeUtils.GetChildNode(xNode, "result");
+            if (xChild != null)
             {
-                idStr = CDoeUtils.GetAttribute(xNode, "id");
-                if (idStr != null && idStr.Length > 0)
+                rltIdStr = CDoeUtils.GetAttribute(xNode, "id");
+                if (rltIdStr != null && rltIdStr.Length > 0)
                 {
-                    aRltId = Convert.ToInt32(idStr);
+                    aRltId = Convert.ToInt32(rltIdStr);
                 }
             }
             if (aRltId <= 0)
             {
-                xResult = CDoeUtils.GetChildNode(xNode, "message");
-                if (xResult != null)
+                xChild = CDoeUtils.GetChildNode(xNode, "message");
+                if (xChild != null)
                 {
-                    aIdStr = CDoeUtils.GetAttribute(xNode, "id");
-                    if (aIdStr != null && aIdStr.Length > 0)
+                    msgIdStr = CDoeUtils.GetAttribute(xNode, "id");
+                    if (msgIdStr != null && msgIdStr.Length > 0)
                     {
-                        aMsgId = Convert.ToInt32(aIdStr);
+                        aMsgId = Convert.ToInt32(msgIdStr);
                     }
                 }
             }
@@ -705,9 +705,9 @@ namespace doegui
         // This does the actual creation of the node and adds it to the list
         protected TreeNode AddCriterionNode(XmlNode xCriterion, TreeNode tParentNode, string aNodeName)
         {
-            XmlAttribute tCriterionAttr;
+            XmlAttribute xAttr;
 
-            CCriterionData tCriterionData;
+            CCriterionData xCriterionData;
 
             string nameStr = null;
 
@@ -721,11 +721,11 @@ namespace doegui
 
             XmlNode xTemp;
 
-            string idTreeStr;
+            string idStr;
 
             XmlNode xName;
 
-            tCriterionAttr = null;
+            xAttr = null;
 
             if (xCriterion == null || tParentNode == null)
             {
@@ -752,22 +752,22 @@ namespace doegui
             }
 
             nCriterionId = 0;
-            tCriterionAttr = xCriterion.Attributes["id"];
-            if (tCriterionAttr != null && tCriterionAttr.Value != null && tCriterionAttr.Value.Length > 0)
+            xAttr = xCriterion.Attributes["id"];
+            if (xAttr != null && xAttr.Value != null && xAttr.Value.Length > 0)
             {
-                nCriterionId = Convert.ToInt32(tCriterionAttr.Value);
+                nCriterionId = Convert.ToInt32(xAttr.Value);
             }
 
             nCriterionSubId = 0;
-            tCriterionAttr = xCriterion.Attributes["subid"];
-            if (tCriterionAttr != null && tCriterionAttr.Value != null && tCriterionAttr.Value.Length > 0)
+            xAttr = xCriterion.Attributes["subid"];
+            if (xAttr != null && xAttr.Value != null && xAttr.Value.Length > 0)
             {
-                nCriterionSubId = Convert.ToInt32(tCriterionAttr.Value);
+                nCriterionSubId = Convert.ToInt32(xAttr.Value);
             }
 
             nTemplateId = 0;
-            tCriterionAttr = xCriterion.Attributes["template"];
-            if (tCriterionAttr != null && tCriterionAttr.Value != null && tCriterionAttr.Value.Length > 0)
+            xAttr = xCriterion.Attributes["template"];
+            if (xAttr != null && xAttr.Value != null && xAttr.Value.Length > 0)
             {
                 // A template with no positive subid is the plain "new criterion" entry. It is
                 // added with only its XML attached: no stored data, no initial selection, no
@@ -780,22 +780,22 @@ namespace doegui
                 }
                 else
                 {
-                    nTemplateId = Convert.ToInt32(tCriterionAttr.Value);
+                    nTemplateId = Convert.ToInt32(xAttr.Value);
                 }
             }
 
-            idTreeStr = CCriterionData.GetIdStr(nCriterionId, nCriterionSubId);
+            idStr = CCriterionData.GetIdStr(nCriterionId, nCriterionSubId);
 
-            tCriterionData = null;
-            if (mId2Data != null && mId2Data.Contains(idTreeStr))
+            xCriterionData = null;
+            if (mId2Data != null && mId2Data.Contains(idStr))
             {
-                tCriterionData = (CCriterionData) mId2Data[idTreeStr];
+                xCriterionData = (CCriterionData) mId2Data[idStr];
             }
 
             // Here we create the node's final name
-            if (tCriterionData != null && nTemplateId <= 0)
+            if (xCriterionData != null && nTemplateId <= 0)
             {
-                nameStr = tCriterionData.GetName();
+                nameStr = xCriterionData.GetName();
             }
 
             // Here we create the new node
@@ -811,18 +811,18 @@ namespace doegui
             // A criterion starts out checked only when it is not a template and has stored data.
             // Setting Checked here raises AfterCheck. That handler returns at once while
             // Module1.nt is true, which AddNodes ensures.
-            tNewNode.Checked = nTemplateId <= 0 && tCriterionData != null ? true : false;
+            tNewNode.Checked = nTemplateId <= 0 && xCriterionData != null ? true : false;
             if (tNewNode.Checked)
             {
-                double crit_weight = tCriterionData.GetWeight();
+                double dWeight = xCriterionData.GetWeight();
                 // This assumes a checked criterion already has "weight" and, if it has an
                 // anchor_plane, a "name" attribute there. A missing attribute throws a
                 // NullReferenceException, which the caller's catch block shows.
-                xCriterion.Attributes["weight"].Value = crit_weight.ToString();
+                xCriterion.Attributes["weight"].Value = dWeight.ToString();
 
                 if (xCriterion.Attributes["subid"] != null)
                 {
-                    int subId = tCriterionData.GetSubId();
+                    int subId = xCriterionData.GetSubId();
                     xCriterion.Attributes["subid"].Value = subId.ToString();
                 }
 
@@ -830,14 +830,14 @@ namespace doegui
                 xTemp = CDoeUtils.GetChildNode(xCriterion, "node_ids");
                 if (xTemp != null)
                 {
-                    xTemp.InnerText = tCriterionData.GetWarpNodeList();
+                    xTemp.InnerText = xCriterionData.GetWarpNodeList();
                 }
 
                 xTemp = CDoeUtils.GetChildNode(xCriterion, "anchor_plane");
                 if (xTemp != null)
                 {
-                    xTemp.Attributes["name"].Value = tCriterionData.GetAnchorPlaneName();
-                    xTemp.InnerText = tCriterionData.GetAnchorNodeListStr();
+                    xTemp.Attributes["name"].Value = xCriterionData.GetAnchorPlaneName();
+                    xTemp.InnerText = xCriterionData.GetAnchorNodeListStr();
                 }
             }
 
@@ -845,7 +845,7 @@ namespace doegui
         }
 
         // Handles adding a new criterion and all the neccessary subnodes
-        private void CreateNewCriterion(TreeNode lSelectedTreeNode, int aType)
+        private void CreateNewCriterion(TreeNode tSelectedNode, int aType)
         {
             XmlNode xNewCriterion;
 
@@ -855,7 +855,7 @@ namespace doegui
 
             string nameStr;
 
-            string idxListStr;
+            string rltIdListStr;
 
             TreeNode tNewTreeNode;
 
@@ -872,10 +872,10 @@ namespace doegui
             XmlNode xParent = null;
 
             nameStr = null;
-            idxListStr = null;
+            rltIdListStr = null;
 
-            char[] chStrSlash = null;
-            string[] strSlashIdx = null;
+            char[] chSpace = null;
+            string[] strRltIds = null;
 
             xCritName = null;
 
@@ -886,7 +886,7 @@ namespace doegui
             tNewTreeNode = null;
 
             // here we get the data of the template node
-            xSelCriterion = (XmlNode) lSelectedTreeNode.Tag;
+            xSelCriterion = (XmlNode) tSelectedNode.Tag;
             if ((xSelCriterion == null) || xSelCriterion.Name != "criterion")
             {
                 return;
@@ -913,20 +913,20 @@ namespace doegui
 
                 // construct the right name for the criterion
                 nameStr = mDoc.GetRcStr("Str_UntitledCriterion");
-                idxListStr = CDoeUtils.GetListProcessResultIds(xSelCriterion);
-                if (idxListStr != null && idxListStr.Length > 0)
+                rltIdListStr = CDoeUtils.GetListProcessResultIds(xSelCriterion);
+                if (rltIdListStr != null && rltIdListStr.Length > 0)
                 {
-                    chStrSlash = new char[]
+                    chSpace = new char[]
                     {
                         ' '
                     };
-                    strSlashIdx = idxListStr.Split(chStrSlash);
-                    if (strSlashIdx != null && strSlashIdx.Length > 0)
+                    strRltIds = rltIdListStr.Split(chSpace);
+                    if (strRltIds != null && strRltIds.Length > 0)
                     {
                         // The default name comes from the first space-separated result id.
                         // Example: with the list "12 40", result 12 names the criterion. If the
                         // list is empty, or the result has no name, the resource string is used.
-                        resultNameStr = CDoeUtils.doeGetRltName(Convert.ToInt32(strSlashIdx[0]));
+                        resultNameStr = CDoeUtils.doeGetRltName(Convert.ToInt32(strRltIds[0]));
                         if (resultNameStr != null)
                         {
                             nameStr = resultNameStr.ToString();
@@ -980,9 +980,9 @@ namespace doegui
                 }
 
                 // here we insert the new node right before the template node
-                tParent = lSelectedTreeNode.Parent;
+                tParent = tSelectedNode.Parent;
                 
-                int insertedIdx = tParent.Nodes.IndexOf(lSelectedTreeNode);
+                int insertedIdx = tParent.Nodes.IndexOf(tSelectedNode);
                 tNewTreeNode = tParent.Nodes.Insert(insertedIdx, nameStr);
                 tNewTreeNode.Tag = xNewCriterion;
 
@@ -1007,7 +1007,7 @@ namespace doegui
 
             XmlNode xCrit;
 
-            string[] chTempStr;
+            string[] strParts;
 
             IEnumerator myEnumerator, myEnumerator1;
 
@@ -1017,22 +1017,22 @@ namespace doegui
 
             xProcessNode = null;
 
-            XmlNode xCriterionGroup, xCriterionGroupName;
+            XmlNode xGroupCriterion, xGroupName;
             char [] ch;
             
-            TreeNode tRltNode;
+            TreeNode tGroupNode;
 
             nameStr = null;
 
             xCrit = null;
-            tRltNode = null;
+            tGroupNode = null;
             myEnumerator1 = null;
-            xCriterionGroup = null;
-            xCriterionGroupName = null;
+            xGroupCriterion = null;
+            xGroupName = null;
             ch = null;
-            chTempStr = null;
+            strParts = null;
 
-            XmlNode tNodeNameNode = null;
+            XmlNode xName = null;
 
             tNode = null;
 
@@ -1072,34 +1072,34 @@ namespace doegui
                         xCrit = (XmlNode) myEnumerator1.Current;
                         if (xCrit.Name == "criterion_group")
                         {
-                            xCriterionGroupName = CDoeUtils.GetChildNode(xCrit, "name");
-                            if (xCriterionGroupName != null)
+                            xGroupName = CDoeUtils.GetChildNode(xCrit, "name");
+                            if (xGroupName != null)
                             {
                                 ch = new char[]
                                 {
                                     ':'
                                 };
-                                tRltNode = tNode.Nodes.Add(xCriterionGroupName.InnerText);
+                                tGroupNode = tNode.Nodes.Add(xGroupName.InnerText);
 
                                 IEnumerator subMyEnumerator = xCrit.ChildNodes.GetEnumerator();
                                 while (subMyEnumerator.MoveNext())
                                 {
-                                    xCriterionGroup = (XmlNode) subMyEnumerator.Current;
+                                    xGroupCriterion = (XmlNode) subMyEnumerator.Current;
 
                                     nameStr = null;
 
-                                    tNodeNameNode = CDoeUtils.GetChildNode(xCriterionGroup, "name");
-                                    if (tNodeNameNode != null)
+                                    xName = CDoeUtils.GetChildNode(xGroupCriterion, "name");
+                                    if (xName != null)
                                     {
-                                        nameStr = tNodeNameNode.InnerText;
-                                        chTempStr = nameStr.Split(ch);
-                                        if (chTempStr != null && chTempStr.Length > 1)
+                                        nameStr = xName.InnerText;
+                                        strParts = nameStr.Split(ch);
+                                        if (strParts != null && strParts.Length > 1)
                                         {
-                                            nameStr = chTempStr[chTempStr.Length - 1];
+                                            nameStr = strParts[strParts.Length - 1];
                                         }
                                     }
 
-                                    AddCriterionNode(xCriterionGroup, tRltNode, nameStr);
+                                    AddCriterionNode(xGroupCriterion, tGroupNode, nameStr);
                                 }
                             }
                         }
@@ -1254,12 +1254,12 @@ namespace doegui
         {
             TreeNode tNode = null;
 
-            XmlNode xTempNode = null;
+            XmlNode xNode = null;
 
             OnModifyEventHandler myHandler;
 
             tNode = e.Node;
-            xTempNode = (XmlNode) tNode.Tag;
+            xNode = (XmlNode) tNode.Tag;
 
             if (Module1.nt)
             {
@@ -1271,7 +1271,7 @@ namespace doegui
             Module1.nt = true;
             // Checking a criterion does not check its parents, and clearing a group clears its
             // children. The cascade is one-way by design.
-            if (xTempNode != null && xTempNode.Name == "criterion" && !tNode.Checked)
+            if (xNode != null && xNode.Name == "criterion" && !tNode.Checked)
             {
                 this.UnCheckAllParents(tNode);
             }
@@ -1447,13 +1447,13 @@ namespace doegui
 
             Rectangle r;
 
-            string credirString = null;
+            string newCriterionStr = null;
 
             // The "new criterion" entry is found by comparing its display text with the resource
             // string. Renaming any node to that text would make it draw the same way.
-            credirString = mDoc.GetRcStr("Str_NewCriterionBtn");
+            newCriterionStr = mDoc.GetRcStr("Str_NewCriterionBtn");
 
-            if (e.Node.Text == credirString)
+            if (e.Node.Text == newCriterionStr)
             {
                 back = new Color();
                 
