@@ -516,7 +516,6 @@ namespace doegui
                 {
                     xCriterion.Attributes["checked"].Value = "1";
                 }
-                xProcessNode = null;
 
                 xAncestor = xCriterion;
                 while (xProcessNode == null && xAncestor.ParentNode != null)
@@ -929,7 +928,7 @@ namespace doegui
                         resultNameStr = CDoeUtils.doeGetRltName(Convert.ToInt32(strRltIds[0]));
                         if (resultNameStr != null)
                         {
-                            nameStr = resultNameStr.ToString();
+                            nameStr = resultNameStr;
                         }
                     }
                 }
@@ -1015,8 +1014,6 @@ namespace doegui
 
             XmlNode xProcessNode = null;
 
-            xProcessNode = null;
-
             XmlNode xGroupCriterion, xGroupName;
             char [] ch;
             
@@ -1035,9 +1032,6 @@ namespace doegui
             XmlNode xName = null;
 
             tNode = null;
-
-            XmlException ex;
-            Exception e;
 
             if (inXmlNode == null)
             {
@@ -1113,15 +1107,13 @@ namespace doegui
             }
             catch (XmlException xe)
             {
-                ex = xe;
                 Module1.nt = false;
-                MessageBox.Show(ex.Message);
+                MessageBox.Show(xe.Message);
             }
             catch (Exception ge)
             {
-                e = ge;
                 Module1.nt = false;
-                MessageBox.Show(e.Message);
+                MessageBox.Show(ge.Message);
             }
         }
 
@@ -1239,11 +1231,7 @@ namespace doegui
         {
             if (components != null)
             {
-                IDisposable tempComponents = components;
-                if (tempComponents != null)
-                {
-                    tempComponents.Dispose();
-                }
+                components.Dispose();
             }
         }
 
@@ -1387,10 +1375,6 @@ namespace doegui
 
             frmSelWarpCriteriaType frmSelWarp = null;
 
-            XmlException ex = null;
-
-            Exception er = null;
-
             tNode = e.Node;
             xCriterion = (XmlNode) tNode.Tag;
             // Only criterion nodes can be selected. Process and group nodes are refused.
@@ -1431,13 +1415,11 @@ namespace doegui
             }
             catch (XmlException xe)
             {
-                ex = xe;
-                MessageBox.Show(ex.Message);
+                MessageBox.Show(xe.Message);
             }
             catch (Exception ge)
             {
-                er = ge;
-                MessageBox.Show(er.Message);
+                MessageBox.Show(ge.Message);
             }
         }
 
@@ -1455,10 +1437,6 @@ namespace doegui
 
             if (e.Node.Text == newCriterionStr)
             {
-                back = new Color();
-                
-                fore = new Color();
-                
                 if ((e.State & TreeNodeStates.Selected) == TreeNodeStates.Selected)
                 {
                     back = SystemColors.Highlight;
@@ -1475,8 +1453,6 @@ namespace doegui
                     fore = e.Node.ForeColor;
                 }
 
-                r = new Rectangle();
-                
                 r = e.Node.Bounds;
                 
                 // The bounds are cleared to white before the text is drawn, so the default
@@ -1484,9 +1460,7 @@ namespace doegui
                 // lines are not drawn for this node.
                 e.Graphics.FillRectangle(Brushes.White, r);
 
-                Rectangle t = e.Node.Bounds;
-
-                TextRenderer.DrawText(e.Graphics, e.Node.Text, treeViewCriteria.Font, t, fore, back);
+                TextRenderer.DrawText(e.Graphics, e.Node.Text, treeViewCriteria.Font, r, fore, back);
 
                 if ((e.State & TreeNodeStates.Focused) == TreeNodeStates.Focused)
                 {
@@ -1510,10 +1484,6 @@ namespace doegui
             string strValue = null;
 
             frmSelWarpCriteriaType frmSelWarp = null;
-
-            XmlException ex = null;
-
-            Exception er = null;
 
             // When nt is set, BeforeCheck lets changes made by code through unchanged, which
             // includes checking the copy that CreateNewCriterion has just made.
@@ -1556,13 +1526,11 @@ namespace doegui
             }
             catch (XmlException xe)
             {
-                ex = xe;
-                MessageBox.Show(ex.Message);
+                MessageBox.Show(xe.Message);
             }
             catch (Exception ge)
             {
-                er = ge;
-                MessageBox.Show(er.Message);
+                MessageBox.Show(ge.Message);
             }
         }
 
@@ -1586,8 +1554,6 @@ namespace doegui
 
             strNewName = null;
 
-            string strTemp;
-
             CCriterionData xCriterionData;
 
             string strUniqueName;
@@ -1597,8 +1563,6 @@ namespace doegui
             string idStr = null;
 
             strUniqueName = null;
-
-            strTemp = null;
 
             xCriterionData = null;
 
@@ -1615,7 +1579,6 @@ namespace doegui
             }
 
             strNewName = e.Label;
-            strTemp = e.Node.Text;
 
             if (strNewName == null || strNewName.Trim() == "")
             {
