@@ -638,7 +638,7 @@ namespace doegui
                             // AfterCheck has no catch, so the exception escapes from the event
                             // handler.
                             int iTemplate = Convert.ToInt32(xChildNode.Attributes["template"].Value);
-                            bIsTemplateCriterion = iTemplate > 0 ? true : false;
+                            bIsTemplateCriterion = iTemplate > 0;
                         }
                         if (bIsTemplateCriterion == false)
                         {
@@ -810,7 +810,7 @@ namespace doegui
             // A criterion starts out checked only when it is not a template and has stored data.
             // Setting Checked here raises AfterCheck. That handler returns at once while
             // Module1.nt is true, which AddNodes ensures.
-            tNewNode.Checked = nTemplateId <= 0 && xCriterionData != null ? true : false;
+            tNewNode.Checked = nTemplateId <= 0 && xCriterionData != null;
             if (tNewNode.Checked)
             {
                 double dWeight = xCriterionData.GetWeight();
