@@ -342,7 +342,7 @@ namespace doegui
 
             int count;
 
-            TreeNode tChild, tRoot, tProcess = null;
+            TreeNode lowestLevel, firstLevel, lowestLevelParent = null;
 
             // The count checked here comes from GetNumberOfCriteria, not from the walk below. If
             // the two disagree, the loop ends without a match and the method returns null.
@@ -356,25 +356,25 @@ namespace doegui
                 count = 0;
                 // Nodes[0] throws when the tree is empty. The catch block then shows the message,
                 // and the method returns null.
-                tRoot = treeViewCriteria.Nodes[0];
+                firstLevel = treeViewCriteria.Nodes[0];
 
-                if (tRoot != null)
+                if (firstLevel != null)
                 {
-                    myEnumerator = tRoot.Nodes.GetEnumerator();
+                    myEnumerator = firstLevel.Nodes.GetEnumerator();
                     while (myEnumerator.MoveNext())
                     {
-                        tProcess = (TreeNode) myEnumerator.Current;
+                        lowestLevelParent = (TreeNode) myEnumerator.Current;
 
-                        IEnumerator subEnumerator = tProcess.Nodes.GetEnumerator();
+                        IEnumerator subEnumerator = lowestLevelParent.Nodes.GetEnumerator();
                         while (subEnumerator.MoveNext())
                         {
-                            tChild = (TreeNode) subEnumerator.Current;
+                            lowestLevel = (TreeNode) subEnumerator.Current;
 
-                            if (tChild.Checked)
+                            if (lowestLevel.Checked)
                             {
                                 if (count == index)
                                 {
-                                    xSelectedCriterion = (XmlNode) tChild.Tag;
+                                    xSelectedCriterion = (XmlNode) lowestLevel.Tag;
                                     // This break only leaves the inner loop. The check after the
                                     // inner loop ends the outer loop as well.
                                     break;
@@ -706,7 +706,7 @@ namespace doegui
         {
             XmlAttribute xAttr;
 
-            CCriterionData xCriterionData;
+            CCriterionData tCriterionData;
 
             string nameStr = null;
 
@@ -785,16 +785,16 @@ namespace doegui
 
             idStr = CCriterionData.GetIdStr(nCriterionId, nCriterionSubId);
 
-            xCriterionData = null;
+            tCriterionData = null;
             if (mId2Data != null && mId2Data.Contains(idStr))
             {
-                xCriterionData = (CCriterionData) mId2Data[idStr];
+                tCriterionData = (CCriterionData) mId2Data[idStr];
             }
 
             // Here we create the node's final name
-            if (xCriterionData != null && nTemplateId <= 0)
+            if (tCriterionData != null && nTemplateId <= 0)
             {
-                nameStr = xCriterionData.GetName();
+                nameStr = tCriterionData.GetName();
             }
 
             // Here we create the new node
@@ -810,18 +810,18 @@ namespace doegui
             // A criterion starts out checked only when it is not a template and has stored data.
             // Setting Checked here raises AfterCheck. That handler returns at once while
             // Module1.nt is true, which AddNodes ensures.
-            tNewNode.Checked = nTemplateId <= 0 && xCriterionData != null;
+            tNewNode.Checked = nTemplateId <= 0 && tCriterionData != null;
             if (tNewNode.Checked)
             {
-                double dWeight = xCriterionData.GetWeight();
+                double crit_weight = tCriterionData.GetWeight();
                 // This assumes a checked criterion already has "weight" and, if it has an
                 // anchor_plane, a "name" attribute there. A missing attribute throws a
                 // NullReferenceException, which the caller's catch block shows.
-                xCriterion.Attributes["weight"].Value = dWeight.ToString();
+                xCriterion.Attributes["weight"].Value = crit_weight.ToString();
 
                 if (xCriterion.Attributes["subid"] != null)
                 {
-                    int subId = xCriterionData.GetSubId();
+                    int subId = tCriterionData.GetSubId();
                     xCriterion.Attributes["subid"].Value = subId.ToString();
                 }
 
@@ -829,14 +829,14 @@ namespace doegui
                 xTemp = CDoeUtils.GetChildNode(xCriterion, "node_ids");
                 if (xTemp != null)
                 {
-                    xTemp.InnerText = xCriterionData.GetWarpNodeList();
+                    xTemp.InnerText = tCriterionData.GetWarpNodeList();
                 }
 
                 xTemp = CDoeUtils.GetChildNode(xCriterion, "anchor_plane");
                 if (xTemp != null)
                 {
-                    xTemp.Attributes["name"].Value = xCriterionData.GetAnchorPlaneName();
-                    xTemp.InnerText = xCriterionData.GetAnchorNodeListStr();
+                    xTemp.Attributes["name"].Value = tCriterionData.GetAnchorPlaneName();
+                    xTemp.InnerText = tCriterionData.GetAnchorNodeListStr();
                 }
             }
 
