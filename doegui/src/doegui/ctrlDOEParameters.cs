@@ -110,14 +110,7 @@ namespace doegui
             TreeNode xSelected = null;
             TreeNode xNode = null;
 			IntPtr xFirstTset = IntPtr.Zero;
-            XmlException ex1 = null;
-            Exception ex2 = null;
-			string xSelectName = null;
             string xFactorName;
-
-			xNode = null;
-			ex1 = null;
-			ex2 = null;
 
 			mIniSelFactorPos = aFactorPos;
 			// The control stays hidden while the tree is rebuilt, so BeforeCheck does not apply
@@ -161,7 +154,6 @@ namespace doegui
                 treeFactors.Nodes[0].EnsureVisible();
 
                 //Select associated factor name
-                xSelected = null;
 				IntPtr xPtr = new IntPtr(0);
 				xFactorName = CDoeUtils.doeStudyGetFactorName(xPtr, mIniSelFactorPos);
 				xSelected = Module1.FindFactorNode(treeFactors, xFactorName);
@@ -179,14 +171,12 @@ namespace doegui
                     }
                 }
             }
-            catch (XmlException ex1CatchVariable)
+            catch (XmlException ex1)
             {
-                ex1 = ex1CatchVariable;
                 MessageBox.Show(ex1.Message);
             }
-            catch (Exception ex2CatchVariable)
+            catch (Exception ex2)
             {
-                ex2 = ex2CatchVariable;
                 MessageBox.Show(ex2.Message);
             }
             finally
@@ -326,9 +316,7 @@ namespace doegui
 
         public CFactorData FindFirstUnsymmetricFactor()
         {
-			CFactorData xFirst = null;
-            xFirst = CDoeUtils.FindFirstUnsymmetricFactor(mFactorDataMap);
-			return xFirst;
+            return CDoeUtils.FindFirstUnsymmetricFactor(mFactorDataMap);
         }
 
 
@@ -436,7 +424,6 @@ namespace doegui
 			CFactorData xFactor = null;
             TreeNode xNode = null;
 
-			xFactor = null;
 			if (sender == mCtrlNdbc)
 			{
 				xFactor =  mCtrlNdbc.UpdateFactorData();
@@ -488,7 +475,6 @@ namespace doegui
 			xNewNode = null;
 			xFactor = null;
 			xStrVal = null;
-			xBackupName = null;
             xXmlNode = (XmlNode)e.Node.Tag;
             if (xXmlNode == null)
             {
@@ -497,7 +483,6 @@ namespace doegui
             // Any node whose text equals the button string is handled as the "new factor" entry.
             if (e.Node.Text == mDoc.GetRcStr("Str_NewFactorBtn"))
             {
-                xNewTcod = null;
                 // The template tcod is either the tagged node itself or its first child. If it is
                 // neither, nothing is added.
                 if (xXmlNode.Name == "tcod")
@@ -722,8 +707,7 @@ namespace doegui
         {
             Color xBackColor;
             Color xForeColor;
-            string xBtnStr = null;
-            xBtnStr = mDoc.GetRcStr("Str_NewFactorBtn");
+            string xBtnStr = mDoc.GetRcStr("Str_NewFactorBtn");
             if (e.Node.Text == xBtnStr)
             {
                 xBackColor = new Color();
