@@ -467,14 +467,14 @@ namespace doegui
 			bool xForceMulCmpts;
 			int xTsetid;
 			int xDelta_type;
-			string xStrVal;
-			string xNcurves = null;
+			string xStrDeltaType;
+			string xStrTsetid = null;
 			string xBackupName = null;
 			xNewTcod = null;
 			xNewName = null;
 			xNewNode = null;
 			xFactor = null;
-			xStrVal = null;
+			xStrDeltaType = null;
             xXmlNode = (XmlNode)e.Node.Tag;
             if (xXmlNode == null)
             {
@@ -526,18 +526,18 @@ namespace doegui
                     mFactorDataMap = new Hashtable();
                 }
 				xForceMulCmpts = false;
-                // A "value" child of a node with ncmpts "2" always opens the XY editor. Mode is 0
-                // for the first value and 1 for any later sibling.
+                // A "value" child of a node with ncmpts "2" always opens the XY editor. The component
+                // index is 0 for the first value and 1 for any later sibling.
                 if (xXmlNode.Name == "value" && CDoeUtils.GetAttribute(xXmlNode.ParentNode, "ncmpts") == "2")
                 {
 					xForceMulCmpts = true;
 				}
 				lblTitle.Text = e.Node.Text;
 				xDelta_type = 0;
-                xStrVal = CDoeUtils.GetAttribute(xXmlNode, "delta_type");
-				if (xStrVal != null)
+                xStrDeltaType = CDoeUtils.GetAttribute(xXmlNode, "delta_type");
+				if (xStrDeltaType != null)
 				{
-					xDelta_type = Convert.ToInt32(xStrVal);
+					xDelta_type = Convert.ToInt32(xStrDeltaType);
 				}
                 // Every editor is hidden first. If no case below matches, none is shown and
                 // mActiveUserCtrl stays null.
@@ -549,24 +549,24 @@ namespace doegui
 
                 if (xForceMulCmpts)
                 {
-					int xMode = 0;
+					int xCmptIndex = 0;
 					if (xXmlNode.PreviousSibling == null)
 					{
-						xMode = 0;
+						xCmptIndex = 0;
 					}
 					else
 					{
-						xMode = 1;
+						xCmptIndex = 1;
 					}
 					mActiveUserCtrl = mCtrlXYData;
-					mCtrlXYData.SetXmlNode(xXmlNode, xMode, mFactorDataMap);
+					mCtrlXYData.SetXmlNode(xXmlNode, xCmptIndex, mFactorDataMap);
                 }
 				else if (xXmlNode.ParentNode.Name == "tset"  || xXmlNode.ParentNode.Name == "geometry")
                 {
-                    xNcurves = CDoeUtils.GetAttribute(xXmlNode.ParentNode, "tsetid");
-                    if (xNcurves != null)
+                    xStrTsetid = CDoeUtils.GetAttribute(xXmlNode.ParentNode, "tsetid");
+                    if (xStrTsetid != null)
                     {
-                        xTsetid = Convert.ToInt32(xNcurves);
+                        xTsetid = Convert.ToInt32(xStrTsetid);
                         // These two tset ids are tested before delta_type and part surfaces. So
                         // they use mCtrlNdbc even when delta_type is 1.
                         if (xTsetid == 40020 || xTsetid == 40010)
