@@ -5,6 +5,7 @@ using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using doeXml;
 
 namespace doegui
 {
@@ -527,7 +528,7 @@ namespace doegui
                 }
 				xForceMulCmpts = false;
                 // A "value" child of a node with ncmpts "2" always opens the XY editor. The component
-                // index is 0 for the first value and 1 for any later sibling.
+                // index is X for the first value and Y for any later sibling.
                 if (xXmlNode.Name == "value" && CDoeUtils.GetAttribute(xXmlNode.ParentNode, "ncmpts") == "2")
                 {
 					xForceMulCmpts = true;
@@ -549,14 +550,14 @@ namespace doegui
 
                 if (xForceMulCmpts)
                 {
-					int xCmptIndex = 0;
+					int xCmptIndex = CFactorData.enumXYCmpt.X;
 					if (xXmlNode.PreviousSibling == null)
 					{
-						xCmptIndex = 0;
+						xCmptIndex = CFactorData.enumXYCmpt.X;
 					}
 					else
 					{
-						xCmptIndex = 1;
+						xCmptIndex = CFactorData.enumXYCmpt.Y;
 					}
 					mActiveUserCtrl = mCtrlXYData;
 					mCtrlXYData.SetXmlNode(xXmlNode, xCmptIndex, mFactorDataMap);
@@ -574,7 +575,7 @@ namespace doegui
 							mActiveUserCtrl = mCtrlNdbc;
 							mCtrlNdbc.SetXmlNode(xXmlNode, mFactorDataMap);
 						}
-						else if (xDelta_type == 1 || CDoeUtils.IsPartSurfaceTset(xTsetid))
+						else if (xDelta_type == (int)CConstDefine.TCOD_DELTA_TYPE.TCOD_DELTA_TYPE_PERCENTAGE || CDoeUtils.IsPartSurfaceTset(xTsetid))
                         {
 							mActiveUserCtrl = mCtrlGeometry;
 							// The XML name is set to the tree label only for the duration of
@@ -598,7 +599,7 @@ namespace doegui
 							else if (xNcmpts == 2)
                             {
 								mActiveUserCtrl = mCtrlXYData;
-								mCtrlXYData.SetXmlNode(xXmlNode, 2, mFactorDataMap);
+								mCtrlXYData.SetXmlNode(xXmlNode, CFactorData.enumXYCmpt.XY, mFactorDataMap);
 							}
 						}
                     }
