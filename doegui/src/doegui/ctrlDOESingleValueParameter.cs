@@ -126,7 +126,7 @@ namespace doegui
 
 				XmlNode valueNode = mXmlNode.FirstChild;				
 
-				double fact = CDoeUtils.StringToDouble(valueNode.FirstChild.Value);
+				double mid = CDoeUtils.StringToDouble(valueNode.FirstChild.Value);
 				CFactorData holderFactorData = new CFactorData(tcodNode);
 				string tcodunit = null;
 
@@ -145,26 +145,26 @@ namespace doegui
 						}
 					}
 
-					double value4tcodunit = factorData.GetMin();
-					double value4tcodunit2 = factorData.GetMax();
+					double min = factorData.GetMin();
+					double max = factorData.GetMax();
 
 					tcodunit = CDoeUtils.doeGetTcodUnitName(
 						factorData.GetTcodId(),
 						factorData.GetCmptIndex());
 
 					if(tcodunit != null) {
-						value4tcodunit = CDoeUtils.doeConvertValueSIToCurrent(value4tcodunit, tcodunit);
-						value4tcodunit2 = CDoeUtils.doeConvertValueSIToCurrent(value4tcodunit2, tcodunit);
+						min = CDoeUtils.doeConvertValueSIToCurrent(min, tcodunit);
+						max = CDoeUtils.doeConvertValueSIToCurrent(max, tcodunit);
 
 						// The center value is converted only when a unit name exists. Otherwise it
 						// is shown exactly as stored.
-						fact = CDoeUtils.doeConvertValueSIToCurrent(fact, tcodunit);
+						mid = CDoeUtils.doeConvertValueSIToCurrent(mid, tcodunit);
 					}
-					txtMin.Text = CDoeUtils.SynRltValueToStr(value4tcodunit);
-					txtMax.Text = CDoeUtils.SynRltValueToStr(value4tcodunit2);
+					txtMin.Text = CDoeUtils.SynRltValueToStr(min);
+					txtMax.Text = CDoeUtils.SynRltValueToStr(max);
 				}
 
-				txtMid.Text = CDoeUtils.SynRltValueToStr(fact);
+				txtMid.Text = CDoeUtils.SynRltValueToStr(mid);
 			}
 		}
 
@@ -298,7 +298,7 @@ namespace doegui
 			} else {
 				bOK = true;
 
-				double range = CDoeUtils.StringToDouble(txtMid.Text);
+				double mid = CDoeUtils.StringToDouble(txtMid.Text);
 
 				double fV = 0.0;
     			try {
@@ -311,7 +311,7 @@ namespace doegui
 				if(bOK) {
 					// The lower limit must be strictly below the center value. A value equal to
 					// the center fails.
-					bOK = fV < range;
+					bOK = fV < mid;
 				}
 
 				XmlNode tcodNode = null;
@@ -353,7 +353,7 @@ namespace doegui
 			} else {
 				bOK = true;
 
-				double range = CDoeUtils.StringToDouble(txtMid.Text);
+				double mid = CDoeUtils.StringToDouble(txtMid.Text);
 
 				double fV = 0.0;
     			try {
@@ -365,7 +365,7 @@ namespace doegui
 
 				if(bOK) {
 					// The upper limit must be strictly above the center value.
-					bOK = fV > range;
+					bOK = fV > mid;
 				}
 
 				XmlNode tcodNode = null;
