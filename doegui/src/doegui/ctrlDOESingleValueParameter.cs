@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 using System.Windows.Forms.VisualStyles;
+using doeXml;
 
 namespace doegui
 {
@@ -325,13 +326,13 @@ namespace doegui
 						if(tcodId != null) {
 							iTcodId = Convert.ToInt32(tcodId);
 							if(iTcodId > 0) {
-								szUnit = CDoeUtils.doeGetTcodUnitName(iTcodId, 0);
+								szUnit = CDoeUtils.doeGetTcodUnitName(iTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN);
 								if(szUnit != null) {
 									// The range check expects SI values, so convert first. Only
 									// component index 0 is checked here.
 									double value = CDoeUtils.doeConvertValueCurrentToSI(fV, szUnit);
 
-									bOK = mDoc.CheckTcodValueRange(iTcodId, 0, value);
+									bOK = mDoc.CheckTcodValueRange(iTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN, value);
 								}
 							}
 						}
@@ -379,11 +380,11 @@ namespace doegui
 						if(tcodId != null) {
 							iTcodId = Convert.ToInt32(tcodId);
 							if(iTcodId > 0) {
-								szUnit = CDoeUtils.doeGetTcodUnitName(iTcodId, 0);
+								szUnit = CDoeUtils.doeGetTcodUnitName(iTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN);
 								if(szUnit != null) {
 									double value = CDoeUtils.doeConvertValueCurrentToSI(fV, szUnit);
 
-									bOK = mDoc.CheckTcodValueRange(iTcodId, 0, value);
+									bOK = mDoc.CheckTcodValueRange(iTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN, value);
 								}
 							}
 						}
