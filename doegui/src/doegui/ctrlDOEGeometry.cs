@@ -49,8 +49,7 @@ namespace doegui
 
         public CFactorData UpdateFactorData()
         {
-            CFactorData lFactorData = (mThicknessPanel == null) ? null : mThicknessPanel.UpdateFactorData();
-            return lFactorData;
+            return (mThicknessPanel == null) ? null : mThicknessPanel.UpdateFactorData();
         }
 
 		protected override void Dispose( bool disposing )
