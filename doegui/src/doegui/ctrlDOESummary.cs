@@ -12,18 +12,18 @@ namespace doegui
         {
 			mDoc = aDoc;
 
-			// bDispose becomes true only after InitializeComponent succeeds. On failure the
+			// bInitialized becomes true only after InitializeComponent succeeds. On failure the
 			// control is disposed before the exception propagates.
-			bool bDispose = false;
+			bool bInitialized = false;
 			try
 			{
 				InitializeComponent();
-				bDispose = true;
+				bInitialized = true;
 			}
 			finally
 			{
 				
-				if (!bDispose)
+				if (!bInitialized)
 				{
 					this.Dispose(true);
 				}
