@@ -65,7 +65,7 @@ namespace doegui
         {
             CFactorData factorData = null;
             String factorName = null;
-            XmlNode FixedXmlNode = null; ;
+            XmlNode tcodNode = null; ;
             if (aNode == null)
             {
                 return;
@@ -84,11 +84,11 @@ namespace doegui
             {
                 mXmlNode = aNode;
             }
-            FixedXmlNode = mXmlNode;
-            // FixedXmlNode is always the tcod-level node: the node itself if it is named "tcod",
+            tcodNode = mXmlNode;
+            // tcodNode is always the tcod-level node: the node itself if it is named "tcod",
             // otherwise its parent. SetGrid reads the X/Y children from it.
             if (mXmlNode.Name != "tcod")
-                FixedXmlNode = mXmlNode.ParentNode;
+                tcodNode = mXmlNode.ParentNode;
 
             factorName = null;
             if (aNode.Name == "value")  //for block doe, each data point xml structure is Value.tcod.index ..., we will use value.symbol to be unique
@@ -97,7 +97,7 @@ namespace doegui
             }
             else
             {
-                factorName = CFactorData.GetName(FixedXmlNode); //for factors.. factor.tcod..
+                factorName = CFactorData.GetName(tcodNode); //for factors.. factor.tcod..
             }
             factorData = null;
             // Factor data is cached by name. Once a factor is in the map, the cached entry is
@@ -119,7 +119,7 @@ namespace doegui
                     //every time user changes the xml or the grid
                 }
             }
-            SetGrid(FixedXmlNode, factorData);
+            SetGrid(tcodNode, factorData);
         }
         // To update the factor data Hash Table
         public CFactorData UpdateFactorData()
@@ -160,14 +160,14 @@ namespace doegui
 
         protected void SetGrid(XmlNode aXmlNode, CFactorData aFactorData)
         {
-            XmlNode tcodNode;
+            XmlNode firstXNode;
             XmlAttribute att;
-            XmlNode pXmlNode = null;
+            XmlNode firstYNode = null;
             att = null;
-            pXmlNode = null;
+            firstYNode = null;
             String[] strs;
-            String[] columnNames;
-            String unitName = null;
+            String[] cellValues;
+            String unitNameX = null;
             XmlNode valueNode;
             XmlAttribute attr;
             string attrInner;
@@ -198,11 +198,11 @@ namespace doegui
             lblX.Text = "X: ";
             lblY.Text = "Y: ";
 
-            tcodNode = aXmlNode.FirstChild; //point name TcodNode
-            if (tcodNode != null && tcodNode.Attributes != null)
+            firstXNode = aXmlNode.FirstChild; //first X point, carries the point name
+            if (firstXNode != null && firstXNode.Attributes != null)
             {
-                tcodUnit = CDoeUtils.GetAttribute(tcodNode, "unit");
-                att = tcodNode.Attributes["symbol"]; //point symbol
+                tcodUnit = CDoeUtils.GetAttribute(firstXNode, "unit");
+                att = firstXNode.Attributes["symbol"]; //point symbol
                 if (att != null)
                 {
                     lblX.Text += att.Value.ToString();
@@ -212,11 +212,11 @@ namespace doegui
                     clmMinX.HeaderText = "Xmin";
                     clmMaxX.HeaderText = "Xmax";
                 }
-                pXmlNode = tcodNode.NextSibling;
-                if (pXmlNode != null && pXmlNode.Attributes != null)//Y is valid for this tcod
+                firstYNode = firstXNode.NextSibling;
+                if (firstYNode != null && firstYNode.Attributes != null)//Y is valid for this tcod
                 {
-                    tcodUnit = CDoeUtils.GetAttribute(pXmlNode, "unit");
-                    att = pXmlNode.Attributes["symbol"];
+                    tcodUnit = CDoeUtils.GetAttribute(firstYNode, "unit");
+                    att = firstYNode.Attributes["symbol"];
                     if (att != null)
                     {
                         lblY.Text += att.Value.ToString();
@@ -232,13 +232,13 @@ namespace doegui
             // Child nodes are read as pairs, X point then Y point, so three points give six
             // children; an odd trailing child is never read.
             int cnt = aXmlNode.ChildNodes.Count / 2;
-            unitName = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.X);
-            String unitName1 = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.Y);
+            unitNameX = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.X);
+            String unitNameY = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.Y);
 
             // One reused array of six slots, overwritten for every row; the order must match grid
             // cells 1 to 6.
             strs = new String[6] { "x", "x_min", "x_max", "y", "y_min", "y_max" };
-            columnNames = strs;
+            cellValues = strs;
 
             for (i = 0; i < cnt; i++)
             {
@@ -247,13 +247,13 @@ namespace doegui
                 // 2i and 2i+1.
                 valueNode = aXmlNode.ChildNodes[i * 2]; // xpoint
                 double value = CDoeUtils.StringToDouble(valueNode.FirstChild.Value);
-                if (unitName != null)
+                if (unitNameX != null)
                 {
                     // Values are stored in SI and shown in the tcod's current unit; ReadGrid
                     // converts them back, so both directions must use the same unit names.
-                    value = CDoeUtils.doeConvertValueSIToCurrent(value, unitName);
+                    value = CDoeUtils.doeConvertValueSIToCurrent(value, unitNameX);
                 }
-                columnNames[0] = CDoeUtils.SynRltValueToStr(value); // x point value
+                cellValues[0] = CDoeUtils.SynRltValueToStr(value); // x point value
                 
                 attrInner = CDoeUtils.GetAttribute(valueNode, "selected");
                 if (attrInner == null)
@@ -285,20 +285,20 @@ namespace doegui
                 double min = aFactorData.GetPointMin(i, 0);
                 double max = aFactorData.GetPointMax(i, 0);
 
-                if (unitName != null)
+                if (unitNameX != null)
                 {
-                    min = CDoeUtils.doeConvertValueSIToCurrent(min, unitName);
-                    max = CDoeUtils.doeConvertValueSIToCurrent(max, unitName);
+                    min = CDoeUtils.doeConvertValueSIToCurrent(min, unitNameX);
+                    max = CDoeUtils.doeConvertValueSIToCurrent(max, unitNameX);
                 }
-                columnNames[1] = CDoeUtils.SynRltValueToStr(min);
-                columnNames[2] = CDoeUtils.SynRltValueToStr(max);
+                cellValues[1] = CDoeUtils.SynRltValueToStr(min);
+                cellValues[2] = CDoeUtils.SynRltValueToStr(max);
                 valueNode = aXmlNode.ChildNodes[i * 2 + 1]; // ypoint
                 double valueY = CDoeUtils.StringToDouble(valueNode.FirstChild.Value);
-                if (unitName1 != null)
+                if (unitNameY != null)
                 {
-                    valueY = CDoeUtils.doeConvertValueSIToCurrent(valueY, unitName1);
+                    valueY = CDoeUtils.doeConvertValueSIToCurrent(valueY, unitNameY);
                 }
-                columnNames[3] = CDoeUtils.SynRltValueToStr(valueY); // y point value
+                cellValues[3] = CDoeUtils.SynRltValueToStr(valueY); // y point value
                 attrInner = CDoeUtils.GetAttribute(valueNode, "selected");
                 if (attrInner == null)
                 {
@@ -320,19 +320,19 @@ namespace doegui
                 }
                 double minY = aFactorData.GetPointMin(i, 1);
                 double maxY = aFactorData.GetPointMax(i, 1);
-                if (unitName1 != null)
+                if (unitNameY != null)
                 {
-                    minY = CDoeUtils.doeConvertValueSIToCurrent(minY, unitName1);
-                    maxY = CDoeUtils.doeConvertValueSIToCurrent(maxY, unitName1);
+                    minY = CDoeUtils.doeConvertValueSIToCurrent(minY, unitNameY);
+                    maxY = CDoeUtils.doeConvertValueSIToCurrent(maxY, unitNameY);
                 }
-                columnNames[4] = CDoeUtils.SynRltValueToStr(minY);
-                columnNames[5] = CDoeUtils.SynRltValueToStr(maxY);
+                cellValues[4] = CDoeUtils.SynRltValueToStr(minY);
+                cellValues[5] = CDoeUtils.SynRltValueToStr(maxY);
                 // add to grid
                 int j = gridXYData.Rows.Add();
                 gridXYData.Rows[j].Cells[0].Value = selectAtt;
                 for (int k = 0; k < 6; k++)
                 {
-                    gridXYData.Rows[j].Cells[k + 1].Value = columnNames[k];
+                    gridXYData.Rows[j].Cells[k + 1].Value = cellValues[k];
                 }
             }
         }
@@ -340,7 +340,7 @@ namespace doegui
         // aFactorData is the current factor data,
         protected CFactorData ReadGrid(CFactorData aFactorData)
         {
-            String unitName = null;
+            String unitNameX = null;
             double pmax;
             double pmin;
             if (aFactorData == null)
@@ -359,8 +359,8 @@ namespace doegui
             aFactorData.SetNumberOfPts(ptcnt);
             aFactorData.SetCmptIndex(mCmptIndex);// may changed in tcod tree
 
-            unitName = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.X);
-            String unitName1 = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.Y);
+            unitNameX = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.X);
+            String unitNameY = CDoeUtils.doeGetTcodUnitName(aFactorData.GetTcodId(), CFactorData.enumXYCmpt.Y);
             int i;
             switch (mCmptIndex)
             {
@@ -376,14 +376,14 @@ namespace doegui
                         double pY = CDoeUtils.StringToDouble(row.Cells[4].Value);
                         // Conversion is skipped for a null or empty unit name, and the value is
                         // then taken as already in SI.
-                        if (!string.IsNullOrEmpty(unitName))
+                        if (!string.IsNullOrEmpty(unitNameX))
                         {
-                            pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitName);
-                            pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitName);
+                            pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitNameX);
+                            pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitNameX);
                         }
-                        if (!string.IsNullOrEmpty(unitName1))
+                        if (!string.IsNullOrEmpty(unitNameY))
                         {
-                            pY = CDoeUtils.doeConvertValueCurrentToSI(pY, unitName1);
+                            pY = CDoeUtils.doeConvertValueCurrentToSI(pY, unitNameY);
                         }
                         aFactorData.SetPointMin(i, 0, pmin);
                         aFactorData.SetPointMax(i, 0, pmax);
@@ -400,14 +400,14 @@ namespace doegui
                         double pX = CDoeUtils.StringToDouble(row.Cells[1].Value);
                         pmin = CDoeUtils.StringToDouble(row.Cells[5].Value);
                         pmax = CDoeUtils.StringToDouble(row.Cells[6].Value);
-                        if (!string.IsNullOrEmpty(unitName))
+                        if (!string.IsNullOrEmpty(unitNameX))
                         {
-                            pX = CDoeUtils.doeConvertValueCurrentToSI(pX, unitName);
+                            pX = CDoeUtils.doeConvertValueCurrentToSI(pX, unitNameX);
                         }
-                        if (!string.IsNullOrEmpty(unitName1))
+                        if (!string.IsNullOrEmpty(unitNameY))
                         {
-                            pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitName1);
-                            pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitName1);
+                            pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitNameY);
+                            pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitNameY);
                         }
                         aFactorData.SetPointMin(i, 0, pX);
                         aFactorData.SetPointMax(i, 0, pX);
@@ -423,22 +423,22 @@ namespace doegui
                         row = gridXYData.Rows[i];
                         pmin = CDoeUtils.StringToDouble(row.Cells[2].Value);
                         pmax = CDoeUtils.StringToDouble(row.Cells[3].Value);
-                        double pExtraMin = CDoeUtils.StringToDouble(row.Cells[5].Value);
-                        double pExtraMax = CDoeUtils.StringToDouble(row.Cells[6].Value);
-                        if (!string.IsNullOrEmpty(unitName))
+                        double pYMin = CDoeUtils.StringToDouble(row.Cells[5].Value);
+                        double pYMax = CDoeUtils.StringToDouble(row.Cells[6].Value);
+                        if (!string.IsNullOrEmpty(unitNameX))
                         {
-                            pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitName);
-                            pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitName);
+                            pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitNameX);
+                            pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitNameX);
                         }
-                        if (!string.IsNullOrEmpty(unitName1))
+                        if (!string.IsNullOrEmpty(unitNameY))
                         {
-                            pExtraMin = CDoeUtils.doeConvertValueCurrentToSI(pExtraMin, unitName1);
-                            pExtraMax = CDoeUtils.doeConvertValueCurrentToSI(pExtraMax, unitName1);
+                            pYMin = CDoeUtils.doeConvertValueCurrentToSI(pYMin, unitNameY);
+                            pYMax = CDoeUtils.doeConvertValueCurrentToSI(pYMax, unitNameY);
                         }
                         aFactorData.SetPointMin(i, 0, pmin);
                         aFactorData.SetPointMax(i, 0, pmax);
-                        aFactorData.SetPointMin(i, 1, pExtraMin);
-                        aFactorData.SetPointMax(i, 1, pExtraMax);
+                        aFactorData.SetPointMin(i, 1, pYMin);
+                        aFactorData.SetPointMax(i, 1, pYMax);
                     } // end for
                     break;
             } // end switch
@@ -478,7 +478,7 @@ namespace doegui
             resources.ApplyResources(this.chkShowXYPlot, "chkShowXYPlot");
             this.chkShowXYPlot.Name = "chkShowXYPlot";
             this.chkShowXYPlot.UseVisualStyleBackColor = true;
-            this.chkShowXYPlot.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.chkShowXYPlot.CheckedChanged += new System.EventHandler(this.chkShowXYPlot_CheckedChanged);
             // 
             // lblY
             // 
@@ -596,7 +596,7 @@ namespace doegui
             // owner's close or the application's exit closes it.
             e.Cancel = (e.CloseReason == CloseReason.UserClosing);
         }
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void chkShowXYPlot_CheckedChanged(object sender, EventArgs e)
         {
             // hide plot, plot could be left in wrong position, if user unchecked, user will not want to see wrong position any more
             if ((!chkShowXYPlot.Checked) || (!this.Visible))
@@ -630,7 +630,7 @@ namespace doegui
                 {
                     // Passing null is allowed because the handler ignores its arguments and reads
                     // only the checkbox and Visible.
-                    checkBox1_CheckedChanged(null, null);
+                    chkShowXYPlot_CheckedChanged(null, null);
                 }
             }
 
