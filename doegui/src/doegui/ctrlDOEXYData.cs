@@ -65,7 +65,7 @@ namespace doegui
         {
             CFactorData factorData = null;
             String factorName = null;
-            XmlNode tcodNode = null; ;
+            XmlNode tcodNode = null;
             if (aNode == null)
             {
                 return;
@@ -90,7 +90,6 @@ namespace doegui
             if (mXmlNode.Name != "tcod")
                 tcodNode = mXmlNode.ParentNode;
 
-            factorName = null;
             if (aNode.Name == "value")  //for block doe, each data point xml structure is Value.tcod.index ..., we will use value.symbol to be unique
             {
                 factorName = CDoeUtils.GetAttribute(aNode, "symbol");
@@ -99,7 +98,6 @@ namespace doegui
             {
                 factorName = CFactorData.GetName(tcodNode); //for factors.. factor.tcod..
             }
-            factorData = null;
             // Factor data is cached by name. Once a factor is in the map, the cached entry is
             // reused and the XML is not read again.
             if (mFactorDataMap.Contains(factorName))
@@ -129,11 +127,8 @@ namespace doegui
             
             CFactorData factorData = null;
             String factorName = null;
-            factorData = null;
-            factorName = null;
 
             CFactorData returnData = null;
-            returnData = null;
             // The lookup uses the name from mXmlNode, while SetXmlNode used the tcod node or the
             // value node's "symbol" attribute. If these differ, nothing is found and null is
             // returned.
@@ -164,8 +159,6 @@ namespace doegui
             XmlAttribute att;
             XmlNode firstYNode = null;
             att = null;
-            firstYNode = null;
-            String[] strs;
             String[] cellValues;
             String unitNameX = null;
             XmlNode valueNode;
@@ -205,7 +198,7 @@ namespace doegui
                 att = firstXNode.Attributes["symbol"]; //point symbol
                 if (att != null)
                 {
-                    lblX.Text += att.Value.ToString();
+                    lblX.Text += att.Value;
                     if (tcodUnit != null)
                         lblX.Text += " [" + tcodUnit + "]";
                     clmX.HeaderText = "X";
@@ -219,7 +212,7 @@ namespace doegui
                     att = firstYNode.Attributes["symbol"];
                     if (att != null)
                     {
-                        lblY.Text += att.Value.ToString();
+                        lblY.Text += att.Value;
                         if (tcodUnit != null)
                             lblY.Text += " [" + tcodUnit + "]";
                         clmY.HeaderText = "Y";
@@ -237,8 +230,7 @@ namespace doegui
 
             // One reused array of six slots, overwritten for every row; the order must match grid
             // cells 1 to 6.
-            strs = new String[6] { "x", "x_min", "x_max", "y", "y_min", "y_max" };
-            cellValues = strs;
+            cellValues = new String[6] { "x", "x_min", "x_max", "y", "y_min", "y_max" };
 
             for (i = 0; i < cnt; i++)
             {
@@ -351,7 +343,6 @@ namespace doegui
             // included in the read.
             gridXYData.EndEdit();
             DataGridViewRow row = null;
-            row = null;
 
             int ptcnt = gridXYData.Rows.Count;
             // The point count follows the grid's rows. Users cannot add or delete rows, so the
@@ -658,7 +649,7 @@ namespace doegui
                     {
                         row = gridXYData.Rows[e.RowIndex];
                         // Grid cell 0 is the checkbox, so the point columns sit one place to the
-                        // right of the strs array in SetGrid: 1 X, 2 Xmin, 3 Xmax, 4 Y, 5 Ymin, 6
+                        // right of the cellValues array in SetGrid: 1 X, 2 Xmin, 3 Xmax, 4 Y, 5 Ymin, 6
                         // Ymax.
                         row.Cells[2].Value = row.Cells[1].Value;
                         row.Cells[3].Value = row.Cells[1].Value;
@@ -686,7 +677,6 @@ namespace doegui
         {
             DataGridViewCell cell = null;
             DataGridViewRow row = null;
-            cell = null;
             row = gridXYData.Rows[e.RowIndex];
             cell = row.Cells[e.ColumnIndex];
             // Keeps the cell text from before the edit.
