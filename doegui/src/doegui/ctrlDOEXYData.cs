@@ -183,10 +183,10 @@ namespace doegui
             this.clmCheckBox.Visible = false;
             // Component index 0 hides the Y range columns and 1 hides the X range columns; any
             // other value (XY) shows all four.
-            this.clmMinX.Visible = (icmpt != 1);
-            this.clmMaxX.Visible = (icmpt != 1);
-            this.clmMinY.Visible = (icmpt != 0);
-            this.clmMaxY.Visible = (icmpt != 0);
+            this.clmMinX.Visible = (icmpt != CFactorData.enumXYCmpt.Y);
+            this.clmMaxX.Visible = (icmpt != CFactorData.enumXYCmpt.Y);
+            this.clmMinY.Visible = (icmpt != CFactorData.enumXYCmpt.X);
+            this.clmMaxY.Visible = (icmpt != CFactorData.enumXYCmpt.X);
 
             lblX.Text = "X: ";
             lblY.Text = "Y: ";
@@ -270,12 +270,12 @@ namespace doegui
                 {
                     if (!valueNode.HasChildNodes || valueNode.ChildNodes.Count < 3)
                     {
-                        CDoeUtils.AppenMinMaxOnValueNode(valueNode, i, 0, aFactorData);
+                        CDoeUtils.AppenMinMaxOnValueNode(valueNode, i, CFactorData.enumXYCmpt.X, aFactorData);
                     }
                 }
 
-                double min = aFactorData.GetPointMin(i, 0);
-                double max = aFactorData.GetPointMax(i, 0);
+                double min = aFactorData.GetPointMin(i, CFactorData.enumXYCmpt.X);
+                double max = aFactorData.GetPointMax(i, CFactorData.enumXYCmpt.X);
 
                 if (unitNameX != null)
                 {
@@ -307,11 +307,11 @@ namespace doegui
                 {
                     if (!valueNode.HasChildNodes || valueNode.ChildNodes.Count < 3)
                     {
-                        CDoeUtils.AppenMinMaxOnValueNode(valueNode, i, 1, aFactorData);
+                        CDoeUtils.AppenMinMaxOnValueNode(valueNode, i, CFactorData.enumXYCmpt.Y, aFactorData);
                     }
                 }
-                double minY = aFactorData.GetPointMin(i, 1);
-                double maxY = aFactorData.GetPointMax(i, 1);
+                double minY = aFactorData.GetPointMin(i, CFactorData.enumXYCmpt.Y);
+                double maxY = aFactorData.GetPointMax(i, CFactorData.enumXYCmpt.Y);
                 if (unitNameY != null)
                 {
                     minY = CDoeUtils.doeConvertValueSIToCurrent(minY, unitNameY);
@@ -376,10 +376,10 @@ namespace doegui
                         {
                             pY = CDoeUtils.doeConvertValueCurrentToSI(pY, unitNameY);
                         }
-                        aFactorData.SetPointMin(i, 0, pmin);
-                        aFactorData.SetPointMax(i, 0, pmax);
-                        aFactorData.SetPointMin(i, 1, pY);
-                        aFactorData.SetPointMax(i, 1, pY);
+                        aFactorData.SetPointMin(i, CFactorData.enumXYCmpt.X, pmin);
+                        aFactorData.SetPointMax(i, CFactorData.enumXYCmpt.X, pmax);
+                        aFactorData.SetPointMin(i, CFactorData.enumXYCmpt.Y, pY);
+                        aFactorData.SetPointMax(i, CFactorData.enumXYCmpt.Y, pY);
                     } // end for
                     break;
                 case CFactorData.enumXYCmpt.Y:
@@ -400,10 +400,10 @@ namespace doegui
                             pmin = CDoeUtils.doeConvertValueCurrentToSI(pmin, unitNameY);
                             pmax = CDoeUtils.doeConvertValueCurrentToSI(pmax, unitNameY);
                         }
-                        aFactorData.SetPointMin(i, 0, pX);
-                        aFactorData.SetPointMax(i, 0, pX);
-                        aFactorData.SetPointMin(i, 1, pmin);
-                        aFactorData.SetPointMax(i, 1, pmax);
+                        aFactorData.SetPointMin(i, CFactorData.enumXYCmpt.X, pX);
+                        aFactorData.SetPointMax(i, CFactorData.enumXYCmpt.X, pX);
+                        aFactorData.SetPointMin(i, CFactorData.enumXYCmpt.Y, pmin);
+                        aFactorData.SetPointMax(i, CFactorData.enumXYCmpt.Y, pmax);
                     } // end for
                     break;//for "Y"
                 // Any index other than X or Y, such as XY, keeps both ranges as edited; the point
@@ -426,10 +426,10 @@ namespace doegui
                             pYMin = CDoeUtils.doeConvertValueCurrentToSI(pYMin, unitNameY);
                             pYMax = CDoeUtils.doeConvertValueCurrentToSI(pYMax, unitNameY);
                         }
-                        aFactorData.SetPointMin(i, 0, pmin);
-                        aFactorData.SetPointMax(i, 0, pmax);
-                        aFactorData.SetPointMin(i, 1, pYMin);
-                        aFactorData.SetPointMax(i, 1, pYMax);
+                        aFactorData.SetPointMin(i, CFactorData.enumXYCmpt.X, pmin);
+                        aFactorData.SetPointMax(i, CFactorData.enumXYCmpt.X, pmax);
+                        aFactorData.SetPointMin(i, CFactorData.enumXYCmpt.Y, pYMin);
+                        aFactorData.SetPointMax(i, CFactorData.enumXYCmpt.Y, pYMax);
                     } // end for
                     break;
             } // end switch
