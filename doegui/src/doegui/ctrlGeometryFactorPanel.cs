@@ -66,20 +66,20 @@ namespace doegui
             mFactorDataMap = aFactorDataMap;
             mCurrentFactorName = aFactorName;
 
-            XmlNode lTargetXmlNode = null;
+            XmlNode lTcodNode = null;
 
             if (mXmlNode.Name == "tcod")
             {
-                lTargetXmlNode = mXmlNode;
+                lTcodNode = mXmlNode;
             }
             else if ((mXmlNode.FirstChild != null) && (mXmlNode.FirstChild.Name == "tcod"))
             {
-                lTargetXmlNode = mXmlNode.FirstChild;
+                lTcodNode = mXmlNode.FirstChild;
             }
 
             CFactorData lFactorData = null;
 
-            if (lTargetXmlNode != null)
+            if (lTcodNode != null)
             {
                 if (aFactorDataMap.Contains(aFactorName))
                 {
@@ -87,8 +87,8 @@ namespace doegui
                 }
                 else
                 {
-                    lFactorData = new CFactorData(lTargetXmlNode);
-                    lFactorData.ReadFromXml(lTargetXmlNode, null);
+                    lFactorData = new CFactorData(lTcodNode);
+                    lFactorData.ReadFromXml(lTcodNode, null);
                     lFactorData.SetName(aFactorName);
                     mFactorDataMap.Add(lFactorData.GetIdStr(), lFactorData);
                 }
@@ -158,14 +158,14 @@ namespace doegui
                             {
                                 continue;
                             }
-                            string lTemp = CDoeUtils.doeGetLyerName(lLyerPtr);
-                            if (lTemp == null)
+                            string lLyerName = CDoeUtils.doeGetLyerName(lLyerPtr);
+                            if (lLyerName == null)
                             {
                                 continue;
                             }
-                            if (lTemp != null)
+                            if (lLyerName != null)
                             {
-                                txtList.Text = txtList.Text + "\"" + (String)lTemp + "\"" + " ";
+                                txtList.Text = txtList.Text + "\"" + (String)lLyerName + "\"" + " ";
                             }
                         }
                     }
@@ -368,9 +368,9 @@ namespace doegui
         /// </summary>
         private void txtList_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            bool lValue = (mLyerIds != null && mLyerIds.Length > 0);
+            bool lIsValid = (mLyerIds != null && mLyerIds.Length > 0);
 
-            if (!lValue)
+            if (!lIsValid)
             {
                 mDoc.ValueValidationMsgBox(mDoc.GetRcStr("Str_LayerList"));
             }
@@ -383,15 +383,15 @@ namespace doegui
         /// </summary>
         private void txtMin_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            bool lValue = false;
+            bool lIsValid = false;
 
             if (this.txtMin.Text.Trim() == "")
             {
-                lValue = false;
+                lIsValid = false;
             }
             else
             {   
-                lValue = true;
+                lIsValid = true;
 
                 double lMinNew = 0;
                 try
@@ -400,15 +400,15 @@ namespace doegui
                 }
                 catch (Exception)
                 {
-                    lValue = false;
+                    lIsValid = false;
                 }
 
-                if (lValue)
+                if (lIsValid)
                 {
-                    lValue = (lMinNew <= 0) ? false : true;                    
+                    lIsValid = (lMinNew <= 0) ? false : true;                    
                 }
 
-                if (lValue)
+                if (lIsValid)
                 {
                     System.Xml.XmlNode lTcodNode = mXmlNode;
                     if (lTcodNode != null && lTcodNode.Name != "tcod")
@@ -430,9 +430,9 @@ namespace doegui
 
                                  if (lUnitName != null)
                                  {
-                                     double lTemp = CDoeUtils.doeConvertValueCurrentToSI((double)lMinNew, (String)lUnitName);
+                                     double lMinSI = CDoeUtils.doeConvertValueCurrentToSI((double)lMinNew, (String)lUnitName);
 
-                                     lValue = mDoc.CheckTcodValueRange(lTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN, lTemp);
+                                     lIsValid = mDoc.CheckTcodValueRange(lTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN, lMinSI);
                                  }
                             }
                         }
@@ -441,7 +441,7 @@ namespace doegui
                 }
             }
 
-            if (!lValue)
+            if (!lIsValid)
             {
                 // Setting the text raises TextChanged, which clears mMin_Validated unless alarms
                 // are blocked. The flag is set after this line so the reset doesn't stick.
@@ -518,14 +518,14 @@ namespace doegui
                         {
                             continue;
                         }
-                        string lTemp = CDoeUtils.doeGetLyerName(lLyerPtr);
-                        if (lTemp == null)
+                        string lLyerName = CDoeUtils.doeGetLyerName(lLyerPtr);
+                        if (lLyerName == null)
                         {
                             continue;
                         }
-                        if (lTemp != null)
+                        if (lLyerName != null)
                         {
-                            this.txtList.Text = this.txtList.Text + "\"" + (String)lTemp + "\"" + " ";
+                            this.txtList.Text = this.txtList.Text + "\"" + (String)lLyerName + "\"" + " ";
                         }
                     }
                 }
@@ -589,14 +589,14 @@ namespace doegui
         /// </summary>
         private void txtFactorName_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            bool lValue = true;
+            bool lIsValid = true;
 
             if (this.txtMin.Text.Trim() == "")
             {
-                lValue = false;
+                lIsValid = false;
             }
 
-            if (!lValue)
+            if (!lIsValid)
             {
                 mDoc.ValueValidationMsgBox(mDoc.GetRcStr("Str_DeltaValue"));
             }
