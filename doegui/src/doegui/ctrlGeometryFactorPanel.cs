@@ -126,10 +126,9 @@ namespace doegui
 
                 mLyerIds = lFactorData.GetEntList();
 
-                int lTargetIndex = lFactorData.GetDeltaType();
                 // Only delta types from 0 up to percentage load the layer list and delta. Other
                 // types leave the text boxes as they were.
-                if (lTargetIndex >= 0 && lTargetIndex <= (int)CConstDefine.TCOD_DELTA_TYPE.TCOD_DELTA_TYPE_PERCENTAGE)
+                if (lDeltaType >= 0 && lDeltaType <= (int)CConstDefine.TCOD_DELTA_TYPE.TCOD_DELTA_TYPE_PERCENTAGE)
                 {
                     if (mLyerIds != null)
                     {
@@ -165,7 +164,7 @@ namespace doegui
                             }
                             if (lLyerName != null)
                             {
-                                txtList.Text = txtList.Text + "\"" + (String)lLyerName + "\"" + " ";
+                                txtList.Text = txtList.Text + "\"" + lLyerName + "\"" + " ";
                             }
                         }
                     }
@@ -220,20 +219,7 @@ namespace doegui
             }
 
 
-            System.Xml.XmlNode lTargetNode = null;
-
             CFactorData lReturn = null;
-
-
-            lTargetNode = null;
-            if (mXmlNode.Name == "tcod")
-            {
-                lTargetNode = mXmlNode;
-            }
-            else if ((mXmlNode.FirstChild != null) && (mXmlNode.FirstChild.Name == "tcod"))
-            {
-                lTargetNode = mXmlNode.FirstChild;
-            }
 
             CFactorData lFactorData = null;
 
@@ -430,7 +416,7 @@ namespace doegui
 
                                  if (lUnitName != null)
                                  {
-                                     double lMinSI = CDoeUtils.doeConvertValueCurrentToSI((double)lMinNew, (String)lUnitName);
+                                     double lMinSI = CDoeUtils.doeConvertValueCurrentToSI(lMinNew, lUnitName);
 
                                      lIsValid = mDoc.CheckTcodValueRange(lTcodId, (int)CConstDefine.TCOD_UNIT_INDEX.TCOD_MIN, lMinSI);
                                  }
@@ -525,7 +511,7 @@ namespace doegui
                         }
                         if (lLyerName != null)
                         {
-                            this.txtList.Text = this.txtList.Text + "\"" + (String)lLyerName + "\"" + " ";
+                            this.txtList.Text = this.txtList.Text + "\"" + lLyerName + "\"" + " ";
                         }
                     }
                 }
@@ -564,8 +550,6 @@ namespace doegui
         /// </summary>
         private void toolStrip1_ItemClicked(object sender, System.Windows.Forms.ToolStripItemClickedEventArgs e)
         {
-            ctrlGeometryFactorPanel lPanel = sender as ctrlGeometryFactorPanel;
-
             this.Visible = false;
 
             if (OnFactorTabModifyAlarm != null)
