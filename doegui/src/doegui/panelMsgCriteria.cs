@@ -10,7 +10,7 @@ namespace doegui
     public partial class panelMsgCriteria : System.Windows.Forms.UserControl
     {
         CMainDoc mDoc;
-        #region Max_CDoeUtilsereotype Constructors and Destructors
+        #region Constructors and Destructors
         public panelMsgCriteria(CMainDoc aDoc)
         {
             mDoc = aDoc;
@@ -28,8 +28,8 @@ namespace doegui
                 if (!InitializeComponentCalled) base.Dispose(true);
             }
         }
-        #endregion Max_CDoeUtilsereotype Constructors and Destructors
-        #region Max_CDoeUtilsereotype Methods
+        #endregion Constructors and Destructors
+        #region Methods
         /// <summary>
         /// Unlike the result panel this does not block the modify alarm, so setting the weight text
         /// raises it when the alarm is otherwise unblocked.
@@ -225,7 +225,7 @@ namespace doegui
         }
         else base.Dispose(false);
        }
-       #endregion Max_CDoeUtilsereotype Methods
+       #endregion Methods
     #region IDisposable Members
 
     #endregion IDisposable Members

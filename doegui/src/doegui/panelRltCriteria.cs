@@ -8,7 +8,7 @@ namespace doegui
     public partial class panelRltCriteria : System.Windows.Forms.UserControl
     {
         CMainDoc mDoc;
-        #region Max_CDoeUtilsereotype Constructors and Destructors
+        #region Constructors and Destructors
         public panelRltCriteria(CMainDoc aDoc)
         {
             mDoc = aDoc;
@@ -23,8 +23,8 @@ namespace doegui
                 if (!InitializeComponentCalled) base.Dispose(true);
             }
         }
-        #endregion Max_CDoeUtilsereotype Constructors and Destructors
-        #region Max_CDoeUtilsereotype Methods
+        #endregion Constructors and Destructors
+        #region Methods
         /// <summary>
         /// Fills the goal and target combo boxes from the criterion's space-separated "goal" and
         /// "type" lists, using localized text when a resource exists for a key and the raw key
@@ -278,7 +278,7 @@ namespace doegui
         }
         else base.Dispose(false);
        }
-       #endregion Max_CDoeUtilsereotype Methods
+       #endregion Methods
     #region IDisposable Members
 
     #endregion IDisposable Members
