@@ -54,7 +54,7 @@ namespace doegui
 
             resourceManager = new ResourceManager("doegui.doegui", this.GetType().Assembly);
 
-            goalAttr = (XmlAttribute)xNode.Attributes["goal"];
+            goalAttr = xNode.Attributes["goal"];
 	        if(goalAttr == null)
 		        return;
 
@@ -71,7 +71,7 @@ namespace doegui
 			        cmboGoal.Items.Add(goalStr);
 	        }
 
-            goalSelAttr = (XmlAttribute)xNode.Attributes["goal_selected"];
+            goalSelAttr = xNode.Attributes["goal_selected"];
 
 	        idx = 0;
 	        if(goalSelAttr != null)
@@ -85,7 +85,7 @@ namespace doegui
 	        }
 	        if(idx >= 0 && idx < cmboGoal.Items.Count) cmboGoal.SelectedIndex = idx;
 
-            weightAttr = (XmlAttribute)xNode.Attributes["weight"];
+            weightAttr = xNode.Attributes["weight"];
             // An empty weight attribute is shown as is; only a missing one falls back to 1.0.
             if(weightAttr != null)
                 txtWeight.Text = weightAttr.Value;
@@ -115,7 +115,7 @@ namespace doegui
         {
             if (components != null)
             {
-                System.IDisposable disposable = (System.IDisposable)components;
+                System.IDisposable disposable = components;
                 if (disposable != null)
                     disposable.Dispose();
             }

@@ -58,7 +58,7 @@ namespace doegui
             mDoc.SetBlockAlarm(true);
             resourceManager = new ResourceManager("doegui.doegui", this.GetType().Assembly);
 
-            goalAttr = (XmlAttribute)xNode.Attributes["goal"];
+            goalAttr = xNode.Attributes["goal"];
 	        // Early returns lower the alarm block too, so later edits are reported.
 	        if(goalAttr == null)
 	        {
@@ -79,7 +79,7 @@ namespace doegui
 			        cmboGoal.Items.Add(goalStr);
 	        }
 
-            XmlAttribute goalSelAttr = (XmlAttribute)xNode.Attributes["goal_selected"];
+            XmlAttribute goalSelAttr = xNode.Attributes["goal_selected"];
 	        int idx = 0;
 	        if(goalSelAttr != null)
 	        {
@@ -92,7 +92,7 @@ namespace doegui
 	        }
 	        if(idx >= 0 && idx < cmboGoal.Items.Count) cmboGoal.SelectedIndex = idx;
 
-            whatAttr = (XmlAttribute)xNode.Attributes["type"];
+            whatAttr = xNode.Attributes["type"];
             if (whatAttr == null)
             {
                 mDoc.SetBlockAlarm(false);
@@ -111,7 +111,7 @@ namespace doegui
                     cmboWhat.Items.Add(whatStr);
             }
 
-            XmlAttribute whatSelAttr = (XmlAttribute)xNode.Attributes["type_selected"];
+            XmlAttribute whatSelAttr = xNode.Attributes["type_selected"];
 	        idx = 0;
 	        if(whatSelAttr != null)
 	        {
@@ -131,7 +131,7 @@ namespace doegui
 	        if(idx >= 0 && idx < cmboWhat.Items.Count) cmboWhat.SelectedIndex = idx;
 
 
-            weightAttr = (XmlAttribute)xNode.Attributes["weight"];
+            weightAttr = xNode.Attributes["weight"];
             // An empty or missing weight shows the default of 1.0.
             if(weightAttr != null && weightAttr.Value.Length > 0 )
                 txtWeight.Text = weightAttr.Value;
@@ -164,7 +164,7 @@ namespace doegui
         {
             if (components != null)
             {
-                System.IDisposable disposable = (System.IDisposable)components;
+                System.IDisposable disposable = components;
                 if (disposable != null)
                     disposable.Dispose();
             }
