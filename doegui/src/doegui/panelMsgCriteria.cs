@@ -122,10 +122,10 @@ namespace doegui
         }
         void InitializeComponent()
         {
-            object[] objs;
-            object[] tosp = null;
+            object[] whatItems;
+            object[] goalItems = null;
 
-            objs = null;
+            whatItems = null;
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(panelMsgCriteria));
             this.txtWeight = new System.Windows.Forms.TextBox();
             this.panelMain = new System.Windows.Forms.Panel();
@@ -164,9 +164,9 @@ namespace doegui
             // 
             resources.ApplyResources(this.cmboWhat, "cmboWhat");
             this.cmboWhat.FormattingEnabled = true;
-            objs = new object[] {
+            whatItems = new object[] {
             resources.GetString("cmboWhat.Items")};
-            this.cmboWhat.Items.AddRange(objs);
+            this.cmboWhat.Items.AddRange(whatItems);
             this.cmboWhat.Name = "cmboWhat";
             // 
             // lblWeighting
@@ -183,11 +183,11 @@ namespace doegui
             // 
             resources.ApplyResources(this.cmboGoal, "cmboGoal");
             this.cmboGoal.FormattingEnabled = true;
-            tosp = new object[] {
+            goalItems = new object[] {
             resources.GetString("cmboGoal.Items"),
             resources.GetString("cmboGoal.Items1"),
             resources.GetString("cmboGoal.Items2")};
-            this.cmboGoal.Items.AddRange(tosp);
+            this.cmboGoal.Items.AddRange(goalItems);
             this.cmboGoal.Name = "cmboGoal";
 
             resources.ApplyResources(this, "$this");
@@ -209,10 +209,10 @@ namespace doegui
                 mDoc.OnModifyAlarm(this, e);
         }
 
-        protected override void Dispose(bool aB)
+        protected override void Dispose(bool aDisposing)
 
         {
-        if (aB)
+        if (aDisposing)
         {
         try
         {

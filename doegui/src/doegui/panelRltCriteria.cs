@@ -171,10 +171,10 @@ namespace doegui
         }
         void InitializeComponent()
         {
-            object[] objs;
-            object[] tosp = null;
+            object[] whatItems;
+            object[] goalItems = null;
 
-            objs = null;
+            whatItems = null;
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof (panelRltCriteria));
             this.txtWeight = new System.Windows.Forms.TextBox();
             this.panelMain = new System.Windows.Forms.Panel();
@@ -218,11 +218,11 @@ namespace doegui
             // 
             resources.ApplyResources(this.cmboGoal, "cmboGoal");
             this.cmboGoal.FormattingEnabled = true;
-            tosp = new object[] {
+            goalItems = new object[] {
             resources.GetString("cmboGoal.Items"),
             resources.GetString("cmboGoal.Items1"),
             resources.GetString("cmboGoal.Items2")};
-            this.cmboGoal.Items.AddRange(tosp);
+            this.cmboGoal.Items.AddRange(goalItems);
             this.cmboGoal.Name = "cmboGoal";
             // 
             // lblOnWhat
@@ -234,13 +234,13 @@ namespace doegui
             // 
             resources.ApplyResources(this.cmboWhat, "cmboWhat");
             this.cmboWhat.FormattingEnabled = true;
-            objs = new object[] {
+            whatItems = new object[] {
             resources.GetString("cmboWhat.Items"),
             resources.GetString("cmboWhat.Items1"),
             resources.GetString("cmboWhat.Items2"),
             resources.GetString("cmboWhat.Items3"),
             resources.GetString("cmboWhat.Items4")};
-            this.cmboWhat.Items.AddRange(objs);
+            this.cmboWhat.Items.AddRange(whatItems);
             this.cmboWhat.Name = "cmboWhat";
 
             resources.ApplyResources(this, "$this");
@@ -262,10 +262,10 @@ namespace doegui
                 mDoc.OnModifyAlarm(this, e);
         }
 
-        protected override void Dispose(bool aB)
+        protected override void Dispose(bool aDisposing)
 
         {
-        if (aB)
+        if (aDisposing)
         {
         try
         {
