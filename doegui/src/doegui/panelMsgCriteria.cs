@@ -46,11 +46,6 @@ namespace doegui
 
             System.Resources.ResourceManager resourceManager = null;
 
-            goalAttr = null;
-            splitChars = new char[] { ' ' };
-            goalList = null;
-            goalStr = null;
-            goalSelAttr = null;
 
             resourceManager = new ResourceManager("doegui.doegui", this.GetType().Assembly);
 

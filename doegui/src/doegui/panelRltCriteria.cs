@@ -45,12 +45,6 @@ namespace doegui
 
             System.Resources.ResourceManager resourceManager = null;
 
-            whatAttr = null;
-
-            splitChars = new char[] {' '};
-
-            goalList = whatList = null;
-            goalStr = whatStr = null;
 
             goalAttr = whatAttr = null;
 
@@ -99,7 +93,6 @@ namespace doegui
                 return;
             }
             cmboWhat.Items.Clear();
-            splitChars = new char[] { ' ' };
             whatList = whatAttr.Value.Split(splitChars);
 
             for (index = 0; index < whatList.Length; index += 1)
