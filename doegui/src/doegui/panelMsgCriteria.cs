@@ -237,8 +237,6 @@ namespace doegui
     #endregion Attributes
     #region Associations
     #endregion Associations
-    #region Operations
-    #endregion Operations
     #region Inner Classes
     #endregion Inner Classes
     }
