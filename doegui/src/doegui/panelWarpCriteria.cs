@@ -95,11 +95,11 @@ namespace doegui
             int     i;
             XmlNode xResultNode;
             XmlNode xNodeIdsNode;
-            int         tmpInx;
+            int         selInx;
             string  sRltName;
             XmlNode xAnchorPlaneNode;
             int     doe_rlt_id;
-            int     id_inx;
+            int     itemInx;
             string currentResultId;
 
             // Raise the document's block flag so the TextChanged and SelectedIndexChanged handlers
@@ -116,7 +116,7 @@ namespace doegui
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager("doegui.doegui", this.GetType().Assembly);
             char[] delimiterChars = { ' ' };
             xGoalAttr = xNode.Attributes["goal"];
-            string s1 = null;
+            string sWordText = null;
             if (xGoalAttr != null)
             {
 
@@ -129,36 +129,36 @@ namespace doegui
                 {
                     // Each word is looked up as a resource key. A word with no resource entry is
                     // shown as it stands.
-                    s1 = resources.GetString(words[i]);
-                    if (s1 == null)
+                    sWordText = resources.GetString(words[i]);
+                    if (sWordText == null)
                     {
                         cmboGoal.Items.Add(words[i]);
                     }
                     else
                     {
-                        cmboGoal.Items.Add(s1);
+                        cmboGoal.Items.Add(sWordText);
                     }
                 }
 
                 XmlAttribute xGoalSelectedAttr = xNode.Attributes["goal_selected"];
-                int gsel = 0;
+                int goalSel = 0;
                 if (xGoalSelectedAttr != null)
                 {
                     // Any goal_selected value other than "minimize" selects index 1. This relies
                     // on the goal words being listed in the order minimize, then the other goal.
                     if (xGoalSelectedAttr.Value == "minimize")
                     {
-                        gsel = 0;
+                        goalSel = 0;
                     }
                     else
                     {
-                        gsel = 1;
+                        goalSel = 1;
                     }
                 }
 
-                if (gsel >= 0 && gsel < cmboGoal.Items.Count)
+                if (goalSel >= 0 && goalSel < cmboGoal.Items.Count)
                 {
-                    cmboGoal.SelectedIndex = gsel;
+                    cmboGoal.SelectedIndex = goalSel;
                 }
             }
             else
@@ -175,48 +175,48 @@ namespace doegui
                 string[] words = xTypeAttr.Value.Split(delimiterChars);
                 for (i = 0; i < words.Length; i++)
                 {
-                    s1 = resources.GetString(words[i]);
-                    if (s1 == null)
+                    sWordText = resources.GetString(words[i]);
+                    if (sWordText == null)
                     {
                         cmboWhat.Items.Add(words[i]);
                     }
                     else
                     {
-                        cmboWhat.Items.Add(s1);
+                        cmboWhat.Items.Add(sWordText);
                     }
                 }
 
                 XmlAttribute xTypeSelectedAttr = xNode.Attributes["type_selected"];
-                int ssel = 0;
+                int typeSel = 0;
                 if (xTypeSelectedAttr != null)
                 {
                     // These indices must follow the order of the words in the type attribute,
                     // since the combo is filled from that attribute.
                     if (xTypeSelectedAttr.Value == "average")
                     {
-                        ssel = 0;
+                        typeSel = 0;
                     }
                     else if (xTypeSelectedAttr.Value == "minimum")
                     {
-                        ssel = 1;
+                        typeSel = 1;
                     }
                     else if (xTypeSelectedAttr.Value == "maximum")
                     {
-                        ssel = 2;
+                        typeSel = 2;
                     }
                     else if (xTypeSelectedAttr.Value == "range")
                     {
-                        ssel = 3;
+                        typeSel = 3;
                     }
                     else if (xTypeSelectedAttr.Value == "standard_deviation")
                     {
-                        ssel = 4;
+                        typeSel = 4;
                     }
                 }
 
-                if (ssel >= 0 && ssel < cmboWhat.Items.Count)
+                if (typeSel >= 0 && typeSel < cmboWhat.Items.Count)
                 {
-                    cmboWhat.SelectedIndex = ssel;
+                    cmboWhat.SelectedIndex = typeSel;
                 }
             }
             else
@@ -254,45 +254,45 @@ namespace doegui
                 // match "7".
                 currentResultId = xResultNode.Attributes["id"].Value;
 
-                tmpInx = -1;
+                selInx = -1;
                 if (rltArray != null && rltArray.Length > 0)
                 {
                     for (j = 0; j < rltArray.Length; j++)
                     {
                         doe_rlt_id = Convert.ToInt32(rltArray[j]);
 
-                        id_inx = -1;
+                        itemInx = -1;
                         sRltName = CDoeUtils.doeGetRltName(doe_rlt_id);
                         if (sRltName != null)
                         {
                             // Items.Add returns the new item's position. Ids without a name are
                             // skipped, so this position can be lower than j. For example, ids "3 7
                             // 9" with no name for 7 put 9 at index 1.
-                            id_inx = cmboMshRlt.Items.Add(new MeshResult(sRltName.ToString(), doe_rlt_id));
+                            itemInx = cmboMshRlt.Items.Add(new MeshResult(sRltName.ToString(), doe_rlt_id));
                         }
 
-                        if (id_inx != -1 && currentResultId != null
+                        if (itemInx != -1 && currentResultId != null
                             && currentResultId == rltArray[j])
                         {
-                            tmpInx = id_inx;
+                            selInx = itemInx;
                         }
                     }
                 }
 
                 // If no result is assigned, take the first one assuming at least one
                 // result is available in the 'cmboMshRlt'
-                if ((xResultNode.Attributes["id"].Value == null) || (tmpInx == -1))
+                if ((xResultNode.Attributes["id"].Value == null) || (selInx == -1))
                 {
                     // No listed id matched the stored one, so the id of the first named result, or
                     // else the first id in the list, is written back into the XML node. Index 0 is
                     // then selected, so the stored result and the combo agree.
                     xResultNode.Attributes["id"].Value = (cmboMshRlt.Items.Count > 0) ? ((MeshResult)cmboMshRlt.Items[0]).ResultId.ToString() : rltArray[0];
-                    tmpInx = 0;
+                    selInx = 0;
                 }
 
                 if (cmboMshRlt.Items.Count > 0)
                 {
-                    cmboMshRlt.SelectedIndex = tmpInx;
+                    cmboMshRlt.SelectedIndex = selInx;
                 }
                 // MeshResult items are shown through their RltName property.
                 cmboMshRlt.DisplayMember = "RltName";
@@ -304,8 +304,8 @@ namespace doegui
                 lblComponent.Visible = true;
                 cmboComponent.Visible = true;
 
-                xTypeAttr = xNode.Attributes["component"];
-                if (xTypeAttr != null)
+                XmlAttribute xComponentAttr = xNode.Attributes["component"];
+                if (xComponentAttr != null)
                 {
                     cmboComponent.Items.Clear();
                     cmboComponent.Items.Add(mDoc.GetRcStr("norm"));
@@ -313,29 +313,29 @@ namespace doegui
                     cmboComponent.Items.Add(mDoc.GetRcStr("Y"));
                     cmboComponent.Items.Add(mDoc.GetRcStr("Z"));
 
-                    int csel = -1;
+                    int cmptSel = -1;
                     // The comparison ignores case, so "x" and "X" both select index 1. An unknown
-                    // value leaves csel at -1 and the previous selection unchanged.
-                    if (String.Compare("X", xTypeAttr.Value, true) == 0)
+                    // value leaves cmptSel at -1 and the previous selection unchanged.
+                    if (String.Compare("X", xComponentAttr.Value, true) == 0)
                     {
-                        csel = 1;
+                        cmptSel = 1;
                     }
-                    else if (String.Compare("Y", xTypeAttr.Value, true) == 0)
+                    else if (String.Compare("Y", xComponentAttr.Value, true) == 0)
                     {
-                        csel = 2;
+                        cmptSel = 2;
                     }
-                    else if (String.Compare("Z", xTypeAttr.Value, true) == 0)
+                    else if (String.Compare("Z", xComponentAttr.Value, true) == 0)
                     {
-                        csel = 3;
+                        cmptSel = 3;
                     }
-                    else if (String.Compare("norm", xTypeAttr.Value, true) == 0)
+                    else if (String.Compare("norm", xComponentAttr.Value, true) == 0)
                     {
-                        csel = 0;
+                        cmptSel = 0;
                     }
 
-                    if (csel >= 0 && csel < cmboComponent.Items.Count)
+                    if (cmptSel >= 0 && cmptSel < cmboComponent.Items.Count)
                     {
-                        cmboComponent.SelectedIndex = csel;
+                        cmboComponent.SelectedIndex = cmptSel;
                     }
                 }
                 else
@@ -438,7 +438,7 @@ namespace doegui
         /// </summary>
         public void GetData(XmlNode xNode)
         {
-            string[] components = { "norm", "X", "Y", "Z" };
+            string[] cmptNames = { "norm", "X", "Y", "Z" };
             XmlElement xResultNode = CDoeUtils.GetChildNode(xNode, "result") as XmlElement;
             XmlNode xNodeIdsNode = CDoeUtils.GetChildNode(xNode, "node_ids");
             XmlElement xAnchorPlaneNode = CDoeUtils.GetChildNode(xNode, "anchor_plane") as XmlElement;
@@ -449,7 +449,7 @@ namespace doegui
             ((XmlElement)xNode).SetAttribute("weight", txtWeight.Text);
             if (mNodeListType != 0 && xNode.Attributes["component"] != null && cmboComponent.SelectedIndex >= 0)
             {
-                xNode.Attributes["component"].Value = components[cmboComponent.SelectedIndex];
+                xNode.Attributes["component"].Value = cmptNames[cmboComponent.SelectedIndex];
             }
             if (xResultNode != null && xResult != null)
             {
