@@ -268,7 +268,7 @@ namespace doegui
                             // Items.Add returns the new item's position. Ids without a name are
                             // skipped, so this position can be lower than j. For example, ids "3 7
                             // 9" with no name for 7 put 9 at index 1.
-                            itemInx = cmboMshRlt.Items.Add(new MeshResult(sRltName.ToString(), doe_rlt_id));
+                            itemInx = cmboMshRlt.Items.Add(new MeshResult(sRltName, doe_rlt_id));
                         }
 
                         if (itemInx != -1 && currentResultId != null
