@@ -244,9 +244,6 @@ namespace doegui
             string ids = CDoeUtils.GetListProcessResultIds(xNode);
             if (ids != null && ids.Length > 0)
             {
-                // Reset the separator to a single space before splitting the space-separated id
-                // list.
-                delimiterChars[0] = ' ';
                 rltArray = ids.Split(delimiterChars);
 
 
