@@ -694,9 +694,8 @@ namespace doegui
 
         private void txtAnchorPlane_DoubleClick(object sender, System.EventArgs e)
         {
-            frmAnchorPlaneList dlg = null;
+            frmAnchorPlaneList dlg = new frmAnchorPlaneList(mDoc);
 
-            dlg = new frmAnchorPlaneList(mDoc);
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 // The node ids and the name are taken only when the dialog returns OK. Cancel
