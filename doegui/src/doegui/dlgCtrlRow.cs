@@ -77,13 +77,9 @@ namespace doegui
 
         public Double GetValue()
         {
-            Double ret = 0;
-            Double val;
             // Parsed back from the displayed text, so the result carries only the precision that
             // text holds, or whatever was typed into it.
-            val = CDoeUtils.StringToDouble(this.txtValue.Text);
-            ret = val;
-            return ret;
+            return CDoeUtils.StringToDouble(this.txtValue.Text);
         }
 
         private void DisposeComponents()
@@ -100,8 +96,7 @@ namespace doegui
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = null;
-            resources = new ComponentResourceManager(typeof(dlgCtrlRow));
+            System.ComponentModel.ComponentResourceManager resources = new ComponentResourceManager(typeof(dlgCtrlRow));
             this.panelBottom = new Panel();
             this.panelBottomLeft = new Panel();
             this.trackBar1 = new TrackBar();
@@ -211,8 +206,8 @@ namespace doegui
             {
                 Double val;
                 Double ratio;
-                Double trange = this.trackBar1.Value;
-                ratio = trange / (this.trackBar1.Maximum - this.trackBar1.Minimum);
+                Double position = this.trackBar1.Value;
+                ratio = position / (this.trackBar1.Maximum - this.trackBar1.Minimum);
                 val = this.mMin + (ratio) * (this.mMax - this.mMin);
                 this.txtValue.Text = CDoeUtils.SynRltValueToStr(val);
             }
