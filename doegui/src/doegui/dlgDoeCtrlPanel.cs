@@ -59,8 +59,7 @@ namespace doegui
         }
         public Int32 GetPlotType()
         {
-            Int32 ret = this.mPlotType;
-            return ret;
+            return this.mPlotType;
         }
         private void DisposeComponents()
         {
@@ -83,8 +82,7 @@ namespace doegui
         /// </summary>
         public void AddCtrlPanel(ValueType aRowData)
         {
-            dlgCtrlRow pn = null;
-            pn = new dlgCtrlRow();
+            dlgCtrlRow pn = new dlgCtrlRow();
             this.flowCtrlList.Controls.Add(pn);
             pn.SetData(aRowData);
             pn.trackBar1.Scroll += new EventHandler(trackBar1_Scroll);
@@ -106,8 +104,7 @@ namespace doegui
             {
                 ret = cb.Checked;
             }
-            bool aCallbackRet = ret;
-            return aCallbackRet;
+            return ret;
         }
 
         private void InitializeComponent()
@@ -214,16 +211,12 @@ namespace doegui
         {
             if (this.mCB != null)
             {
-                dlgCtrlRow pn = null;
                 dlgCtrlRow wantedPn = null;
                 Int32 index = -1;
-                pn = null;
-                wantedPn = null;
                 // Every child of flowCtrlList is cast to dlgCtrlRow; any other control there
                 // throws InvalidCastException.
-                foreach (dlgCtrlRow currentPn in this.flowCtrlList.Controls)
+                foreach (dlgCtrlRow pn in this.flowCtrlList.Controls)
                 {
-                    pn = currentPn;
                     if (pn.trackBar1 == sender)
                     {
                         wantedPn = pn;
@@ -240,21 +233,18 @@ namespace doegui
 
         private void flowCtrlList_SizeChanged(object sender, EventArgs e)
         {
-            global::System.Windows.Forms.Control cntrl = null;
             dlgCtrlRow pn = null;
             Int32 cmbWidth;
             Int32 delta = 25;
-            pn = null;
-            foreach (global::System.Windows.Forms.Control currentCntrl in this.flowCtrlList.Controls)
+            foreach (global::System.Windows.Forms.Control cntrl in this.flowCtrlList.Controls)
             {
-                cntrl = currentCntrl;
                 pn = (dlgCtrlRow)(cntrl);
                 pn.Width = (this.flowCtrlList.Width - delta);
                 pn.Refresh();
             }
             // Example: Width 300 and cmbX.Left 60 give 300 - 60 - 25 + 8 = 223 for both
             // drop-downs.
-            cmbWidth = (Int32)(this.Width - this.cmbX.Left - delta + 8);
+            cmbWidth = this.Width - this.cmbX.Left - delta + 8;
             this.cmbX.Width = cmbWidth;
             this.cmbY.Width = cmbWidth;
         }
