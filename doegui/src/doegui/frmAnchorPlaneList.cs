@@ -38,9 +38,7 @@ namespace doegui
             TreeNode node = null;
             int[] ret = null;
 
-            node = null;
             Exception ex = null;
-            ret = null;
             try
             {
                 node = mSelectedNode;
@@ -66,9 +64,7 @@ namespace doegui
             TreeNode node = null;
             string ret = null;
 
-            node = null;
             Exception ex = null;
-            ret = null;
             try
             {
                 node = mSelectedNode;
