@@ -28,9 +28,7 @@ namespace doegui
 		{
 			double [] xList = null;
 			LayerInfo xItem = null;
-			Exception ex = null;
 
-			xList = null;
 			try
 			{
 				xItem = (LayerInfo)listLayers.SelectedItem;
@@ -40,9 +38,8 @@ namespace doegui
 					xList[0] = xItem.LayerId;
 				}
 			}
-			catch (Exception ex1)
+			catch (Exception ex)
 			{
-				ex = ex1;
 				MessageBox.Show(ex.Message);
 			}
 			return xList;
