@@ -44,9 +44,7 @@ namespace doegui
         {
             TreeNode selectedNode = null;
             int[] listId = null;
-            Exception e = null;
 
-            listId = null;
             try
             {
                 selectedNode = this.mSelectedNode;
@@ -57,8 +55,7 @@ namespace doegui
             }
             catch (Exception ex)
             {
-                e = ex;
-                MessageBox.Show(e.Message);
+                MessageBox.Show(ex.Message);
             }
 
             return listId;
@@ -71,9 +68,7 @@ namespace doegui
         {
             TreeNode selectedNode = null;
             string listName = null;
-            Exception e = null;
 
-            listName = null;
             try
             {
                 selectedNode = this.mSelectedNode;
@@ -84,8 +79,7 @@ namespace doegui
             }
             catch (Exception ex)
             {
-                e = ex;
-                MessageBox.Show(e.Message);
+                MessageBox.Show(ex.Message);
             }
 
             return listName;
@@ -174,8 +168,7 @@ namespace doegui
             int i;
             string name = null;
             TreeNode rootNode = null;
-            int nodeNum;
-            Exception ex = null;
+            int listCount;
 
             try
             {
@@ -191,17 +184,17 @@ namespace doegui
 
                 if (mListType == 0)
                 {
-                    nodeNum = CDoeUtils.doeGetDoeCriticalDimensionCount();
+                    listCount = CDoeUtils.doeGetDoeCriticalDimensionCount();
                 }
                 else
                 {
-                    nodeNum = CDoeUtils.doeGetSelListCount(mDoc.GetSelMgr());
+                    listCount = CDoeUtils.doeGetSelListCount(mDoc.GetSelMgr());
                 }
                 // A count of zero or less leaves the tree as it is, without clearing it.
-                if (nodeNum > 0)
+                if (listCount > 0)
                 {
                     this.treeLayerList.Nodes.Clear();
-                    for (i = 0; i < nodeNum; i++)
+                    for (i = 0; i < listCount; i++)
                     {
                         if (mListType == 0)
                         {
@@ -225,9 +218,8 @@ namespace doegui
                     }
                 }
             }
-            catch (Exception inner_ex)
+            catch (Exception ex)
             {
-                ex = inner_ex;
                 // A failure part way through the loop keeps the nodes added before it and reports
                 // the message.
                 MessageBox.Show(ex.Message);
