@@ -33,13 +33,11 @@ namespace doegui
                         rdoNone.Checked = true;
                         rdoDoe.Checked = false;
 
-                        needDispose = false;
                         break;
                     case 1:
                         rdoNone.Checked = false;
                         rdoDoe.Checked = true;
                         
-                        needDispose = false;
                         break;
                 }
                 // needDispose is cleared whatever the switch did, so only an exception from
