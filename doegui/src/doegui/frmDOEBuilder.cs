@@ -20,7 +20,7 @@ namespace doegui
                 InitializeComponent();
 
                 //
-                // mCtrlDOEMethod
+                // mCtrlMethod
                 //
                 mCtrlMethod = new ctrlDOEMethod(mDoc);
                 mCtrlMethod.Dock = System.Windows.Forms.DockStyle.Fill;
