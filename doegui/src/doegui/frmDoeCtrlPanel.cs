@@ -10,11 +10,11 @@ namespace doegui
 
 	public class frmDoeCtrlPanel : System.Windows.Forms.Form
 	{
+        System.Windows.Forms.Button btnHelp;
         /// <summary>
         /// mCB is invoked with code 1 when Plot Properties is clicked. It is left unset here, so
         /// the owner must assign it.
         /// </summary>
-        System.Windows.Forms.Button btnHelp;
         public frmDoeCtrlPanelCallback mCB;
         #region Windows Form Designer generated code
 
