@@ -207,11 +207,8 @@ namespace AirSynInterop
         {
             // Compares case-insensitively under the current culture and returns the first match.
             // Returns null when no item matches or the source has no items.
-            IEnumerator<RibbonItem> enumerator = source.Items.GetEnumerator();
-            enumerator.Reset();
-            while (enumerator.MoveNext())
+            foreach (RibbonItem item in source.Items)
             {
-                RibbonItem item = enumerator.Current;
                 if (string.Compare(itemId, item.Id, true, CultureInfo.CurrentCulture) == 0)
                 {
                     return item;
@@ -323,11 +320,8 @@ namespace AirSynInterop
         {
             // Same lookup as the application status bar: first case-insensitive match under the
             // current culture, or null.
-            IEnumerator<RibbonItem> enumerator = source.Items.GetEnumerator();
-            enumerator.Reset();
-            while (enumerator.MoveNext())
+            foreach (RibbonItem item in source.Items)
             {
-                RibbonItem item = enumerator.Current;
                 if (string.Compare(itemId, item.Id, true, CultureInfo.CurrentCulture) == 0)
                 {
                     return item;
@@ -563,10 +557,8 @@ namespace AirSynInterop
                 // Gathers every recognised standard command as a flag set. An item with a null id
                 // adds nothing to the set and is always treated as a custom item.
                 QuickAccessStandardCommands defaultCommands = 0;
-                IEnumerator<RibbonItem> enumerator = items.GetEnumerator();
-                while (enumerator.MoveNext())
+                foreach (RibbonItem item in items)
                 {
-                    RibbonItem item = enumerator.Current;
                     QuickAccessStandardCommands command = 0;
                     if (item.Id != null)
                     {
