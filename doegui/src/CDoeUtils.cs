@@ -409,7 +409,7 @@ internal partial class CDoeUtils : IDisposable
     /// 50% to 150% of the value: 4.0 gives min 2.0 and max 6.0, and a negative value gives min
     /// above max.
     /// </summary>
-    public static void AppenMinMaxOnValueNode(XmlNode valueNode, int iPt, int iCmpt, CFactorData factorData)
+    public static void AppendMinMaxOnValueNode(XmlNode valueNode, int iPt, int iCmpt, CFactorData factorData)
     {
         XmlNode maxValueNode;
         XmlNode minValueNode = null;

@@ -11,7 +11,7 @@ using doegui;
 internal static class Module1
 {
     // Set while code, not the user, changes the checks of the criteria tree.
-    public static bool nt;
+    public static bool CriteriaCheckInProgress;
     // The eight-factor message is shown once until a selection resets this.
     public static bool MaxFactorsWarned;
     // Set while the parents of an unchecked factor are unchecked.

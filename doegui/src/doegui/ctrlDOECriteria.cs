@@ -809,7 +809,7 @@ namespace doegui
 
             // A criterion starts out checked only when it is not a template and has stored data.
             // Setting Checked here raises AfterCheck. That handler returns at once while
-            // Module1.nt is true, which AddNodes ensures.
+            // Module1.CriteriaCheckInProgress is true, which AddNodes ensures.
             tNewNode.Checked = nTemplateId <= 0 && tCriterionData != null;
             if (tNewNode.Checked)
             {
@@ -1040,11 +1040,11 @@ namespace doegui
 
             try
             {
-                // Module1.nt is raised during the build so that setting Checked inside
+                // Module1.CriteriaCheckInProgress is raised during the build so that setting Checked inside
                 // AddCriterionNode does not start the cascade logic in the check handlers. Every
                 // catch block lowers it again, so a failure cannot leave the check handlers turned
                 // off.
-                Module1.nt = true;
+                Module1.CriteriaCheckInProgress = true;
                 myEnumerator = inXmlNode.ChildNodes.GetEnumerator();
                 while (myEnumerator.MoveNext())
                 {
@@ -1103,16 +1103,16 @@ namespace doegui
                         }
                     }
                 }
-                Module1.nt = false;
+                Module1.CriteriaCheckInProgress = false;
             }
             catch (XmlException xe)
             {
-                Module1.nt = false;
+                Module1.CriteriaCheckInProgress = false;
                 MessageBox.Show(xe.Message);
             }
             catch (Exception ge)
             {
-                Module1.nt = false;
+                Module1.CriteriaCheckInProgress = false;
                 MessageBox.Show(ge.Message);
             }
         }
@@ -1249,14 +1249,14 @@ namespace doegui
             tNode = e.Node;
             xNode = (XmlNode) tNode.Tag;
 
-            if (Module1.nt)
+            if (Module1.CriteriaCheckInProgress)
             {
                 return; 
             }
 
             myHandler = null;
 
-            Module1.nt = true;
+            Module1.CriteriaCheckInProgress = true;
             // Checking a criterion does not check its parents, and clearing a group clears its
             // children. The cascade is one-way by design.
             if (xNode != null && xNode.Name == "criterion" && !tNode.Checked)
@@ -1267,7 +1267,7 @@ namespace doegui
             {
                 this.CheckAllChildren(tNode, tNode.Checked);
             }
-            Module1.nt = false;
+            Module1.CriteriaCheckInProgress = false;
 
             if (tNode.Tag != null && ((XmlNode) tNode.Tag).Name == "criterion")
             {
@@ -1485,9 +1485,9 @@ namespace doegui
 
             frmSelWarpCriteriaType frmSelWarp = null;
 
-            // When nt is set, BeforeCheck lets changes made by code through unchanged, which
+            // When CriteriaCheckInProgress is set, BeforeCheck lets changes made by code through unchanged, which
             // includes checking the copy that CreateNewCriterion has just made.
-            if (Module1.nt)
+            if (Module1.CriteriaCheckInProgress)
             {
                 return; 
             }

@@ -270,7 +270,7 @@ namespace doegui
                 {
                     if (!valueNode.HasChildNodes || valueNode.ChildNodes.Count < 3)
                     {
-                        CDoeUtils.AppenMinMaxOnValueNode(valueNode, i, CFactorData.enumXYCmpt.X, aFactorData);
+                        CDoeUtils.AppendMinMaxOnValueNode(valueNode, i, CFactorData.enumXYCmpt.X, aFactorData);
                     }
                 }
 
@@ -307,7 +307,7 @@ namespace doegui
                 {
                     if (!valueNode.HasChildNodes || valueNode.ChildNodes.Count < 3)
                     {
-                        CDoeUtils.AppenMinMaxOnValueNode(valueNode, i, CFactorData.enumXYCmpt.Y, aFactorData);
+                        CDoeUtils.AppendMinMaxOnValueNode(valueNode, i, CFactorData.enumXYCmpt.Y, aFactorData);
                     }
                 }
                 double minY = aFactorData.GetPointMin(i, CFactorData.enumXYCmpt.Y);
