@@ -374,8 +374,8 @@ namespace doegui
         private void tabCtrlBuilder_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             mActivePage = this.tabCtrlBuilder.SelectedIndex;
-            btnBack.Enabled = ((0 < mActivePage) ? true : false);
-            btnNext.Enabled = ((mActivePage < mPages.Length - 1) ? true : false);
+            btnBack.Enabled = 0 < mActivePage;
+            btnNext.Enabled = mActivePage < mPages.Length - 1;
         }
 
         private void btnBack_Click(object sender, System.EventArgs e)
@@ -388,7 +388,7 @@ namespace doegui
                 this.tabCtrlBuilder.SelectedTab = mPages[mActivePage];
                 btnNext.Enabled = true;
             }
-            btnBack.Enabled = ((0 < mActivePage) ? true : false);
+            btnBack.Enabled = 0 < mActivePage;
 
         }
 
@@ -402,7 +402,7 @@ namespace doegui
                 this.tabCtrlBuilder.SelectedTab = mPages[mActivePage];
                 btnBack.Enabled = true;
             }
-            btnNext.Enabled = ((mActivePage < mPages.Length - 1) ? true : false);
+            btnNext.Enabled = mActivePage < mPages.Length - 1;
         }
 
         /// <summary>
@@ -459,8 +459,8 @@ namespace doegui
             this.mHelpProvider.SetHelpString(c, c.Name);
 
             tabCtrlBuilder.SelectedTab = mPages[mActivePage];
-            btnBack.Enabled = ((mActivePage > 0)?true:false);
-            btnNext.Enabled = ((mActivePage < mPages.Length - 1)?true:false);
+            btnBack.Enabled = mActivePage > 0;
+            btnNext.Enabled = mActivePage < mPages.Length - 1;
             // Adds the builder handler to the document's modify delegate chain rather than
             // replacing the handlers already there.
             mDoc.OnModifyAlarm = (OnModifyEventHandler)Delegate.Combine(mDoc.OnModifyAlarm, new OnModifyEventHandler(Module1.OnBuilderModified));

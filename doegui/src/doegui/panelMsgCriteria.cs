@@ -46,7 +46,6 @@ namespace doegui
 
             System.Resources.ResourceManager resourceManager = null;
 
-
             resourceManager = new ResourceManager("doegui.doegui", this.GetType().Assembly);
 
             goalAttr = xNode.Attributes["goal"];

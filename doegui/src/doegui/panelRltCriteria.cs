@@ -45,7 +45,6 @@ namespace doegui
 
             System.Resources.ResourceManager resourceManager = null;
 
-
             goalAttr = whatAttr = null;
 
 
